@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Collections.Specialized;
 
-using MiveRix.Embedded.Configuration;
 
 namespace MiveRix.SmartDevice.Component
 {

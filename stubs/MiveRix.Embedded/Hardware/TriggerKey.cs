@@ -1,0 +1,53 @@
+// Stand-in for the handheld's scan trigger. The trigger sends the virtual key 0xC1, which no
+// desktop key produces, so F12 stands for it: F12 down and up are taken from the message loop and
+// raised as KeyDown/KeyUp with key code 0xC1 on the active form, and announced to the SDK's own
+// listeners (the imager starts its capture on them).
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace MiveRix.Embedded.Hardware
+{
+    internal sealed class TriggerKey : IMessageFilter
+    {
+        internal const Keys Trigger = (Keys)0xC1;
+        private const int WM_KEYDOWN = 0x100;
+        private const int WM_KEYUP = 0x101;
+
+        private static TriggerKey s_Filter;
+        private bool m_Down;
+
+        internal static event EventHandler Pressed;
+        internal static event EventHandler Released;
+
+        /// <summary>Installs the filter once for the program.</summary>
+        internal static void Install()
+        {
+            if (s_Filter != null)
+                return;
+            s_Filter = new TriggerKey();
+            Application.AddMessageFilter(s_Filter);
+        }
+
+        public bool PreFilterMessage(ref Message m)
+        {
+            if ((m.Msg != WM_KEYDOWN && m.Msg != WM_KEYUP) || ((int)m.WParam.ToInt64() & 0xFFFF) != (int)Keys.F12)
+                return false;
+            bool down = m.Msg == WM_KEYDOWN;
+            if (down == m_Down)
+                return true;            // auto-repeat of a held trigger
+            m_Down = down;
+            Form form = Form.ActiveForm;
+            if (form != null)
+            {
+                string method = down ? "OnKeyDown" : "OnKeyUp";
+                typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form, new object[] { new KeyEventArgs(Trigger) });
+            }
+            EventHandler listeners = down ? Pressed : Released;
+            if (listeners != null)
+                listeners(null, EventArgs.Empty);
+            return true;
+        }
+    }
+}
