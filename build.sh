@@ -19,6 +19,8 @@ build_native() {
     esac
     gcc -shared -fPIC -O2 -Wall -o "stubs/native/out/lib$name.so" "$src" $libs
   done
+  # IQImage imports "Coredll": Mono looks the name up case-sensitively.
+  if [ -e stubs/native/out/libcoredll.so ]; then ln -sf libcoredll.so stubs/native/out/libCoredll.so; fi
 }
 
 build() {
