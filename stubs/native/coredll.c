@@ -11,6 +11,14 @@
 #include <string.h>
 #include <errno.h>
 #include <time.h>
+#include <stdio.h>
+#include <unistd.h>
+#include <fcntl.h>
+#include <dirent.h>
+#include <pthread.h>
+#include <mqueue.h>
+#include <sys/file.h>
+#include <sys/stat.h>
 
 typedef int32_t BOOL;
 typedef uint32_t DWORD;
@@ -41,7 +49,7 @@ DWORD GetLastError(void)
 }
 
 /* UTF-16 (NUL-terminated) to UTF-8, into out of size n. */
-static void __attribute__((unused)) utf16_to_utf8(const WCHAR *s, char *out, size_t n)
+static void utf16_to_utf8(const WCHAR *s, char *out, size_t n)
 {
     size_t o = 0;
     for (; s && *s && o + 4 < n; s++) {
@@ -78,6 +86,86 @@ static int utf8_to_utf16(const char *s, WCHAR *out, int n)
     }
     out[o] = 0;
     return o;
+}
+
+/* ---- Handles and lock files ------------------------------------------------------------------ */
+
+/* Handles are small numbers into one table, so they survive being held in an int or an IntPtr. */
+enum { H_MUTEX = 1, H_MSGQ = 2 };
+#define MAX_HANDLES 1024
+static void *handles[MAX_HANDLES];
+static int handle_kind[MAX_HANDLES];
+static pthread_mutex_t table_lock = PTHREAD_MUTEX_INITIALIZER;
+
+static void *new_handle(int kind, void *obj)
+{
+    int i;
+    pthread_mutex_lock(&table_lock);
+    for (i = 0; i < MAX_HANDLES && handles[i]; i++) ;
+    if (i < MAX_HANDLES) { handles[i] = obj; handle_kind[i] = kind; }
+    pthread_mutex_unlock(&table_lock);
+    return i < MAX_HANDLES ? (void *)(intptr_t)(0x100 + 4 * i) : NULL;
+}
+
+static void *get_handle(void *h, int kind)
+{
+    intptr_t i = ((intptr_t)h - 0x100) / 4;
+    void *obj = NULL;
+    if ((intptr_t)h < 0x100 || ((intptr_t)h & 3) || i >= MAX_HANDLES) return NULL;
+    pthread_mutex_lock(&table_lock);
+    if (handle_kind[i] == kind) obj = handles[i];
+    pthread_mutex_unlock(&table_lock);
+    return obj;
+}
+
+static void drop_handle(void *h)
+{
+    intptr_t i = ((intptr_t)h - 0x100) / 4;
+    pthread_mutex_lock(&table_lock);
+    handles[i] = NULL;
+    handle_kind[i] = 0;
+    pthread_mutex_unlock(&table_lock);
+}
+
+/* Named objects live as files in one folder that every process on the host shares. */
+#define LOCK_DIR "/tmp/coredll"
+
+/* A name made safe for a file name and a POSIX queue name. */
+static void object_key(const char *name, char *key, size_t n)
+{
+    size_t i;
+    for (i = 0; name[i] && i + 1 < n; i++)
+        key[i] = (name[i] == '/' || name[i] == '.' || name[i] == '\\') ? '_' : name[i];
+    key[i] = 0;
+}
+
+static int open_lock(const char *key, const char *suffix)
+{
+    char path[512];
+    mkdir(LOCK_DIR, 01777);
+    snprintf(path, sizeof path, LOCK_DIR "/%s%s", key, suffix);
+    return open(path, O_RDWR | O_CREAT | O_CLOEXEC, 0666);
+}
+
+/* The guard serialises the steps that create, count and close one named object across processes. */
+static int guard_enter(const char *key)
+{
+    int fd = open_lock(key, ".guard");
+    if (fd >= 0) while (flock(fd, LOCK_EX) < 0 && errno == EINTR) ;
+    return fd;
+}
+
+static void guard_leave(int fd)
+{
+    if (fd >= 0) close(fd);
+}
+
+/* True when no other open file holds a lock on the file of key+suffix. */
+static int lock_is_free(const char *key, const char *suffix)
+{
+    int fd = open_lock(key, suffix), free_ = 0;
+    if (fd >= 0) { free_ = flock(fd, LOCK_EX | LOCK_NB) == 0; close(fd); }
+    return free_;
 }
 
 /* ---- Platform, clock, idle timer, sound, soft input panel ---------------------------------- */
@@ -141,11 +229,31 @@ BOOL SipShowIM(DWORD flag)
 
 /* ---- Named mutex ----------------------------------------------------------------------------- */
 
+/* Each handle to a named mutex holds a shared flock on the file named after it; the mutex exists
+ * while any process holds one. Ownership is not tracked: the callers only ask whether it exists. */
 void *CreateMutexW(void *attrs, BOOL initialOwner, const WCHAR *name)
 {
-    (void)attrs; (void)initialOwner; (void)name;
-    set_error(ERROR_NOT_SUPPORTED);
-    return NULL;
+    char utf8[256], key[256];
+    int guard, fd = -1;
+    DWORD err = ERROR_SUCCESS;
+    void *h;
+    (void)attrs; (void)initialOwner;
+    if (name && *name) {
+        utf16_to_utf8(name, utf8, sizeof utf8);
+        object_key(utf8, key + 6, sizeof key - 6);
+        memcpy(key, "mutex-", 6);
+        guard = guard_enter(key);
+        if (!lock_is_free(key, ""))
+            err = ERROR_ALREADY_EXISTS;
+        fd = open_lock(key, "");
+        if (fd >= 0) flock(fd, LOCK_SH);
+        guard_leave(guard);
+        if (fd < 0) { set_error(ERROR_ACCESS_DENIED); return NULL; }
+    }
+    h = new_handle(H_MUTEX, (void *)(intptr_t)(fd + 1));
+    if (!h) { if (fd >= 0) close(fd); set_error(ERROR_OUTOFMEMORY); return NULL; }
+    set_error(err);
+    return h;
 }
 
 /* ---- Windows (X11) --------------------------------------------------------------------------- */
@@ -281,39 +389,265 @@ typedef struct {
     uint16_t wNumReaders, wNumWriters;
 } MSGQUEUEINFO;
 
+#define MSGQUEUE_NOPRECOMMIT 1
+#define MSGQUEUE_ALLOW_BROKEN 2
+#define MSGQUEUE_MSGALERT 1
+#define INFINITE 0xFFFFFFFFu
+
+/* A queue named N is the POSIX queue /coredll-N. Every handle holds a shared flock on N.users;
+ * each process with a read (write) handle holds a shared flock on N.r.<pid> (N.w.<pid>), which is
+ * how readers and writers are counted. The last handle closed removes the queue. */
+typedef struct {
+    mqd_t mq;
+    char key[200];
+    int read;             /* read role, else write role */
+    DWORD flags, maxMessages, cbMaxMessage, highWater;
+    int usersFd;
+} msgq_t;
+
+/* The role files this process holds, one per queue name and role, counted by handle. */
+typedef struct role { struct role *next; char key[200]; int read, fd, refs; } role_t;
+static role_t *roles;
+static pthread_mutex_t roles_lock = PTHREAD_MUTEX_INITIALIZER;
+
+static void role_take(const char *key, int read)
+{
+    role_t *r;
+    char suffix[32];
+    pthread_mutex_lock(&roles_lock);
+    for (r = roles; r && (r->read != read || strcmp(r->key, key)); r = r->next) ;
+    if (!r && (r = calloc(1, sizeof *r))) {
+        snprintf(suffix, sizeof suffix, ".%c.%d", read ? 'r' : 'w', (int)getpid());
+        strcpy(r->key, key);
+        r->read = read;
+        r->fd = open_lock(key, suffix);
+        if (r->fd >= 0) flock(r->fd, LOCK_SH);
+        r->next = roles;
+        roles = r;
+    }
+    if (r) r->refs++;
+    pthread_mutex_unlock(&roles_lock);
+}
+
+static void role_release(const char *key, int read)
+{
+    role_t **p, *r;
+    char path[512];
+    pthread_mutex_lock(&roles_lock);
+    for (p = &roles; *p && ((*p)->read != read || strcmp((*p)->key, key)); p = &(*p)->next) ;
+    if ((r = *p) && --r->refs == 0) {
+        *p = r->next;
+        snprintf(path, sizeof path, LOCK_DIR "/%s.%c.%d", key, read ? 'r' : 'w', (int)getpid());
+        unlink(path);
+        if (r->fd >= 0) close(r->fd);
+        free(r);
+    }
+    pthread_mutex_unlock(&roles_lock);
+}
+
+/* The processes holding a read (write) handle to the queue; files of processes gone are removed.
+ * Called inside the guard. */
+static int role_count(const char *key, int read)
+{
+    char prefix[220], path[512];
+    struct dirent *e;
+    DIR *d = opendir(LOCK_DIR);
+    int n = 0, fd;
+    size_t len = (size_t)snprintf(prefix, sizeof prefix, "%s.%c.", key, read ? 'r' : 'w');
+    if (!d) return 0;
+    while ((e = readdir(d))) {
+        if (strncmp(e->d_name, prefix, len)) continue;
+        snprintf(path, sizeof path, LOCK_DIR "/%s", e->d_name);
+        if ((fd = open(path, O_RDWR | O_CLOEXEC)) < 0) continue;
+        if (flock(fd, LOCK_EX | LOCK_NB) < 0) n++;
+        else unlink(path);
+        close(fd);
+    }
+    closedir(d);
+    return n;
+}
+
+static int counterpart_count(msgq_t *q)
+{
+    int guard = guard_enter(q->key), n = role_count(q->key, !q->read);
+    guard_leave(guard);
+    return n;
+}
+
+static long proc_limit(const char *file, long fallback)
+{
+    char path[128];
+    long v = fallback;
+    FILE *f;
+    snprintf(path, sizeof path, "/proc/sys/fs/mqueue/%s", file);
+    if ((f = fopen(path, "r"))) { if (fscanf(f, "%ld", &v) != 1) v = fallback; fclose(f); }
+    return v;
+}
+
+static void deadline(struct timespec *ts, DWORD ms)
+{
+    clock_gettime(CLOCK_REALTIME, ts);
+    ts->tv_sec += ms / 1000;
+    ts->tv_nsec += (long)(ms % 1000) * 1000000L;
+    if (ts->tv_nsec >= 1000000000L) { ts->tv_sec++; ts->tv_nsec -= 1000000000L; }
+}
+
 void *CreateMsgQueue(const char *name, MSGQUEUEOPTIONS *opt)
 {
-    (void)name; (void)opt;
-    set_error(ERROR_NOT_SUPPORTED);
-    return NULL;
+    static int unnamed;
+    char qname[256];
+    struct mq_attr attr;
+    msgq_t *q;
+    int guard;
+    void *h;
+    if (!opt || opt->cbMaxMessage == 0) { set_error(ERROR_INVALID_PARAMETER); return NULL; }
+    if (!(q = calloc(1, sizeof *q))) { set_error(ERROR_OUTOFMEMORY); return NULL; }
+    if (name && *name)
+        object_key(name, q->key, sizeof q->key);
+    else
+        snprintf(q->key, sizeof q->key, "unnamed-%d-%d", (int)getpid(), __sync_fetch_and_add(&unnamed, 1));
+    q->read = opt->bReadAccess != 0;
+    q->flags = opt->dwFlags;
+    q->maxMessages = opt->dwMaxMessages;
+    q->cbMaxMessage = opt->cbMaxMessage;
+    snprintf(qname, sizeof qname, "/coredll-%s", q->key);
+
+    guard = guard_enter(q->key);
+    /* No handle anywhere: what is left of an earlier queue of that name is gone. */
+    if (lock_is_free(q->key, ".users"))
+        mq_unlink(qname);
+    memset(&attr, 0, sizeof attr);
+    attr.mq_maxmsg = q->maxMessages ? (long)q->maxMessages : proc_limit("msg_max", 10);
+    attr.mq_msgsize = (long)q->cbMaxMessage;
+    q->mq = mq_open(qname, O_RDWR | O_CREAT | O_CLOEXEC, 0666, &attr);
+    if (q->mq == (mqd_t)-1 && errno == EINVAL && !q->maxMessages) {
+        attr.mq_maxmsg = 10;
+        q->mq = mq_open(qname, O_RDWR | O_CREAT | O_CLOEXEC, 0666, &attr);
+    }
+    if (q->mq == (mqd_t)-1) {
+        DWORD err = errno == EINVAL ? ERROR_INVALID_PARAMETER : ERROR_OUTOFMEMORY;
+        guard_leave(guard);
+        free(q);
+        set_error(err);
+        return NULL;
+    }
+    q->usersFd = open_lock(q->key, ".users");
+    if (q->usersFd >= 0) flock(q->usersFd, LOCK_SH);
+    role_take(q->key, q->read);
+    guard_leave(guard);
+    if (!(h = new_handle(H_MSGQ, q))) {
+        mq_close(q->mq);
+        role_release(q->key, q->read);
+        if (q->usersFd >= 0) close(q->usersFd);
+        free(q);
+        set_error(ERROR_OUTOFMEMORY);
+        return NULL;
+    }
+    return h;
 }
 
 BOOL ReadMsgQueue(void *h, void *buf, DWORD size, DWORD *read, DWORD timeout, DWORD *flags)
 {
-    (void)h; (void)buf; (void)size; (void)timeout;
+    msgq_t *q = get_handle(h, H_MSGQ);
+    struct mq_attr attr;
+    struct timespec ts;
+    unsigned prio = 0;
+    ssize_t n;
+    char *tmp;
     if (read) *read = 0;
     if (flags) *flags = 0;
-    set_error(ERROR_INVALID_HANDLE);
-    return 0;
+    if (!q) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    if (!q->read) { set_error(ERROR_ACCESS_DENIED); return 0; }
+    if (mq_getattr(q->mq, &attr) < 0) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    if (!(q->flags & MSGQUEUE_ALLOW_BROKEN) && attr.mq_curmsgs == 0 && counterpart_count(q) == 0) {
+        set_error(ERROR_PIPE_NOT_CONNECTED);
+        return 0;
+    }
+    if (!(tmp = malloc((size_t)attr.mq_msgsize))) { set_error(ERROR_OUTOFMEMORY); return 0; }
+    deadline(&ts, timeout == INFINITE ? 0 : timeout);
+    do
+        n = timeout == INFINITE ? mq_receive(q->mq, tmp, (size_t)attr.mq_msgsize, &prio)
+                                : mq_timedreceive(q->mq, tmp, (size_t)attr.mq_msgsize, &prio, &ts);
+    while (n < 0 && errno == EINTR);
+    if (n < 0) {
+        free(tmp);
+        set_error(errno == ETIMEDOUT ? ERROR_TIMEOUT : ERROR_INVALID_HANDLE);
+        return 0;
+    }
+    /* A message longer than the buffer is taken off the queue all the same. */
+    if ((DWORD)n > size || (!buf && n > 0)) { free(tmp); set_error(ERROR_INSUFFICIENT_BUFFER); return 0; }
+    if (n > 0) memcpy(buf, tmp, (size_t)n);
+    free(tmp);
+    if (read) *read = (DWORD)n;
+    if (flags) *flags = prio ? MSGQUEUE_MSGALERT : 0;
+    return 1;
 }
 
 BOOL WriteMsgQueue(void *h, const void *buf, DWORD size, DWORD timeout, DWORD flags)
 {
-    (void)h; (void)buf; (void)size; (void)timeout; (void)flags;
-    set_error(ERROR_INVALID_HANDLE);
-    return 0;
+    msgq_t *q = get_handle(h, H_MSGQ);
+    struct mq_attr attr;
+    struct timespec ts;
+    int r;
+    if (!q) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    if (q->read) { set_error(ERROR_ACCESS_DENIED); return 0; }
+    if (mq_getattr(q->mq, &attr) < 0) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    if (size > q->cbMaxMessage || (long)size > attr.mq_msgsize) { set_error(ERROR_INSUFFICIENT_BUFFER); return 0; }
+    if (!(q->flags & MSGQUEUE_ALLOW_BROKEN) && counterpart_count(q) == 0) {
+        set_error(ERROR_PIPE_NOT_CONNECTED);
+        return 0;
+    }
+    deadline(&ts, timeout == INFINITE ? 0 : timeout);
+    do
+        r = timeout == INFINITE ? mq_send(q->mq, buf, size, flags & MSGQUEUE_MSGALERT)
+                                : mq_timedsend(q->mq, buf, size, flags & MSGQUEUE_MSGALERT, &ts);
+    while (r < 0 && errno == EINTR);
+    if (r < 0) { set_error(errno == ETIMEDOUT ? ERROR_TIMEOUT : ERROR_INVALID_HANDLE); return 0; }
+    if (mq_getattr(q->mq, &attr) == 0 && (DWORD)attr.mq_curmsgs > q->highWater)
+        q->highWater = (DWORD)attr.mq_curmsgs;
+    return 1;
 }
 
 BOOL GetMsgQueueInfo(void *h, MSGQUEUEINFO *info)
 {
-    (void)h; (void)info;
-    set_error(ERROR_INVALID_HANDLE);
-    return 0;
+    msgq_t *q = get_handle(h, H_MSGQ);
+    struct mq_attr attr;
+    int guard;
+    if (!q) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    if (!info || info->dwSize < sizeof *info) { set_error(ERROR_INVALID_PARAMETER); return 0; }
+    if (mq_getattr(q->mq, &attr) < 0) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    if ((DWORD)attr.mq_curmsgs > q->highWater) q->highWater = (DWORD)attr.mq_curmsgs;
+    info->dwFlags = q->flags;
+    info->dwMaxMessages = q->maxMessages;
+    info->cbMaxMessage = (DWORD)attr.mq_msgsize;
+    info->dwCurrentMessages = (DWORD)attr.mq_curmsgs;
+    info->dwMaxQueueMessages = q->highWater;
+    guard = guard_enter(q->key);
+    info->wNumReaders = (uint16_t)role_count(q->key, 1);
+    info->wNumWriters = (uint16_t)role_count(q->key, 0);
+    guard_leave(guard);
+    return 1;
 }
 
 BOOL CloseMsgQueue(void *h)
 {
-    (void)h;
-    set_error(ERROR_INVALID_HANDLE);
-    return 0;
+    msgq_t *q = get_handle(h, H_MSGQ);
+    char qname[256];
+    int guard;
+    if (!q) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    drop_handle(h);
+    guard = guard_enter(q->key);
+    mq_close(q->mq);
+    role_release(q->key, q->read);
+    if (q->usersFd >= 0) close(q->usersFd);
+    /* The last handle anywhere takes the queue with it. */
+    if (lock_is_free(q->key, ".users")) {
+        snprintf(qname, sizeof qname, "/coredll-%s", q->key);
+        mq_unlink(qname);
+        snprintf(qname, sizeof qname, LOCK_DIR "/%s.users", q->key);
+        unlink(qname);
+    }
+    guard_leave(guard);
+    free(q);
+    return 1;
 }
