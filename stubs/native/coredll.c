@@ -1,7 +1,8 @@
 /* Stand-in for coredll.dll, the Windows CE core library, on Linux: the entry points the programs
  * call, answered from this host (monotonic clock, X11 windows and keyboard, /sys power supplies,
  * POSIX message queues, flock'ed files). Mono finds it as libcoredll.so beside the exe.
- * Strings: declarations with CharSet.Unicode pass UTF-16 (SystemParametersInfo, CreateMutexW,
+ * Named mutexes and message queues are shared by every process on the host through lock files in
+ * /tmp/coredll. Strings: declarations with CharSet.Unicode pass UTF-16 (SystemParametersInfo, CreateMutexW,
  * GetWindowText, KernelIoControl buffers); the message-queue names come without a CharSet, so UTF-8.
  * Every error is set both for GetLastError and in errno, which Mono hands to
  * Marshal.GetLastWin32Error for SetLastError=true imports. */
@@ -19,6 +20,11 @@
 #include <mqueue.h>
 #include <sys/file.h>
 #include <sys/stat.h>
+#include <X11/Xlib.h>
+#include <X11/Xatom.h>
+#include <X11/Xutil.h>
+#include <X11/XKBlib.h>
+#include <X11/keysym.h>
 
 typedef int32_t BOOL;
 typedef uint32_t DWORD;
@@ -99,12 +105,14 @@ static pthread_mutex_t table_lock = PTHREAD_MUTEX_INITIALIZER;
 
 static void *new_handle(int kind, void *obj)
 {
-    int i;
+    static int next;
+    int i, n;
     pthread_mutex_lock(&table_lock);
-    for (i = 0; i < MAX_HANDLES && handles[i]; i++) ;
-    if (i < MAX_HANDLES) { handles[i] = obj; handle_kind[i] = kind; }
+    /* A closed handle's number is taken again only after all the others, as late as possible. */
+    for (n = 0, i = next; n < MAX_HANDLES && handles[i]; n++) i = (i + 1) % MAX_HANDLES;
+    if (n < MAX_HANDLES) { handles[i] = obj; handle_kind[i] = kind; next = (i + 1) % MAX_HANDLES; }
     pthread_mutex_unlock(&table_lock);
-    return i < MAX_HANDLES ? (void *)(intptr_t)(0x100 + 4 * i) : NULL;
+    return n < MAX_HANDLES ? (void *)(intptr_t)(0x100 + 4 * i) : NULL;
 }
 
 static void *get_handle(void *h, int kind)
@@ -142,9 +150,9 @@ static void object_key(const char *name, char *key, size_t n)
 static int open_lock(const char *key, const char *suffix)
 {
     char path[512];
-    mkdir(LOCK_DIR, 01777);
+    if (mkdir(LOCK_DIR, 01777) == 0) chmod(LOCK_DIR, 01777);
     snprintf(path, sizeof path, LOCK_DIR "/%s%s", key, suffix);
-    return open(path, O_RDWR | O_CREAT | O_CLOEXEC, 0666);
+    return open(path, O_RDONLY | O_CREAT | O_CLOEXEC, 0666);
 }
 
 /* The guard serialises the steps that create, count and close one named object across processes. */
@@ -256,21 +264,130 @@ void *CreateMutexW(void *attrs, BOOL initialOwner, const WCHAR *name)
     return h;
 }
 
-/* ---- Windows (X11) --------------------------------------------------------------------------- */
+/* ---- X11: windows and keyboard ---------------------------------------------------------------- */
+
+/* One connection of our own to the display the program shows on. Window handles are X11 window ids
+ * of top-level client windows. */
+static Display *dpy;
+static pthread_mutex_t x_lock = PTHREAD_MUTEX_INITIALIZER;
+static XErrorHandler old_handler;
+
+static int ignore_x_error(Display *d, XErrorEvent *e)
+{
+    (void)d; (void)e;
+    return 0;
+}
+
+/* Takes the display (NULL without one); X errors on a window that went away are ignored meanwhile. */
+static Display *x_enter(void)
+{
+    pthread_mutex_lock(&x_lock);
+    if (!dpy) dpy = XOpenDisplay(NULL);
+    if (!dpy) { pthread_mutex_unlock(&x_lock); return NULL; }
+    old_handler = XSetErrorHandler(ignore_x_error);
+    return dpy;
+}
+
+static void x_leave(void)
+{
+    XSync(dpy, False);
+    XSetErrorHandler(old_handler);
+    pthread_mutex_unlock(&x_lock);
+}
+
+/* WM_STATE of a window: -1 without one (no window manager manages it). */
+static long wm_state(Window w)
+{
+    Atom type;
+    int format;
+    unsigned long n, after;
+    unsigned char *data = NULL;
+    long state = -1;
+    Atom WM_STATE = XInternAtom(dpy, "WM_STATE", False);
+    if (XGetWindowProperty(dpy, w, WM_STATE, 0, 2, False, WM_STATE, &type, &format, &n, &after, &data) == Success
+        && data && n > 0 && format == 32)
+        state = ((long *)data)[0];
+    if (data) XFree(data);
+    return state;
+}
+
+/* The client window inside a window manager's frame, else the window itself. */
+static Window client_of(Window w, int depth)
+{
+    Window root, parent, *kids = NULL, found = 0;
+    unsigned int n, i;
+    if (wm_state(w) >= 0 || depth == 0) return w;
+    if (XQueryTree(dpy, w, &root, &parent, &kids, &n)) {
+        for (i = 0; i < n && !found; i++) {
+            Window c = client_of(kids[i], depth - 1);
+            if (wm_state(c) >= 0) found = c;
+        }
+        if (kids) XFree(kids);
+    }
+    return found ? found : w;
+}
+
+/* The title, UTF-8 from _NET_WM_NAME, else WM_NAME. Free with free(). */
+static char *window_title(Window w)
+{
+    Atom type;
+    int format;
+    unsigned long n, after;
+    unsigned char *data = NULL;
+    char *title = NULL, *name = NULL;
+    if (XGetWindowProperty(dpy, w, XInternAtom(dpy, "_NET_WM_NAME", False), 0, 4096, False,
+                           XInternAtom(dpy, "UTF8_STRING", False), &type, &format, &n, &after, &data) == Success
+        && data && format == 8)
+        title = strndup((char *)data, n);
+    if (data) XFree(data);
+    if (!title && XFetchName(dpy, w, &name) && name) {
+        title = strdup(name);
+        XFree(name);
+    }
+    return title;
+}
 
 typedef BOOL (*WNDENUMPROC)(intptr_t hwnd, intptr_t lparam);
 
+/* The shown (or minimised) top-level windows, topmost first; the callback goes on while it
+ * returns non-zero. */
 BOOL EnumWindows(WNDENUMPROC proc, intptr_t lparam)
 {
-    (void)proc; (void)lparam;
+    Window root, parent, *kids = NULL, *list = NULL;
+    unsigned int n = 0, i, count = 0;
+    XWindowAttributes wa;
+    if (!proc) { set_error(ERROR_INVALID_PARAMETER); return 0; }
+    if (x_enter()) {
+        if (XQueryTree(dpy, DefaultRootWindow(dpy), &root, &parent, &kids, &n) && n
+            && (list = malloc(n * sizeof *list))) {
+            for (i = n; i-- > 0;) {
+                Window c = client_of(kids[i], 3);
+                if ((XGetWindowAttributes(dpy, kids[i], &wa) && wa.map_state == IsViewable) || wm_state(c) == IconicState)
+                    list[count++] = c;
+            }
+        }
+        if (kids) XFree(kids);
+        x_leave();
+    }
+    /* The callbacks run outside the lock: they call back in here. */
+    for (i = 0; i < count && proc((intptr_t)list[i], lparam); i++) ;
+    free(list);
     return 1;
 }
 
 int GetWindowText(intptr_t hwnd, WCHAR *buf, int max)
 {
-    (void)hwnd;
-    if (buf && max > 0) buf[0] = 0;
-    return 0;
+    char *title = NULL;
+    int len = 0;
+    if (!buf || max <= 0) { set_error(ERROR_INVALID_PARAMETER); return 0; }
+    buf[0] = 0;
+    if (x_enter()) {
+        title = window_title((Window)hwnd);
+        x_leave();
+    }
+    if (title) len = utf8_to_utf16(title, buf, max);
+    free(title);
+    return len;
 }
 
 int GetWindowTextW(intptr_t hwnd, WCHAR *buf, int max)
@@ -278,24 +395,85 @@ int GetWindowTextW(intptr_t hwnd, WCHAR *buf, int max)
     return GetWindowText(hwnd, buf, max);
 }
 
+/* Raises the window and gives it the focus; a window manager is asked to activate it. */
 BOOL SetForegroundWindow(intptr_t hwnd)
 {
-    (void)hwnd;
-    return 0;
+    Window w = (Window)hwnd;
+    XWindowAttributes wa;
+    XEvent ev;
+    BOOL ok = 0;
+    if (!x_enter()) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    if (XGetWindowAttributes(dpy, w, &wa)) {
+        memset(&ev, 0, sizeof ev);
+        ev.xclient.type = ClientMessage;
+        ev.xclient.window = w;
+        ev.xclient.message_type = XInternAtom(dpy, "_NET_ACTIVE_WINDOW", False);
+        ev.xclient.format = 32;
+        ev.xclient.data.l[0] = 2;
+        ev.xclient.data.l[1] = CurrentTime;
+        XSendEvent(dpy, DefaultRootWindow(dpy), False, SubstructureRedirectMask | SubstructureNotifyMask, &ev);
+        if (wa.map_state != IsViewable) XMapRaised(dpy, w);
+        else {
+            XRaiseWindow(dpy, w);
+            XSetInputFocus(dpy, w, RevertToParent, CurrentTime);
+        }
+        ok = 1;
+    }
+    x_leave();
+    if (!ok) set_error(ERROR_INVALID_HANDLE);
+    return ok;
 }
 
-/* ---- Keyboard (X11) -------------------------------------------------------------------------- */
+#define VK_CAPITAL 0x14
+#define VK_NUMLOCK 0x90
+#define VK_SCAN_TRIGGER 0xC1
+
+/* Whether the key with that keysym is down now. */
+static int key_down(KeySym sym)
+{
+    char keys[32];
+    KeyCode code = XKeysymToKeycode(dpy, sym);
+    return code && XQueryKeymap(dpy, keys) && (keys[code / 8] & (1 << (code % 8)));
+}
+
+/* Whether the keyboard indicator of that name is lit. */
+static int indicator_on(const char *name)
+{
+    Bool on = False;
+    XkbGetNamedIndicator(dpy, XInternAtom(dpy, name, False), NULL, &on, NULL, NULL);
+    return on == True;
+}
+
+/* Bit 15: the key is down; bit 0 (GetKeyState): the lock is on. The scan trigger is F12. */
+static short key_state(int vk, int toggles)
+{
+    short state = 0;
+    if (!x_enter()) return 0;
+    switch (vk) {
+    case VK_SCAN_TRIGGER:
+        if (key_down(XK_F12)) state |= (short)0x8000;
+        break;
+    case VK_CAPITAL:
+        if (key_down(XK_Caps_Lock)) state |= (short)0x8000;
+        if (toggles && indicator_on("Caps Lock")) state |= 1;
+        break;
+    case VK_NUMLOCK:
+        if (key_down(XK_Num_Lock)) state |= (short)0x8000;
+        if (toggles && indicator_on("Num Lock")) state |= 1;
+        break;
+    }
+    x_leave();
+    return state;
+}
 
 short GetAsyncKeyState(int vk)
 {
-    (void)vk;
-    return 0;
+    return key_state(vk, 0);
 }
 
 short GetKeyState(int vk)
 {
-    (void)vk;
-    return 0;
+    return key_state(vk, 1);
 }
 
 /* ---- Power ----------------------------------------------------------------------------------- */
@@ -307,18 +485,75 @@ typedef struct {
     DWORD BackupBatteryLifeTime, BackupBatteryFullLifeTime;
 } SYSTEM_POWER_STATUS_EX;
 
+#ifndef POWER_SUPPLY_DIR
+#define POWER_SUPPLY_DIR "/sys/class/power_supply"
+#endif
+
+/* One line of POWER_SUPPLY_DIR/<supply>/<file>, without the line end; empty when missing. */
+static void supply_read(const char *supply, const char *file, char *out, size_t n)
+{
+    char path[512];
+    FILE *f;
+    out[0] = 0;
+    snprintf(path, sizeof path, POWER_SUPPLY_DIR "/%s/%s", supply, file);
+    if ((f = fopen(path, "r"))) {
+        if (!fgets(out, (int)n, f)) out[0] = 0;
+        fclose(f);
+    }
+    out[strcspn(out, "\n")] = 0;
+}
+
+/* From the host's power supplies: mains online, the first system battery's charge and state.
+ * Without a battery: AC online and "no system battery". */
 BOOL GetSystemPowerStatusEx(SYSTEM_POWER_STATUS_EX *st, BOOL update)
 {
+    char v[64], energy[64], power[64];
+    int mains = 0, mainsOnline = 0, battery = 0, discharging = 0;
+    struct dirent *e;
+    DIR *d;
     (void)update;
     if (!st) { set_error(ERROR_INVALID_PARAMETER); return 0; }
     memset(st, 0, sizeof *st);
-    st->ACLineStatus = 1;
-    st->BatteryFlag = 128;
+    st->BatteryFlag = 128;                    /* no system battery */
     st->BatteryLifePercent = 255;
     st->BatteryLifeTime = st->BatteryFullLifeTime = 0xFFFFFFFF;
-    st->BackupBatteryFlag = 255;
+    st->BackupBatteryFlag = 255;              /* unknown */
     st->BackupBatteryLifePercent = 255;
     st->BackupBatteryLifeTime = st->BackupBatteryFullLifeTime = 0xFFFFFFFF;
+    if ((d = opendir(POWER_SUPPLY_DIR))) {
+        while ((e = readdir(d))) {
+            if (e->d_name[0] == '.') continue;
+            supply_read(e->d_name, "type", v, sizeof v);
+            if (!strcmp(v, "Mains") || !strncmp(v, "USB", 3)) {
+                mains = 1;
+                supply_read(e->d_name, "online", v, sizeof v);
+                if (atoi(v) == 1) mainsOnline = 1;
+            } else if (!strcmp(v, "Battery") && !battery) {
+                supply_read(e->d_name, "scope", v, sizeof v);
+                if (!strcmp(v, "Device")) continue;   /* a mouse's or a pen's own battery */
+                battery = 1;
+                supply_read(e->d_name, "capacity", v, sizeof v);
+                if (*v) {
+                    int pct = atoi(v);
+                    st->BatteryLifePercent = (uint8_t)(pct < 0 ? 0 : pct > 100 ? 100 : pct);
+                    st->BatteryFlag = pct > 66 ? 1 : pct < 5 ? 4 : pct < 33 ? 2 : 0;
+                } else
+                    st->BatteryFlag = 0;
+                supply_read(e->d_name, "status", v, sizeof v);
+                if (!strcmp(v, "Charging")) st->BatteryFlag |= 8;
+                discharging = !strcmp(v, "Discharging");
+                supply_read(e->d_name, "energy_now", energy, sizeof energy);
+                supply_read(e->d_name, "power_now", power, sizeof power);
+                if (discharging && atol(power) > 0)
+                    st->BatteryLifeTime = (DWORD)(atoll(energy) * 3600 / atoll(power));
+                supply_read(e->d_name, "energy_full", energy, sizeof energy);
+                if (discharging && atol(power) > 0)
+                    st->BatteryFullLifeTime = (DWORD)(atoll(energy) * 3600 / atoll(power));
+            }
+        }
+        closedir(d);
+    }
+    st->ACLineStatus = mains ? mainsOnline : battery ? !discharging : 1;
     return 1;
 }
 
@@ -458,7 +693,7 @@ static int role_count(const char *key, int read)
     while ((e = readdir(d))) {
         if (strncmp(e->d_name, prefix, len)) continue;
         snprintf(path, sizeof path, LOCK_DIR "/%s", e->d_name);
-        if ((fd = open(path, O_RDWR | O_CLOEXEC)) < 0) continue;
+        if ((fd = open(path, O_RDONLY | O_CLOEXEC)) < 0) continue;
         if (flock(fd, LOCK_EX | LOCK_NB) < 0) n++;
         else unlink(path);
         close(fd);
