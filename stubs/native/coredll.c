@@ -158,9 +158,27 @@ static int open_lock(const char *key, const char *suffix)
 /* The guard serialises the steps that create, count and close one named object across processes. */
 static int guard_enter(const char *key)
 {
-    int fd = open_lock(key, ".guard");
-    if (fd >= 0) while (flock(fd, LOCK_EX) < 0 && errno == EINTR) ;
-    return fd;
+    char path[512];
+    struct stat a, b;
+    int fd;
+    snprintf(path, sizeof path, LOCK_DIR "/%s.guard", key);
+    for (;;) {
+        if ((fd = open_lock(key, ".guard")) < 0) return -1;
+        while (flock(fd, LOCK_EX) < 0 && errno == EINTR) ;
+        /* The guard of an object just removed is removed too: then take the new one. */
+        if (fstat(fd, &a) == 0 && stat(path, &b) == 0 && a.st_ino == b.st_ino) return fd;
+        close(fd);
+    }
+}
+
+/* Inside the guard: the files of a named queue that is gone. */
+static void remove_files(const char *key)
+{
+    char path[512];
+    snprintf(path, sizeof path, LOCK_DIR "/%s.users", key);
+    unlink(path);
+    snprintf(path, sizeof path, LOCK_DIR "/%s.guard", key);
+    unlink(path);
 }
 
 static void guard_leave(int fd)
@@ -727,6 +745,34 @@ static void deadline(struct timespec *ts, DWORD ms)
     if (ts->tv_nsec >= 1000000000L) { ts->tv_sec++; ts->tv_nsec -= 1000000000L; }
 }
 
+/* Queues whose every handle was held by processes that are gone are removed, as Windows CE removes
+ * a queue with its last handle: left over, they would use up the host's queue memory. */
+static void remove_orphans(void)
+{
+    char key[256], path[512];
+    struct dirent *e;
+    DIR *d = opendir(LOCK_DIR);
+    size_t len;
+    int guard;
+    if (!d) return;
+    while ((e = readdir(d))) {
+        len = strlen(e->d_name);
+        if (len < 7 || len - 6 >= sizeof key || strcmp(e->d_name + len - 6, ".users")) continue;
+        memcpy(key, e->d_name, len - 6);
+        key[len - 6] = 0;
+        guard = guard_enter(key);
+        if (lock_is_free(key, ".users")) {
+            snprintf(path, sizeof path, "/coredll-%s", key);
+            mq_unlink(path);
+            role_count(key, 1);
+            role_count(key, 0);
+            remove_files(key);
+        }
+        guard_leave(guard);
+    }
+    closedir(d);
+}
+
 void *CreateMsgQueue(const char *name, MSGQUEUEOPTIONS *opt)
 {
     static int unnamed;
@@ -747,6 +793,7 @@ void *CreateMsgQueue(const char *name, MSGQUEUEOPTIONS *opt)
     q->cbMaxMessage = opt->cbMaxMessage;
     snprintf(qname, sizeof qname, "/coredll-%s", q->key);
 
+    remove_orphans();
     guard = guard_enter(q->key);
     /* No handle anywhere: what is left of an earlier queue of that name is gone. */
     if (lock_is_free(q->key, ".users"))
@@ -879,8 +926,7 @@ BOOL CloseMsgQueue(void *h)
     if (lock_is_free(q->key, ".users")) {
         snprintf(qname, sizeof qname, "/coredll-%s", q->key);
         mq_unlink(qname);
-        snprintf(qname, sizeof qname, LOCK_DIR "/%s.users", q->key);
-        unlink(qname);
+        remove_files(q->key);
     }
     guard_leave(guard);
     free(q);
