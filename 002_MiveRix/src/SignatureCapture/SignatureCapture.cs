@@ -130,7 +130,7 @@ namespace SignatureCapture
 		{
 			HideSignatureLineCheckBox.Checked = !bSigLineVisible;
 			HideOverlayCheckBox.Checked = !bShowOverlayText;
-			SignPromptAlwaysVisibleCheck.Checked = SigCtrl.PromptShowAlways;
+			SignPromptAlwaysVisibleCheck.Checked = bShowPromptAlways;
 			PenWidthUpDown.Value = (decimal)nPenWidth;
 		}
 
@@ -412,7 +412,7 @@ namespace SignatureCapture
 			try
 			{
 				// Verify file is present in app dir
-				string codePath = Assembly.GetExecutingAssembly().GetName().CodeBase;
+				string codePath = Assembly.GetExecutingAssembly().Location;
 				string exmFilePath = Path.GetDirectoryName(codePath);
 
 				string tmp = Assembly.GetExecutingAssembly().GetName().Name + ".exe.config.exm";
@@ -457,7 +457,9 @@ namespace SignatureCapture
 				|| bStartingSigLineVisible != bSigLineVisible
 				|| bStartingShowOverlayText != bShowOverlayText
 				|| nPenWidth != nStartingPenWidth
-				|| bStartingShowPromptAlways != bShowPromptAlways )
+				|| bStartingShowPromptAlways != bShowPromptAlways
+				|| startingHostAddress != hostAddress
+				|| startingImagePort != imagePort )
 			{
 				DialogResult ret = MessageBox.Show("Save Setting Changes?", "Signature Capture Demo", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 
@@ -737,10 +739,10 @@ namespace SignatureCapture
 						int retryCount = 0;
 
 						// Makes nRetryCount + 1 attempts in all. For example, a retry count of 0
-						// gives one attempt and 2 gives three. Sending stops at the first zero
+						// gives one attempt and 2 gives three. Sending stops at the first non-zero
 						// return.
 						while(retryCount++ <= nRetryCount && sent == false)
-							sent = ((socket.SendImgViaSocket(img, ((int)fileIn.Length), hostAddress, imagePort) == 0 ) ? true : false);
+							sent = ((socket.SendImgViaSocket(img, ((int)fileIn.Length), hostAddress, imagePort) != 0 ) ? true : false);
 
 						if(sent == false)
 							MessageBox.Show("Send Signature Image Failed");

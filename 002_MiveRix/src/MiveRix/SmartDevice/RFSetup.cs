@@ -167,8 +167,8 @@ namespace MiveRix.SmartDevice
                     {
                         // Both pings must fail before the host counts as missing, so one dropped
                         // reply doesn't trigger the prompt. Each ping waits up to one second.
-                        if ((oSocketCommunication.PingAddress(this.txtIPAddress.Text) == 0) &&
-                            (oSocketCommunication.PingAddress(this.txtIPAddress.Text) == 0))
+                        if ((oSocketCommunication.PingAddress(sIPAddress) == 0) &&
+                            (oSocketCommunication.PingAddress(sIPAddress) == 0))
                         {
                             DialogResult oResult = MessageBox.Show("Host Not Found, Save Anyway?", "RFSettings",
                                                                     MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation,
@@ -187,8 +187,7 @@ namespace MiveRix.SmartDevice
 
                 if (bAccept)
                 {
-                    // Copies the untrimmed box text, while the checks ran on trimmed text.
-                    this.hostAddress = this.txtIPAddress.Text;
+                    this.hostAddress = sIPAddress;
                     this.iqImagePort = Convert.ToInt32(this.txtTCPImagePort.Text);
 
                     DialogResult = DialogResult.OK;
