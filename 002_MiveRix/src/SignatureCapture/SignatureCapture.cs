@@ -949,7 +949,7 @@ namespace SignatureCapture
 			// 
 			// HideSignatureLineCheckBox
 			// 
-			this.HideSignatureLineCheckBox.CheckStateChanged += new System.EventHandler(this.OnHideSignatureLine);
+			this.HideSignatureLineCheckBox.CheckedChanged += new System.EventHandler(this.OnHideSignatureLine);
 			// 
 			// HideSignatureLineCheckBox
 			// 
@@ -966,7 +966,7 @@ namespace SignatureCapture
 			// 
 			// HideOverlayCheckBox
 			// 
-			this.HideOverlayCheckBox.CheckStateChanged += new System.EventHandler(this.OnHideOverlayText);
+			this.HideOverlayCheckBox.CheckedChanged += new System.EventHandler(this.OnHideOverlayText);
 			// 
 			// HideOverlayCheckBox
 			// 
@@ -983,7 +983,7 @@ namespace SignatureCapture
 			// 
 			// SignPromptAlwaysVisibleCheck
 			// 
-			this.SignPromptAlwaysVisibleCheck.CheckStateChanged += new System.EventHandler(this.OnSignPromptAlwaysVisible);
+			this.SignPromptAlwaysVisibleCheck.CheckedChanged += new System.EventHandler(this.OnSignPromptAlwaysVisible);
 			// 
 			// SignPromptAlwaysVisibleCheck
 			// 
