@@ -73,6 +73,8 @@ PY
     exe=$(exe_of "$prog")
     [ -n "$exe" ] || { echo "no program $prog"; exit 1; }
     mkdir -p /Honeywell "/My Documents"
+    # GPSdemo: the receiver's port GPD1: in the working folder is the NMEA file given.
+    if [ "$prog" = GPSdemo ] && [ $# -gt 0 ]; then ln -sfn "$(cd "$OLDPWD" && realpath -- "$1")" "GPD1:"; shift; fi
     exec mono "$exe" "$@"
     ;;
   *)

@@ -350,7 +350,7 @@ namespace GPSdemo
 			this.cboTrackColor.Items.Add("Cyan");
 			this.cboTrackColor.Items.Add("Blue");
 			this.cboTrackColor.Items.Add("Violet");
-			this.cboTrackColor.Items.Add("Magaenta");
+			this.cboTrackColor.Items.Add("Magenta");
 			this.cboTrackColor.Location = new System.Drawing.Point(116, 183);
 			this.cboTrackColor.Name = "cboTrackColor";
 			this.cboTrackColor.Size = new System.Drawing.Size(111, 26);
