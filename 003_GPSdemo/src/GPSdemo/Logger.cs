@@ -103,7 +103,6 @@ namespace GPSdemo
 				{
 					m_writer = new StreamWriter(m_filename, false);
 					m_writer.WriteLine("type,time,latitude,longitude,alt,name,desc,color");
-					m_writer.Flush();
 					m_firstRow = true;
 					m_enable = true;
 					m_timer = new Timer(new TimerCallback(WriteTrackPoint), null, 0, m_interval);
