@@ -46,7 +46,7 @@ namespace PELLELIX
 		/// ENCR_OPEN = 0 restarts numbering, so ENCR_OPEN equals ENCR_TKIP and ENCR_SHARED equals
 		/// ENCR_CCMP; a stored value alone cannot tell WEP open/shared from TKIP/CCMP.
 		/// </summary>
-		ENCR_TKIP, ENCR_CCMP, ENCR_TKIP_CCMP, ENCR_OPEN = 0, ENCR_SHARED
+		ENCR_TKIP, ENCR_CCMP, ENCR_TKIP_CCMP, ENCR_OPEN = 0, ENCR_SHARED, ENCR_NONE = 0
 	};
 
 	public class NetworkProfile
@@ -201,9 +201,13 @@ namespace PELLELIX
 
 			if (getNetworkInfo(strnid, "psk", ref param))
 			{
-				if (param.Length>=2) // to skip the "\"" "\""
+				if (param.Length>=2 && param.StartsWith("\"")) // to skip the "\"" "\""
 				{
 					psk = param.Substring(1,param.Length-2);
+				}
+				else
+				{
+					psk = param;
 				}
 			}
 
@@ -467,7 +471,7 @@ namespace PELLELIX
 
 			// For WEP profiles encr is reused as the auth algorithm: CCMP (same value as
 			// ENCR_SHARED) for shared, TKIP (same as ENCR_OPEN) otherwise.
-			if (auth == AuthType.AUTH_WEP || auth == AuthType.AUTH_IBSS_WEP)
+			if (auth == AuthType.AUTH_WEP || auth == AuthType.AUTH_IBSS_WEP || auth == AuthType.AUTH_IEEE8021X)
 			{
 				/* "encr" defaults to ENCR_TKIP (when populating dialog, and this is not "open/shared") */
 				if (getNetworkInfo(strnid, "wep_tx_keyidx", ref param))
@@ -495,7 +499,7 @@ namespace PELLELIX
 				}
 			} 
 			/* dynamic wep with 802.1x still not have encr configed */
-			else if (auth == AuthType.AUTH_IEEE8021X) 
+			if (auth == AuthType.AUTH_IEEE8021X) 
 			{
 				/* to support /etc/wpa_supplicant_gui.conf or older version */
 				encr = EncrType.ENCR_TKIP;
@@ -1010,6 +1014,227 @@ namespace PELLELIX
 			this.Name = "CertStore";
 			this.Text = "Certificate Store";
 			this.buttonPanel.ResumeLayout(false);
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+	}
+
+	/// <summary>
+	/// Main window: lists the configured networks, with "*" after the id of the current one, and
+	/// opens the Scan and Network windows. Every other form is handed this one.
+	/// </summary>
+	public class MainForm : System.Windows.Forms.Form
+	{
+		public ctrl_iface comm;
+		public System.Windows.Forms.ListView multiNetworkListBox;
+		private System.Windows.Forms.ColumnHeader columnHeader1;
+		private System.Windows.Forms.ColumnHeader columnHeader2;
+		private System.Windows.Forms.ColumnHeader columnHeader3;
+		private System.Windows.Forms.Label lblStatus;
+		private System.Windows.Forms.MainMenu mainMenu1;
+		private System.Windows.Forms.MenuItem mnuScan;
+		private System.Windows.Forms.MenuItem mnuAdd;
+		private System.Windows.Forms.MenuItem mnuEdit;
+		private System.Windows.Forms.MenuItem mnuExit;
+
+		public MainForm()
+		{
+			//
+			// Required for Windows Form Designer support
+			//
+			InitializeComponent();
+		}
+
+		private void MainForm_Load(object sender, System.EventArgs e)
+		{
+			comm = new ctrl_iface();
+			comm.register_process_msg_cb(new callbacks(process_msg));
+			comm.open_connection("");
+			UpdateNetworkList();
+		}
+
+		/// <summary>
+		/// Shows an event from the supplicant in the status line and lists the networks again.
+		/// </summary>
+		private void process_msg(string buf)
+		{
+			lblStatus.Text = buf;
+			UpdateNetworkList();
+		}
+
+		/// <summary>
+		/// One row per LIST_NETWORKS line after the header: id (with "*" for [CURRENT]), profile
+		/// name (the SSID when it has none) and SSID.
+		/// </summary>
+		public void UpdateNetworkList()
+		{
+			string reply = "";
+			bool skip = true;
+			multiNetworkListBox.Items.Clear();
+
+			if (!comm.request("LIST_NETWORKS", ref reply))
+			{
+				return;
+			}
+
+			foreach (string line in reply.Split(new char[] {'\n'}))
+			{
+				if (skip)
+				{
+					skip = false;
+					continue;
+				}
+
+				string[] data = line.Split(new char[] {'\t'});
+				string id = data[0];
+				string ssid = (data.Length > 1) ? data[1] : "";
+				string name = "";
+				if (comm.request("GET_NETWORK " + id + " name", ref name) && name.Length >= 2)
+				{
+					name = name.Substring(1, name.Length-2);
+				}
+				else
+				{
+					name = "";
+				}
+
+				if (data.Length > 3 && data[3].IndexOf("[CURRENT]") >= 0)
+				{
+					id += "*";
+				}
+
+				multiNetworkListBox.Items.Add(new ListViewItem(new string[] {id, (name.Length == 0) ? ssid : name, ssid}));
+			}
+		}
+
+		private void mnuScan_Click(object sender, System.EventArgs e)
+		{
+			ScanForm scanForm = new ScanForm(this);
+			scanForm.ShowDialog();
+			UpdateNetworkList();
+		}
+
+		private void mnuAdd_Click(object sender, System.EventArgs e)
+		{
+			NetworkForm networkForm = new NetworkForm(this, new NetworkProfile(this), false);
+			networkForm.ShowDialog();
+			UpdateNetworkList();
+		}
+
+		private void mnuEdit_Click(object sender, System.EventArgs e)
+		{
+			if (multiNetworkListBox.SelectedIndices.Count == 0)
+			{
+				return;
+			}
+
+			NetworkProfile profile = new NetworkProfile(this);
+			profile.paramsFromConfig(int.Parse(multiNetworkListBox.Items[multiNetworkListBox.SelectedIndices[0]].Text.TrimEnd('*')));
+			NetworkForm networkForm = new NetworkForm(this, profile, true);
+			networkForm.ShowDialog();
+			UpdateNetworkList();
+		}
+
+		private void mnuExit_Click(object sender, System.EventArgs e)
+		{
+			this.Close();
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.multiNetworkListBox = new System.Windows.Forms.ListView();
+			this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
+			this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
+			this.columnHeader3 = new System.Windows.Forms.ColumnHeader();
+			this.lblStatus = new System.Windows.Forms.Label();
+			this.mainMenu1 = new System.Windows.Forms.MainMenu();
+			this.mnuScan = new System.Windows.Forms.MenuItem();
+			this.mnuAdd = new System.Windows.Forms.MenuItem();
+			this.mnuEdit = new System.Windows.Forms.MenuItem();
+			this.mnuExit = new System.Windows.Forms.MenuItem();
+			this.SuspendLayout();
+			// 
+			// multiNetworkListBox
+			// 
+			this.multiNetworkListBox.Columns.Add(this.columnHeader1);
+			this.multiNetworkListBox.Columns.Add(this.columnHeader2);
+			this.multiNetworkListBox.Columns.Add(this.columnHeader3);
+			this.multiNetworkListBox.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.multiNetworkListBox.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
+			this.multiNetworkListBox.FullRowSelect = true;
+			this.multiNetworkListBox.HideSelection = false;
+			this.multiNetworkListBox.MultiSelect = false;
+			this.multiNetworkListBox.Name = "multiNetworkListBox";
+			this.multiNetworkListBox.TabIndex = 0;
+			this.multiNetworkListBox.View = System.Windows.Forms.View.Details;
+			// 
+			// columnHeader1
+			// 
+			this.columnHeader1.Text = "Id";
+			this.columnHeader1.Width = 30;
+			// 
+			// columnHeader2
+			// 
+			this.columnHeader2.Text = "Profile";
+			this.columnHeader2.Width = 100;
+			// 
+			// columnHeader3
+			// 
+			this.columnHeader3.Text = "SSID";
+			this.columnHeader3.Width = 100;
+			// 
+			// lblStatus
+			// 
+			this.lblStatus.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.lblStatus.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
+			this.lblStatus.Name = "lblStatus";
+			this.lblStatus.Size = new System.Drawing.Size(240, 32);
+			// 
+			// mainMenu1
+			// 
+			this.mainMenu1.MenuItems.Add(this.mnuScan);
+			this.mainMenu1.MenuItems.Add(this.mnuAdd);
+			this.mainMenu1.MenuItems.Add(this.mnuEdit);
+			this.mainMenu1.MenuItems.Add(this.mnuExit);
+			// 
+			// mnuScan
+			// 
+			this.mnuScan.Text = "Scan";
+			this.mnuScan.Click += new System.EventHandler(this.mnuScan_Click);
+			// 
+			// mnuAdd
+			// 
+			this.mnuAdd.Text = "Add";
+			this.mnuAdd.Click += new System.EventHandler(this.mnuAdd_Click);
+			// 
+			// mnuEdit
+			// 
+			this.mnuEdit.Text = "Edit";
+			this.mnuEdit.Click += new System.EventHandler(this.mnuEdit_Click);
+			// 
+			// mnuExit
+			// 
+			this.mnuExit.Text = "Exit";
+			this.mnuExit.Click += new System.EventHandler(this.mnuExit_Click);
+			// 
+			// MainForm
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+			this.ClientSize = new System.Drawing.Size(240, 268);
+			this.Controls.Add(this.multiNetworkListBox);
+			this.Controls.Add(this.lblStatus);
+			this.Menu = this.mainMenu1;
+			this.MinimizeBox = false;
+			this.Name = "MainForm";
+			this.Text = "PELLELIX";
+			this.Load += new System.EventHandler(this.MainForm_Load);
 			this.ResumeLayout(false);
 
 		}

@@ -1344,7 +1344,7 @@ namespace PELLELIX
         {
             if (radioBtnStore1.Checked || !panelCertLoc.Enabled)
             {
-                openFileDialog1.Filter = "X.509 Certificate (*.cer,*.crt)|*.cer,*.crt|Privacy Enhanced Mail (*.pem)|*.pem";
+                openFileDialog1.Filter = "X.509 Certificate (*.cer;*.crt)|*.cer;*.crt|Privacy Enhanced Mail (*.pem)|*.pem";
                 openFileDialog1.InitialDirectory = @"\ipsm\certificates";
                 
                 if (openFileDialog1.ShowDialog() == DialogResult.OK)
@@ -1377,7 +1377,7 @@ namespace PELLELIX
         {
             if (radioBtnStore1.Checked || !panelCertLoc.Enabled )
             {
-                openFileDialog1.Filter = "X.509 Certificate (*.cer,*.crt)|*.cer,*.crt|Privacy Enhanced Mail (*.pem)|*.pem|Personal Info Exchange (*.pfx,*p12)|*.pfx,*.p12";
+                openFileDialog1.Filter = "X.509 Certificate (*.cer;*.crt)|*.cer;*.crt|Privacy Enhanced Mail (*.pem)|*.pem|Personal Info Exchange (*.pfx;*.p12)|*.pfx;*.p12";
                 openFileDialog1.InitialDirectory = @"\ipsm\certificates";
                 
                 if (openFileDialog1.ShowDialog() == DialogResult.OK)
@@ -2228,7 +2228,7 @@ namespace PELLELIX
             // openFileDialog1
             // 
             this.openFileDialog1.FileName = "openFileDialog1";
-            this.openFileDialog1.Filter = "X.509 Certificate (*.cer,*.crt)|*.cer,*.crt|Privacy Enhanced Mail (*.pem)|*.pem|" +
+            this.openFileDialog1.Filter = "X.509 Certificate (*.cer;*.crt)|*.cer;*.crt|Privacy Enhanced Mail (*.pem)|*.pem|" +
                 "Personal Info Exchange (*.pfx)|*.pfx";
             // 
             // buttonPanel
