@@ -73,6 +73,11 @@ PY
     exe=$(exe_of "$prog")
     [ -n "$exe" ] || { echo "no program $prog"; exit 1; }
     mkdir -p /Honeywell "/My Documents"
+    if [ "$prog" = PELLELIX ]; then
+      # PELLELIX talks to the supplicant stand-in: start it in the background unless one runs.
+      [ -n "$(exe_of WpaSupplicant)" ] || build
+      pgrep -f '^mono .*WpaSupplicant\.exe' >/dev/null || { mono "$(exe_of WpaSupplicant)" -i wlan0 -c /Honeywell/wpa_supplicant.conf & sleep 1; }
+    fi
     exec mono "$exe" "$@"
     ;;
   *)

@@ -315,7 +315,7 @@ namespace PELLELIX
            
             // Recomputes MaxLength from the restored hex/ASCII and 64/128 choices.
             setWepKeyLength();
-            ssidTextBox.Focus();
+            ActiveControl = ssidTextBox;
             inputPanel1.Enabled = true;
         }
 

@@ -26,19 +26,6 @@ namespace WpaSupplicant
             public int bReadAccess;
         }
 
-        [StructLayout(LayoutKind.Sequential)]
-        private struct MSGQUEUEINFO
-        {
-            public uint dwSize;
-            public uint dwFlags;
-            public uint dwMaxMessages;
-            public uint cbMaxMessage;
-            public uint dwCurrentMessages;
-            public uint dwMaxQueueMessages;
-            public UInt16 wNumReaders;
-            public UInt16 wNumWriters;
-        }
-
         [DllImport("coredll.dll", SetLastError = true)]
         private static extern IntPtr CreateMsgQueue(string lpName, ref MSGQUEUEOPTIONS lpOptions);
 
@@ -47,9 +34,6 @@ namespace WpaSupplicant
 
         [DllImport("coredll.dll", SetLastError = true)]
         private static extern int WriteMsgQueue(IntPtr hMsgQ, byte[] lpBuffer, uint cbDataSize, uint dwTimeout, uint dwFlags);
-
-        [DllImport("coredll.dll", SetLastError = true)]
-        private static extern int GetMsgQueueInfo(IntPtr hMsgQ, ref MSGQUEUEINFO lpInfo);
 
         [DllImport("coredll.dll", SetLastError = true)]
         private static extern int CloseMsgQueue(IntPtr hMsgQ);
@@ -93,6 +77,9 @@ namespace WpaSupplicant
         {
             MSGQUEUEOPTIONS options = new MSGQUEUEOPTIONS();
             options.dwSize = (uint)Marshal.SizeOf(options);
+            // Request queues may stay without writers between clients (MSGQUEUE_ALLOW_BROKEN);
+            // a write to a reply queue fails once its client is gone.
+            options.dwFlags = read ? 2u : 0u;
             options.cbMaxMessage = read ? 256u : 4096u;
             options.bReadAccess = read ? 1 : 0;
             IntPtr h = CreateMsgQueue(name, ref options);
@@ -147,11 +134,8 @@ namespace WpaSupplicant
                 }
                 m_replyQueues[name] = h;
             }
-            MSGQUEUEINFO info = new MSGQUEUEINFO();
-            info.dwSize = (uint)Marshal.SizeOf(info);
             byte[] data = Encoding.GetEncoding(28591).GetBytes(text);
-            if ((GetMsgQueueInfo(h, ref info) != 0 && info.wNumReaders == 0) ||
-                WriteMsgQueue(h, data, (uint)data.Length, 1000, 0) == 0)
+            if (WriteMsgQueue(h, data, (uint)data.Length, 1000, 0) == 0)
             {
                 CloseMsgQueue(h);
                 m_replyQueues.Remove(name);
