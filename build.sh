@@ -73,10 +73,14 @@ PY
     exe=$(exe_of "$prog")
     [ -n "$exe" ] || { echo "no program $prog"; exit 1; }
     mkdir -p /Honeywell "/My Documents"
-    if [ "$prog" = PELLELIX ]; then
-      # PELLELIX talks to the supplicant stand-in: start it in the background unless one runs.
+    if [ "$prog" = PELLELIX ] && ! pgrep -f '^mono .*WpaSupplicant\.exe' >/dev/null; then
+      # PELLELIX talks to the supplicant stand-in: it runs in the background while the window is open.
       [ -n "$(exe_of WpaSupplicant)" ] || build
-      pgrep -f '^mono .*WpaSupplicant\.exe' >/dev/null || { mono "$(exe_of WpaSupplicant)" -i wlan0 -c /Honeywell/wpa_supplicant.conf & sleep 1; }
+      mono "$(exe_of WpaSupplicant)" -i wlan0 -c /Honeywell/wpa_supplicant.conf &
+      trap "kill $! 2>/dev/null || true" EXIT
+      sleep 1
+      mono "$exe" "$@"
+      exit
     fi
     exec mono "$exe" "$@"
     ;;
