@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.WindowsCE.Forms.InputPanel, the soft input panel of Windows CE.
-// The desktop host has a real keyboard and no soft panel: Enabled is kept and reported,
-// and the panel's bounds are an empty strip at the bottom of the primary screen.
+// The desktop host has a real keyboard and no soft panel, so the panel never comes up:
+// Enabled stays false (EnabledChanged is never raised), and its bounds are an empty strip at
+// the bottom of the primary screen.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -9,21 +10,14 @@ namespace Microsoft.WindowsCE.Forms
 {
     public class InputPanel
     {
-        private bool m_Enabled;
-
+#pragma warning disable 67
         public event EventHandler EnabledChanged;
+#pragma warning restore 67
 
         public bool Enabled
         {
-            get { return m_Enabled; }
-            set
-            {
-                if (m_Enabled == value)
-                    return;
-                m_Enabled = value;
-                if (EnabledChanged != null)
-                    EnabledChanged(this, EventArgs.Empty);
-            }
+            get { return false; }
+            set { }
         }
 
         public Rectangle Bounds
