@@ -1067,7 +1067,7 @@ namespace PELLELIX
 		/// One row per LIST_NETWORKS line after the header: id (with "*" for [CURRENT]), profile
 		/// name (the SSID when it has none) and SSID.
 		/// </summary>
-		public void UpdateNetworkList()
+		private void UpdateNetworkList()
 		{
 			string reply = "";
 			bool skip = true;
