@@ -75,6 +75,15 @@ PY
     mkdir -p /Honeywell "/My Documents"
     # GPSdemo: the receiver's port GPD1: in the working folder is the NMEA file given.
     if [ "$prog" = GPSdemo ] && [ $# -gt 0 ]; then ln -sfn "$(cd "$OLDPWD" && realpath -- "$1")" "GPD1:"; shift; fi
+    if [ "$prog" = PELLELIX ] && ! pgrep -f '^mono .*WpaSupplicant\.exe' >/dev/null; then
+      # PELLELIX talks to the supplicant stand-in: it runs in the background while the window is open.
+      [ -n "$(exe_of WpaSupplicant)" ] || build
+      mono "$(exe_of WpaSupplicant)" -i wlan0 -c /Honeywell/wpa_supplicant.conf &
+      trap "kill $! 2>/dev/null || true" EXIT
+      sleep 1
+      mono "$exe" "$@"
+      exit
+    fi
     exec mono "$exe" "$@"
     ;;
   *)
