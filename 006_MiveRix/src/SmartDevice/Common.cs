@@ -152,9 +152,9 @@ namespace MiveRix.SmartDevice
             break;
         }
 
-        string applicationDirectory = Assembly.GetExecutingAssembly().GetName().CodeBase;
+        string applicationDirectory = Assembly.GetExecutingAssembly().Location;
 
-        // CodeBase is the full path of the running assembly; the directory part is where the
+        // Location is the full path of the running assembly; the directory part is where the
         // shipped .default files sit.
         m_ExeDirectory = Path.GetDirectoryName(applicationDirectory);
 

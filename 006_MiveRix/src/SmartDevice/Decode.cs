@@ -628,13 +628,10 @@ namespace MiveRix.SmartDevice
                 oTimer.Tick += new EventHandler(oTimer_Tick);
                 oAimerTimer = new Timer();
                 oAimerTimer.Tick += new EventHandler(oAimer_Tick);
-                // m_AimerDuration is still zero here because settings have not been read yet.
-                // Decode_KeyDown sets the interval again before each use.
-                oAimerTimer.Interval = m_AimerDuration;
 
-                // Settings are read only on WinCE. Elsewhere the fields keep their defaults of
-                // zero and null.
-                if (Environment.OSVersion.Platform == PlatformID.WinCE)// PlatformID.WinCE new in 2.0
+                // Settings are read only on WinCE and on the Unix host that stands in for it.
+                // Elsewhere the fields keep their defaults of zero and null.
+                if (Environment.OSVersion.Platform == PlatformID.WinCE || Environment.OSVersion.Platform == PlatformID.Unix)// PlatformID.WinCE new in 2.0
                 {
                     // Remove the Restore Defaults menu if no default files exist
                     if (!File.Exists(Startup.Common.ExeDirectory + @"\" + Startup.Common.AppConfigExmName + ".default"))
@@ -711,7 +708,7 @@ namespace MiveRix.SmartDevice
                 this.txtBarcodeData.Width = Screen.PrimaryScreen.WorkingArea.Width;
                 
                 // Compensate for moved title bar on WM6 and above devices
-                if (Platform.WM5 == Startup.Common.Platform)
+                if (Common.OS_Platform.PocketPC == Startup.Common.Platform)
                 {
                     this.txtBarcodeData.Top = 0;
                     this.txtBarcodeData.Height = Screen.PrimaryScreen.WorkingArea.Height - 26;

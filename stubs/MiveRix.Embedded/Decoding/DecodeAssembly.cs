@@ -17,7 +17,8 @@ namespace MiveRix.Embedded.Decoding
             Success = 0, s_Success = 0,
             TimeOutDecodeFailed = 1, s_NO_DECODE = 1,
             SystemBusy = 2, s_IN_PROGRESS = 2,
-            s_NO_CCD_SUPPORT = 3
+            s_NO_CCD_SUPPORT = 3,
+            InvalidConfiguration = 4
         }
 
         public enum SetupTypes { Configured, PermanentPowerRam, Main }
@@ -149,6 +150,8 @@ namespace MiveRix.Embedded.Decoding
                     if (m_Read != read)
                         return;
                     m_Read = 0;
+                    if (decoded)
+                        m_LastLine = line;
                     done(decoded ? line : null);
                 }, null);
             });

@@ -297,6 +297,7 @@ namespace MiveRix.Embedded.Utility
         [Flags]
         public enum ShareMode : int
         {
+            None = 0,
             Read = 1,
             Write = 2,
         }
