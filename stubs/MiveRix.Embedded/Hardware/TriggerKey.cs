@@ -38,6 +38,8 @@ namespace MiveRix.Embedded.Hardware
                 return true;            // auto-repeat of a held trigger
             m_Down = down;
             Form form = Form.ActiveForm;
+            if (form == null && Control.FromHandle(m.HWnd) != null)
+                form = Control.FromHandle(m.HWnd).FindForm();     // no window manager: no active form
             if (form != null)
             {
                 string method = down ? "OnKeyDown" : "OnKeyUp";
