@@ -223,7 +223,9 @@ namespace MiveRix.Embedded.Decoding
                 else if (imageFormat.Equals(ImageFormat.Png)) extension = ".png";
                 else if (imageFormat.Equals(ImageFormat.Gif)) extension = ".gif";
                 else { extension = ".bmp"; imageFormat = ImageFormat.Bmp; }
-                picture.Save(LastImagePath + extension, imageFormat);
+                // Through a stream, so the device path maps like every other file the programs open.
+                using (System.IO.Stream file = System.IO.File.Create(LastImagePath + extension))
+                    picture.Save(file, imageFormat);
             }
         }
     }
