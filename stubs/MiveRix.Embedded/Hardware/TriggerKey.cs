@@ -38,8 +38,13 @@ namespace MiveRix.Embedded.Hardware
                 return true;            // auto-repeat of a held trigger
             m_Down = down;
             Form form = Form.ActiveForm;
+            // Without a window manager there is no active form, and after a dialog no focused window.
             if (form == null && Control.FromHandle(m.HWnd) != null)
-                form = Control.FromHandle(m.HWnd).FindForm();     // no window manager: no active form
+                form = Control.FromHandle(m.HWnd).FindForm();
+            if (form == null)
+                foreach (Form open in Application.OpenForms)
+                    if (open.Visible)
+                        form = open;
             if (form != null)
             {
                 string method = down ? "OnKeyDown" : "OnKeyUp";
