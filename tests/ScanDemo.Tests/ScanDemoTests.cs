@@ -182,6 +182,18 @@ namespace ScanDemo.Tests
         }
 
         [Fact]
+        public void AimerPhaseComesFirstAndAShortPressReadsNothing()
+        {
+            Startup.Common.WriteSetting(Common.ExmFileTypes.Application, "ConfigDoc/Section[@name='General']/Key[@id='AimerDuration']", "400");
+            Start("Code128\tAIMED");
+            Press(m_Decode);
+            Assert.Equal("", Text);
+            Call(m_Decode, "OnKeyDown", new KeyEventArgs(Trigger));
+            Pump(650);
+            Assert.Equal("AIMED", Text);
+        }
+
+        [Fact]
         public void ViewStatisticsShowsSymbologyLengthCountAndTimes()
         {
             Start("Code39\tONE", "EAN13\t4006381333931");
