@@ -349,6 +349,22 @@ namespace ScanDemo.Tests
             }
         }
 
+        [Fact]
+        public void RefusedAutoSendAsksAndYesStopsSending()
+        {
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            string port = ((IPEndPoint)closed.LocalEndpoint).Port.ToString();
+            closed.Stop();
+            Start("Code128\tREFUSED");
+            m_Decode.RF_IP_Address = "127.0.0.1";
+            m_Decode.RF_TCP_Port = port;
+            Click(m_Decode, "mnuitmFileAutoSend");
+            Press(m_Decode);
+            Assert.Equal(new[] { Startup.Locale.GetResourceFileString("Decode_RFSocketRefused") }, m_Boxes);
+            Assert.False(m_Decode.RF_AutoSend);
+        }
+
         [Theory]
         [InlineData("127.0.0.1", "9177", null)]
         [InlineData("127.0.0.256", "9177", "RFSetup_MissingRFIP")]
