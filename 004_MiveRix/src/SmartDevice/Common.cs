@@ -40,7 +40,8 @@ namespace MiveRix.SmartDevice
          PocketPC = 0,
          SmartPhone = 1,
          Unknown = 2,
-         WindowsCE = 3
+         WindowsCE = 3,
+         Windows = 4
       }
       internal enum SoundFile
       {
@@ -189,9 +190,9 @@ namespace MiveRix.SmartDevice
             myStream.Close();
 
             // Determine the application executable's directory
-            String sPath = Assembly.GetExecutingAssembly().GetName().CodeBase;
-            // CodeBase is a URI-style path; only its directory part is kept and later joined with
-            // "\\" to find the .default files.
+            String sPath = Assembly.GetExecutingAssembly().Location;
+            // Location is the file path of the exe; only its directory part is kept and later
+            // joined with "\\" to find the .default files.
             m_ExeDirectory = Path.GetDirectoryName(sPath);
 
             // Load application settings
@@ -503,6 +504,9 @@ namespace MiveRix.SmartDevice
       {
          try
          {
+            // The image form compares the settings with the start, offers to save them and
+            // releases the imager first.
+            Startup.frmImageProcessing.ReleaseResources();
             // Dispose of unmanaged resources
             this.oAppSettings.Dispose();
             this.oRfSettings.Dispose();

@@ -398,9 +398,9 @@ namespace MiveRix.SmartDevice
                 InitializeComponent();
                 // Listens for preview events
                 oImage.PreviewEvent += new ImagingUserControl.PreviewEventHandler(this.oImage_PreviewEvent);
-                // Settings and menu state are only loaded on Windows CE. On other platforms the
-                // designer defaults remain.
-                if (Environment.OSVersion.Platform == PlatformID.WinCE)
+                // Settings and menu state are only loaded on Windows CE and on the Unix host that
+                // stands in for the device. On other platforms the designer defaults remain.
+                if (Environment.OSVersion.Platform == PlatformID.WinCE || Environment.OSVersion.Platform == PlatformID.Unix)
                 {
                     // Enable Restore Defaults menuitem only if there is a .default file                                       
                     if (File.Exists(Startup.Common.ExeDirectory + @"\" + Startup.Common.AppConfigExmName + ".default") == false)
@@ -531,7 +531,7 @@ namespace MiveRix.SmartDevice
         {                                                                
             try
             {                                
-                if (Environment.OSVersion.Platform == PlatformID.WinCE)
+                if (Environment.OSVersion.Platform == PlatformID.WinCE || Environment.OSVersion.Platform == PlatformID.Unix)
                 {
                     // Set the size of the window for the device
                     oImage.Left = 0;                                                                               
@@ -771,13 +771,13 @@ namespace MiveRix.SmartDevice
             try
             {
                 dialogFileOpen.InitialDirectory = selectedDirPath;
-                dialogFileOpen.ShowDialog();
+                DialogResult diaRet = dialogFileOpen.ShowDialog();
                 #region Show Dialog - Open
                 // The name is upper-cased so the extension switch below matches .jpg, .Jpg and
-                // .JPG alike. The upper-cased path is also what gets loaded. A cancelled dialog
-                // leaves an empty name, so nothing is loaded.
+                // .JPG alike. The upper-cased path is also what gets loaded. Only OK loads: a
+                // cancelled dialog keeps the last name, so nothing is loaded then.
                 string fileLoad = dialogFileOpen.FileName.Trim().ToUpper();
-                if (fileLoad.Length != 0)
+                if (diaRet == DialogResult.OK && fileLoad.Length != 0)
                 {
                     switch (Path.GetExtension(fileLoad))
                     {
@@ -1343,7 +1343,7 @@ namespace MiveRix.SmartDevice
                         if (OK == DialogResult.Yes)
                         {
                             mnuitmFileAutoSend.Checked = false;
-                            Startup.gbl_Settings.AutoSendPreview = false;
+                            Startup.gbl_Settings.AutoSend = false;
                         }                        
                     }                    
                 }                

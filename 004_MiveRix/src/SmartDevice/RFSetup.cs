@@ -101,9 +101,9 @@ namespace MiveRix.SmartDevice
         {
             try
             {
-                // Fields are filled only when running on Windows CE. Elsewhere the designer
-                // defaults stay in place.
-                if (Environment.OSVersion.Platform == PlatformID.WinCE)
+                // Fields are filled only when running on Windows CE or the Unix host that stands
+                // in for it. Elsewhere the designer defaults stay in place.
+                if (Environment.OSVersion.Platform == PlatformID.WinCE || Environment.OSVersion.Platform == PlatformID.Unix)
                 {
                     //Get Resource File Strings
                     this.GetResourceFileStrings();

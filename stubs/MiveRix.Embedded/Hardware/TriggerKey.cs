@@ -37,6 +37,10 @@ namespace MiveRix.Embedded.Hardware
             if (down == m_Down)
                 return true;            // auto-repeat of a held trigger
             m_Down = down;
+            EventHandler listeners = down ? Pressed : Released;
+            // The imager starts its capture before the form sees the trigger go down.
+            if (down && listeners != null)
+                listeners(null, EventArgs.Empty);
             Form form = Form.ActiveForm;
             if (form != null)
             {
@@ -44,8 +48,7 @@ namespace MiveRix.Embedded.Hardware
                 typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(form, new object[] { new KeyEventArgs(Trigger) });
             }
-            EventHandler listeners = down ? Pressed : Released;
-            if (listeners != null)
+            if (!down && listeners != null)
                 listeners(null, EventArgs.Empty);
             return true;
         }
