@@ -37,6 +37,10 @@ namespace MiveRix.SmartDevice
                 if (objPI.PreviousInstanceExist(Assembly.GetExecutingAssembly().GetName().Name, Common.ApplicationTitle) == false)
                 {
                     frmImageProcessing = new ImageProcessing();
+                    // A Windows CE form fills the screen, and the form sizes the imager view by
+                    // the screen; on a desktop it has to be asked to.
+                    frmImageProcessing.StartPosition = FormStartPosition.Manual;
+                    frmImageProcessing.Bounds = Screen.PrimaryScreen.WorkingArea;
                     Application.Run(frmImageProcessing);
                 }
                 else
