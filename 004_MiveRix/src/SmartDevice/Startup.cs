@@ -40,7 +40,8 @@ namespace MiveRix.SmartDevice
                     // A Windows CE form fills the screen, and the form sizes the imager view by
                     // the screen; on a desktop it has to be asked to.
                     frmImageProcessing.StartPosition = FormStartPosition.Manual;
-                    frmImageProcessing.Bounds = Screen.PrimaryScreen.WorkingArea;
+                    frmImageProcessing.Location = Screen.PrimaryScreen.WorkingArea.Location;
+                    frmImageProcessing.ClientSize = Screen.PrimaryScreen.WorkingArea.Size;
                     Application.Run(frmImageProcessing);
                 }
                 else

@@ -1,7 +1,7 @@
 // Stand-in for the handheld's scan trigger. The trigger sends the virtual key 0xC1, which no
 // desktop key produces, so F12 stands for it: F12 down and up are taken from the message loop and
-// raised as KeyDown/KeyUp with key code 0xC1 on the active form, and announced to the SDK's own
-// listeners (the imager starts its capture on them).
+// raised as KeyDown/KeyUp with key code 0xC1 on the form it went to, and announced to the SDK's own
+// listeners with that form as sender (the imager starts its capture on them).
 using System;
 using System.Reflection;
 using System.Windows.Forms;
@@ -37,11 +37,18 @@ namespace MiveRix.Embedded.Hardware
             if (down == m_Down)
                 return true;            // auto-repeat of a held trigger
             m_Down = down;
+            // The form the key went to: the active one, else the form of the focused window
+            // (Mono under X without a window manager often keeps no active form).
+            Form form = Form.ActiveForm;
+            if (form == null)
+            {
+                Control target = Control.FromChildHandle(m.HWnd);
+                form = target == null ? null : target.FindForm();
+            }
             EventHandler listeners = down ? Pressed : Released;
             // The imager starts its capture before the form sees the trigger go down.
             if (down && listeners != null)
-                listeners(null, EventArgs.Empty);
-            Form form = Form.ActiveForm;
+                listeners(form, EventArgs.Empty);
             if (form != null)
             {
                 string method = down ? "OnKeyDown" : "OnKeyUp";
@@ -49,7 +56,7 @@ namespace MiveRix.Embedded.Hardware
                     .Invoke(form, new object[] { new KeyEventArgs(Trigger) });
             }
             if (!down && listeners != null)
-                listeners(null, EventArgs.Empty);
+                listeners(form, EventArgs.Empty);
             return true;
         }
     }

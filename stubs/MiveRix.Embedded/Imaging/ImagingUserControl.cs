@@ -240,8 +240,8 @@ namespace MiveRix.Embedded.Imaging
 
         private void OnTriggerPressed(object sender, EventArgs e)
         {
-            Form form = FindForm();
-            if (IsDisposed || form == null || form != Form.ActiveForm || !form.Visible || AutoCapture)
+            // Only the trigger pressed on this control's own form starts it.
+            if (IsDisposed || sender == null || sender != FindForm() || AutoCapture)
                 return;
             try
             {
@@ -516,6 +516,20 @@ namespace MiveRix.Embedded.Imaging
         {
             base.OnResize(e);
             UpdateView();
+        }
+
+        /// <summary>The arrows (with or without Shift) are the scroll keys, not focus moves.</summary>
+        protected override bool IsInputKey(Keys keyData)
+        {
+            switch (keyData & ~Keys.Shift)
+            {
+                case Keys.Left:
+                case Keys.Right:
+                case Keys.Up:
+                case Keys.Down:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
         }
 
         protected override void OnPaint(PaintEventArgs e)
