@@ -402,7 +402,7 @@ namespace MiveRix.Embedded.Imaging
             byte[] bytes;
             try
             {
-                bytes = File.ReadAllBytes(path);
+                bytes = File.ReadAllBytes(DevicePath(path));
             }
             catch (Exception exc)
             {
@@ -425,6 +425,29 @@ namespace MiveRix.Embedded.Imaging
             {
                 throw new ImageException(path + " is not a picture");
             }
+        }
+
+        /// <summary>The device's file system ignores case in every part of a path (the program
+        /// upper-cases the names it opens); the host's only finds the file name itself so.</summary>
+        private static string DevicePath(string path)
+        {
+            if (File.Exists(path))
+                return path;
+            string found = path.StartsWith("/") || path.StartsWith("\\") ? "/" : ".";
+            foreach (string part in path.Split('/', '\\'))
+            {
+                if (part.Length == 0)
+                    continue;
+                string match = null;
+                if (Directory.Exists(found))
+                    foreach (string entry in Directory.GetFileSystemEntries(found))
+                        if (String.Equals(Path.GetFileName(entry), part, StringComparison.OrdinalIgnoreCase))
+                            match = entry;
+                if (match == null)
+                    return path;
+                found = match;
+            }
+            return found;
         }
 
         private static ImageFormat FormatOf(ImageFormats format)
