@@ -23,7 +23,7 @@ namespace MiveRix.SmartDevice.Component
 		private static extern int EnumWindows	([In] [MarshalAs(UnmanagedType.FunctionPtr)] DelegateMethodEnumWindows lpEnumFunc, [In] int lParam);
 		
 		[DllImport("coredll.dll", SetLastError=true, CharSet=CharSet.Unicode)]
-		private static extern int GetWindowText	([In] IntPtr hWnd, [In] StringBuilder lpString, [In] int nMaxCount);
+		private static extern int GetWindowText	([In] IntPtr hWnd, StringBuilder lpString, [In] int nMaxCount);
 		
 		[DllImport("coredll.dll", SetLastError=true, CharSet=CharSet.Unicode)]
 		private static extern bool SetForegroundWindow([In] IntPtr hWnd);
