@@ -7,7 +7,7 @@ namespace MiveRix.SmartDevice
     {
         internal const string PRODUCT_NAME = "IQImageDemo";
         internal const string PRODUCT_VERSION = "2.1.11";
-        internal const string COPYRIGHT = "Copyright Â© 2009";
+        internal const string COPYRIGHT = "Copyright © 2009";
         internal const string TRADEMARK = "Example Devices";
         internal const string COMPANY = "Example Devices Inc";
     }

@@ -266,9 +266,6 @@ namespace MiveRix.SmartDevice
             this.ClearCurrentPage();
             try
             {
-                // The deadline is set before capture so that the retries in IqImageEvent all share
-                // one 30-second window.
-                this.uStopTime = GetTickCount() + (uint)this.m_decodeAssembly.ScanTimeout;
                 this.menuItemClear_Click(this, new EventArgs());
                 switch (this.IqTabControl.SelectedIndex)
                 {
@@ -300,8 +297,7 @@ namespace MiveRix.SmartDevice
         [DllImport("Coredll", SetLastError=true)]
         private static extern uint GetTickCount();
         /// <summary>
-        /// Sets the format only for the selected tab's descriptor; the Noformat tab's format is set
-        /// through the IQ settings form instead.
+        /// Sets the format only for the selected tab's descriptor.
         /// </summary>
         private void SetImageType(bool bBinary)
         {
@@ -317,6 +313,10 @@ namespace MiveRix.SmartDevice
 
                 case 2:
                     this.m_embeddedImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
+                    break;
+
+                case 3:
+                    this.m_intelImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
             }
         }
@@ -797,13 +797,13 @@ namespace MiveRix.SmartDevice
         {
             RFSetup frmSetup = new RFSetup();
             frmSetup.IpAddress = this.hostAddress;
-            frmSetup.TCPPort = this.imagePort;
+            frmSetup.TCPPPort = this.imagePort;
             frmSetup.RFEnable = this.bEnableSend;
             frmSetup.HideWarnings = this.bHideWarnings;
             if (frmSetup.ShowDialog() == DialogResult.OK)
             {
                 this.hostAddress = frmSetup.IpAddress;
-                this.imagePort = frmSetup.TCPPort;
+                this.imagePort = frmSetup.TCPPPort;
                 this.bEnableSend = frmSetup.RFEnable;
             }
         }
@@ -1262,7 +1262,7 @@ namespace MiveRix.SmartDevice
         {
             try
             {
-                string pathCodeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
+                string pathCodeBase = Assembly.GetExecutingAssembly().Location;
                 string path = Path.GetDirectoryName(pathCodeBase);
                 string file = Assembly.GetExecutingAssembly().GetName().Name + ".exe.config.exm";
                 this.exmFileName = @"\Honeywell" + @"\" + file;
@@ -1542,6 +1542,9 @@ namespace MiveRix.SmartDevice
                     this.bKeyDown = true;
                     this.bCapturing = true;
                     this.m_decodeAssembly.Device.SetLED(Device.LedColor.green, Device.LedState.on);
+                    // The deadline is set once per trigger press, so that the retries in
+                    // IqImageEvent all share one 30-second window.
+                    this.uStopTime = GetTickCount() + (uint)this.m_decodeAssembly.ScanTimeout;
                     this.CaptureIqImage();
                 }
                 this.bInTriggerDown = false;

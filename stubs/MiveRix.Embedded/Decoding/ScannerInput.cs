@@ -41,6 +41,9 @@ namespace MiveRix.Embedded.Decoding
         private static int s_Next;
         private static readonly object s_Lock = new object();
 
+        /// <summary>The line taken last: the symbol whose picture an SRAM image capture cuts.</summary>
+        internal static ScannerLine Last;
+
         // Code ID (the scanner's own one-letter symbology mark) and AIM ID (ISO/IEC 15424) by symbology key.
         private static readonly Dictionary<string, string[]> s_Ids = new Dictionary<string, string[]>
         {
@@ -71,7 +74,7 @@ namespace MiveRix.Embedded.Decoding
                     string[] fields = lines[s_Next++].Split('\t');
                     if (fields.Length < 2 || fields[0].Trim().Length == 0)
                         continue;
-                    return new ScannerLine
+                    return Last = new ScannerLine
                     {
                         Symbology = fields[0].Trim(),
                         Data = fields[1],
