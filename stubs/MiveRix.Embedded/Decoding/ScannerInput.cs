@@ -1,6 +1,7 @@
 // Stand-in for the symbols in front of the handheld's scanner: the file named by SCANNER_INPUT
 // holds one symbol a line, "<symbology> TAB <data>", with a third field, the path of its
-// picture, for image captures. Each read takes the next line.
+// picture, for image captures. Each read takes the next line. In the data, \r, \n and \t stand
+// for a carriage return, a line feed and a tab.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,7 +78,7 @@ namespace MiveRix.Embedded.Decoding
                     return Last = new ScannerLine
                     {
                         Symbology = fields[0].Trim(),
-                        Data = fields[1],
+                        Data = fields[1].Replace("\\r", "\r").Replace("\\n", "\n").Replace("\\t", "\t"),
                         PicturePath = fields.Length > 2 && fields[2].Trim().Length > 0 ? fields[2].Trim() : null
                     };
                 }
