@@ -14,9 +14,8 @@ namespace MiveRix.SmartDevice
     public class frmIQsettings : Form
     {
         private IContainer components = null;
-        private MainMenu mainMenu1;
-        private MenuItem menuItemOK;
-        private MenuItem menuItemCancel;
+        private Button buttonOK;
+        private Button buttonCancel;
         private Label labelTitle;
         private Label labelOffsetX;
         private Label labelOffsetY;
@@ -83,9 +82,8 @@ namespace MiveRix.SmartDevice
 
         private void InitializeComponent()
         {
-            this.mainMenu1 = new System.Windows.Forms.MainMenu();
-            this.menuItemOK = new System.Windows.Forms.MenuItem();
-            this.menuItemCancel = new System.Windows.Forms.MenuItem();
+            this.buttonOK = new System.Windows.Forms.Button();
+            this.buttonCancel = new System.Windows.Forms.Button();
             this.labelTitle = new System.Windows.Forms.Label();
             this.labelOffsetX = new System.Windows.Forms.Label();
             this.labelOffsetY = new System.Windows.Forms.Label();
@@ -103,19 +101,10 @@ namespace MiveRix.SmartDevice
             this.radioButtonGrayscale = new System.Windows.Forms.RadioButton();
             this.SuspendLayout();
             // 
-            // mainMenu1
-            // 
-            this.mainMenu1.MenuItems.Add(this.menuItemOK);
-            this.mainMenu1.MenuItems.Add(this.menuItemCancel);
-            this.menuItemOK.Text = "OK";
-            this.menuItemOK.Click += new System.EventHandler(this.menuItemOK_Click);
-            this.menuItemCancel.Text = "Cancel";
-            this.menuItemCancel.Click += new System.EventHandler(this.menuItemCancel_Click);
-            // 
             // labelTitle
             // 
             this.labelTitle.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Bold);
-            this.labelTitle.Location = new System.Drawing.Point(3, 4);
+            this.labelTitle.Location = new System.Drawing.Point(3, 6);
             this.labelTitle.Name = "labelTitle";
             this.labelTitle.Size = new System.Drawing.Size(232, 20);
             this.labelTitle.Text = "Noformat Capture Region";
@@ -146,6 +135,24 @@ namespace MiveRix.SmartDevice
             this.radioButtonGrayscale.TabIndex = 7;
             this.radioButtonGrayscale.Text = "Grayscale";
             // 
+            // buttonOK
+            // 
+            this.buttonOK.Location = new System.Drawing.Point(30, 232);
+            this.buttonOK.Name = "buttonOK";
+            this.buttonOK.Size = new System.Drawing.Size(80, 26);
+            this.buttonOK.TabIndex = 8;
+            this.buttonOK.Text = "OK";
+            this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
+            // 
+            // buttonCancel
+            // 
+            this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.buttonCancel.Location = new System.Drawing.Point(128, 232);
+            this.buttonCancel.Name = "buttonCancel";
+            this.buttonCancel.Size = new System.Drawing.Size(80, 26);
+            this.buttonCancel.TabIndex = 9;
+            this.buttonCancel.Text = "Cancel";
+            // 
             // frmIQsettings
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
@@ -156,14 +163,15 @@ namespace MiveRix.SmartDevice
             this.Controls.Add(this.labelTitle);
             this.Controls.Add(this.radioButtonBinary);
             this.Controls.Add(this.radioButtonGrayscale);
+            this.Controls.Add(this.buttonOK);
+            this.Controls.Add(this.buttonCancel);
+            this.AcceptButton = this.buttonOK;
+            this.CancelButton = this.buttonCancel;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
-            this.Menu = this.mainMenu1;
             this.MinimizeBox = false;
             this.Name = "frmIQsettings";
             this.Text = "Unformatted Tab";
-            this.KeyPreview = true;
-            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmIQsettings_KeyDown);
             this.ResumeLayout(false);
         }
 
@@ -183,7 +191,7 @@ namespace MiveRix.SmartDevice
         /// <summary>
         /// Takes the edited values as a new descriptor, so the one given is left as it was.
         /// </summary>
-        private void menuItemOK_Click(object sender, EventArgs e)
+        private void buttonOK_Click(object sender, EventArgs e)
         {
             try
             {
@@ -203,20 +211,6 @@ namespace MiveRix.SmartDevice
             }
             DialogResult = DialogResult.OK;
             Close();
-        }
-
-        private void menuItemCancel_Click(object sender, EventArgs e)
-        {
-            DialogResult = DialogResult.Cancel;
-            Close();
-        }
-
-        private void frmIQsettings_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Escape)
-            {
-                menuItemCancel_Click(sender, new EventArgs());
-            }
         }
     }
 }
