@@ -1,0 +1,374 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MiveRix.Embedded.Decoding;
+using MiveRix.SmartDevice;
+using MiveRix.SmartDevice.Classes;
+using Xunit;
+
+/// <summary>
+/// The jobs of the IQ Image Demo, driven through its main form as the trigger and the menus drive it.
+/// Each test starts from the shipped settings and puts back the user's settings file afterwards.
+/// </summary>
+public class IQImageTests : IDisposable
+{
+    private const string ExmFile = "/Honeywell/IQImageDemo.exe.config.exm";
+    private static readonly string Dir = Path.Combine(Path.GetTempPath(), "iqimage-tests");
+    private static readonly string Input = Path.Combine(Dir, "scanner-input.txt");
+    private readonly string m_SavedExm;
+    private readonly IQImage m_Form;
+
+    static IQImageTests()
+    {
+        Directory.CreateDirectory(Dir);
+        File.WriteAllText(Input, "");       // the scanner reads from the first line on, once a run
+    }
+
+    public IQImageTests()
+    {
+        Environment.SetEnvironmentVariable("SCANNER_INPUT", Input);
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+        m_SavedExm = File.Exists(ExmFile) ? File.ReadAllText(ExmFile) : null;
+        File.Delete(ExmFile);
+        clsGlobals.DataDirty = false;
+        m_Form = new IQImage();
+        m_Form.Show();
+    }
+
+    public void Dispose()
+    {
+        m_Form.Dispose();
+        File.Delete(ExmFile);
+        if (m_SavedExm != null)
+            File.WriteAllText(ExmFile, m_SavedExm);
+    }
+
+    // A 400x300 scene: white, a black bar across the centre, a mid-gray block 40 px below it.
+    private static string Scene(string name)
+    {
+        string path = Path.Combine(Dir, name + ".png");
+        using (Bitmap scene = new Bitmap(400, 300))
+        using (Graphics g = Graphics.FromImage(scene))
+        {
+            g.Clear(Color.White);
+            g.FillRectangle(Brushes.Black, 150, 140, 100, 20);
+            g.FillRectangle(new SolidBrush(Color.FromArgb(100, 100, 100)), 150, 180, 100, 20);
+            scene.Save(path, ImageFormat.Png);
+        }
+        return path;
+    }
+
+    private static void Feed(string symbology, string data, string picture)
+    {
+        File.AppendAllText(Input, symbology + "\t" + data + "\t" + picture + "\n");
+    }
+
+    private static void Pump(Func<bool> done)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!done() && watch.ElapsedMilliseconds < 5000)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+        Assert.True(done(), "timed out");
+    }
+
+    private object Get(string field) { return Get(m_Form, field); }
+
+    private static object Get(object o, string field)
+    {
+        return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+    }
+
+    private void Set(string field, object value)
+    {
+        typeof(IQImage).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m_Form, value);
+    }
+
+    private object Call(string method, params object[] args)
+    {
+        return typeof(IQImage).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(m_Form, args);
+    }
+
+    private void Tab(int index) { ((TabControl)Get("IqTabControl")).SelectedIndex = index; }
+
+    private string Text(string control) { return ((Control)Get(control)).Text; }
+
+    private Image Picture(string pictureBox) { return ((PictureBox)Get(pictureBox)).Image; }
+
+    private void Trigger()
+    {
+        Call("IQImage_KeyDown", m_Form, new KeyEventArgs((Keys)0xC1));
+    }
+
+    /// <summary>Runs the action once a dialog of type T (named typeName) is open, from inside its modal loop.</summary>
+    private static void WhenOpen<T>(Action<T> action, string typeName = null) where T : Form
+    {
+        SynchronizationContext.Current.Post(delegate
+        {
+            T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => typeName == null || f.GetType().Name == typeName);
+            if (dialog == null)
+                WhenOpen(action, typeName);
+            else
+                action(dialog);
+        }, null);
+    }
+
+    private void Menu(string item) { Call(item + "_Click", m_Form, EventArgs.Empty); }
+
+    private DecodeAssembly.IqImageDescriptors Noformat
+    {
+        get { return (DecodeAssembly.IqImageDescriptors)Get("m_intelImgDesc"); }
+    }
+
+    [Fact]
+    public void StartUpSeedsTheSettingsFileAndReadsTheNoformatRegion()
+    {
+        Assert.True(File.Exists(ExmFile));
+        Assert.Equal(200, Noformat.Width);
+        Assert.Equal(100, Noformat.Height);
+        Assert.Equal(9103, Get("imagePort"));
+        Assert.Equal("127.0.0.1", Get("hostAddress"));
+    }
+
+    [Fact]
+    public void DeliveryCaptureSplitsTrackingAndAddressAndShowsTheBinaryRegion()
+    {
+        Feed("PDF417", @"1Z999\r\n12 Main St\r\nSpringfield", Scene("delivery"));
+        Trigger();
+        Pump(() => Picture("pictureBoxDelivery") != null);
+
+        Assert.Equal("1Z999", Text("textBoxTracking"));
+        Assert.Equal("12 Main St\r\nSpringfield", Text("textBoxDeliveryAddress"));
+        Bitmap image = (Bitmap)Picture("pictureBoxDelivery");
+        Assert.Equal(new Size(248, 116), image.Size);          // 124 x 58 at resolution 2
+        Assert.Equal(0, image.GetPixel(124, 50).R);             // the gray block made black
+        Assert.True(((MenuItem)Get("menuItemSaveImage")).Enabled);
+
+        Menu("menuItemClear");
+        Assert.Null(Picture("pictureBoxDelivery"));
+        Assert.False(((MenuItem)Get("menuItemSaveImage")).Enabled);
+    }
+
+    [Fact]
+    public void PostalCaptureGroupsTheDigitsByFour()
+    {
+        Tab(1);
+        Feed("Code39", "123456789", Scene("postal"));
+        Trigger();
+        Pump(() => Picture("PostalPictureBox") != null);
+
+        Assert.Equal("1234 5678 9", Text("PostalBarCodeBox"));
+        Assert.Equal(new Size(180, 90), Picture("PostalPictureBox").Size);
+    }
+
+    [Fact]
+    public void EmbedCaptureReadsTheParametersThenCapturesWithThem()
+    {
+        Tab(2);
+        Feed("Code128", "AB@A1,W100,H50,X-10,Y20,B1@CD", Scene("embed"));
+        Trigger();
+        Pump(() => Picture("pictureBoxEmbedded") != null);
+
+        Assert.Equal("ABCD", Text("textBoxEmbeddedBarCode"));
+        Assert.Equal(new[] { "A: 1", "W: 100", "H: 50", "X: -10", "Y: 20", "B: Bin" },
+            new[] { "labelAspectRatio", "labelWidth", "labelHeight", "labelOffsetX", "labelOffsetY", "labelBitsPerPixel" }.Select(Text));
+        Assert.Equal(new Size(200, 100), Picture("pictureBoxEmbedded").Size);
+    }
+
+    [Fact]
+    public void UnformattedTabDialogSetsTheNoformatRegionOnOkAndKeepsItOnCancel()
+    {
+        Tab(3);
+        WhenOpen<frmIQsettings>(dialog =>
+        {
+            ((TextBox)Get(dialog, "textBoxWidth")).Text = "60";
+            ((RadioButton)Get(dialog, "radioButtonGrayscale")).Checked = true;
+            ((Button)Get(dialog, "buttonOK")).PerformClick();
+        });
+        Menu("menuItemCapture");
+        Assert.Equal(60, Noformat.Width);
+        Assert.Equal(DecodeAssembly.IqImageFormats.Grayscale, Noformat.Format);
+        Assert.True(((MenuItem)Get("menuItemGrayScale")).Checked);
+
+        WhenOpen<frmIQsettings>(dialog =>
+        {
+            Assert.Equal("60", ((TextBox)Get(dialog, "textBoxWidth")).Text);
+            ((TextBox)Get(dialog, "textBoxWidth")).Text = "999";
+            ((Button)Get(dialog, "buttonCancel")).PerformClick();
+        });
+        Menu("menuItemCapture");
+        Assert.Equal(60, Noformat.Width);
+
+        Feed("Code128", "FREE TEXT", Scene("noformat"));
+        Trigger();
+        Pump(() => Picture("IqPictureBox") != null);
+        Bitmap image = (Bitmap)Picture("IqPictureBox");
+        Assert.Equal(new Size(60, 100), image.Size);
+        Assert.Equal(100, image.GetPixel(30, 90).R);           // the gray block kept gray
+        Assert.Equal("FREE TEXT", Text("IqBarCodeBox"));
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(3)]
+    public void ImageTypeSetsTheFormatOfTheSelectedTab(int tab)
+    {
+        Tab(tab);
+        Menu("menuItemGrayScale");
+        string[] descriptors = { "m_deliveryImgDesc", "m_usPostalImgDesc", null, "m_intelImgDesc" };
+        Assert.Equal(DecodeAssembly.IqImageFormats.Grayscale, ((DecodeAssembly.IqImageDescriptors)Get(descriptors[tab])).Format);
+        Assert.True((bool)Call("HasDataChanged"));
+    }
+
+    [Fact]
+    public void EmbedRetriesAnImagelessReadWithinTheDeadlineOfTheTriggerPress()
+    {
+        Tab(2);
+        Feed("Code128", "NO@W40,H20@PICTURE", Path.Combine(Dir, "missing.png"));
+        Feed("Code128", "OK@W40,H20@", Scene("retry"));
+        Trigger();
+        uint deadline = (uint)Get("uStopTime");
+        Pump(() => Picture("pictureBoxEmbedded") != null);
+
+        Assert.Equal("OK", Text("textBoxEmbeddedBarCode"));
+        Assert.Equal(deadline, Get("uStopTime"));
+    }
+
+    [Theory]
+    [InlineData("1234", "1234")]
+    [InlineData("12345678", "1234 5678")]
+    [InlineData("1234567890123", "1234 5678 9012 3")]
+    public void PostalParsingGroupsByFour(string code, string shown)
+    {
+        Call("ParsePostalBarCode", code);
+        Assert.Equal(shown, Text("PostalBarCodeBox"));
+    }
+
+    [Theory]
+    [InlineData("@W8,H-4@XY", "XY", 8, -4, 0, 2, DecodeAssembly.IqImageFormats.Grayscale)]
+    [InlineData("P@R3,B1,X-120@Q", "PQ", 0, 0, -120, 3, DecodeAssembly.IqImageFormats.Binary)]
+    public void EmbedParsingAppliesEachParameter(string code, string text, int width, int height, int x, int resolution, DecodeAssembly.IqImageFormats format)
+    {
+        Set("m_embeddedImgDesc", new DecodeAssembly.IqImageDescriptors(0, 0, 0, 0, 0, 0, DecodeAssembly.IqImageFormats.Grayscale));
+        Assert.True((bool)Call("ParseEmbeddedBarCode", code));
+        var d = (DecodeAssembly.IqImageDescriptors)Get("m_embeddedImgDesc");
+        Assert.Equal(new object[] { text, width, height, x, resolution, format },
+            new object[] { Get("m_strEmbeddedBarCode"), d.Width, d.Height, d.OffsetX, d.Resolution, d.Format });
+    }
+
+    [Fact]
+    public void HasDataChangedSeesTogglesAndTheSymbologyDirtyFlag()
+    {
+        Assert.False((bool)Call("HasDataChanged"));
+        Menu("menuItemSounds");
+        Assert.True((bool)Call("HasDataChanged"));
+        Menu("menuItemSounds");
+        Assert.False((bool)Call("HasDataChanged"));
+        clsGlobals.DataDirty = true;
+        Assert.True((bool)Call("HasDataChanged"));
+        clsGlobals.DataDirty = false;
+    }
+
+    [Fact]
+    public void SymbologyUntickStopsDecodingAndIsSavedAndReadBack()
+    {
+        WhenOpen<SymEnables>(dialog =>
+        {
+            // as the user's tap does
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Get(dialog, "checkBoxPDF"), new object[] { EventArgs.Empty });
+            dialog.Close();
+        });
+        Menu("menuItemSymbologies");
+        Assert.True(clsGlobals.DataDirty);
+        Menu("menuItemAutoSend");
+        Tab(3);
+        Menu("menuItemBinary");
+        Call("WriteExmFiles");
+
+        string exm = File.ReadAllText(ExmFile);
+        Assert.Contains("<Key id=\"PDFEnabled\">false</Key>", exm);
+        Assert.Contains("<Key id=\"AutoSend\">1</Key>", exm);
+        using (IQImage again = new IQImage())
+        {
+            clsGlobals.DataDirty = false;
+            Assert.False((bool)CallOn(again, "HasDataChanged"));
+        }
+        clsGlobals.DataDirty = false;
+
+        Tab(0);
+        ((DecodeAssembly)Get("m_decodeAssembly")).ScanTimeout = 200;
+        Feed("PDF417", "NOT READ", Scene("disabled"));
+        WhenOpen<Form>(box => box.Close(), "MessageBoxForm");
+        Trigger();
+        Pump(() => Text("textBoxTracking") == "s_NO_DECODE");
+        Assert.Null(Picture("pictureBoxDelivery"));
+    }
+
+    private static object CallOn(object o, string method)
+    {
+        return o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, null);
+    }
+
+    [Fact]
+    public void SendCurrentDeliversOneJpegWithTheTextAboveTheImage()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Set("imagePort", ((IPEndPoint)listener.LocalEndpoint).Port);
+        Set("bHideWarnings", true);
+        Tab(1);
+        Feed("Code39", "42", Scene("send"));
+        Trigger();
+        Pump(() => Picture("PostalPictureBox") != null);
+
+        Menu("menuItemSendImage");
+        byte[] sent;
+        using (TcpClient client = listener.AcceptTcpClient())
+        using (MemoryStream received = new MemoryStream())
+        {
+            client.GetStream().CopyTo(received);
+            sent = received.ToArray();
+        }
+        listener.Stop();
+        using (Image jpeg = Image.FromStream(new MemoryStream(sent)))
+        {
+            Assert.Equal(ImageFormat.Jpeg.Guid, jpeg.RawFormat.Guid);
+            Assert.Equal(new Size(180, 90 + 24), jpeg.Size);     // one line of text: a 24 px band
+        }
+        Assert.False(File.Exists("/IqImgTmp.jpg"));
+    }
+
+    [Fact]
+    public void AboutShowsTheProgramVersionAndCopyright()
+    {
+        string[] shown = new string[3];
+        WhenOpen<MiveRix.Embedded.Utility.AboutBox>(about =>
+        {
+            shown = new[] { about.Text, about.AssemblyVersion, about.AssemblyCopyrightAttribute };
+            about.Close();
+        });
+        Menu("menuItemAbout");
+        Assert.Equal(new[] { "IQImageDemo", "2.1.11.0", "Copyright \u00a9 2009" }, shown);
+    }
+
+    [Fact]
+    public void TabChangeEnablesTheUnformattedTabOnlyOnNoformatAndImageTypeNotOnEmbed()
+    {
+        Tab(3);
+        Assert.True(((MenuItem)Get("menuItemCapture")).Enabled);
+        Tab(2);
+        Assert.False(((MenuItem)Get("menuItemCapture")).Enabled);
+        Assert.False(((MenuItem)Get("menuItemImageType")).Enabled);
+    }
+}
