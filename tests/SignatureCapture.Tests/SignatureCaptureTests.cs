@@ -82,6 +82,15 @@ public class SignatureCaptureTests
             Assert.Matches(@"^Today is \S+ (1[0-2]|[1-9]):[0-5][0-9] (AM|PM)$", Pen(pad).OverlayText);
     }
 
+    // File › Save Image with the filter of the given type and a name typed without extension.
+    static string SaveImage(Pad pad, string type)
+    {
+        string file = Path.Combine(Path.GetTempPath(), "sig-" + Guid.NewGuid().ToString("N"));
+        Ui.Set(pad, "lastImageFilter", Enum.Parse(typeof(Pad).GetNestedType("ImageTypes", BindingFlags.NonPublic), type));
+        Ui.Answering(() => Ui.Click(pad, "OnSaveImage"), file);
+        return file + "." + type;
+    }
+
     // The form casts its own ImageTypes (the file extension) to the pad's ImgFormat.
     [Theory]
     [InlineData("jpg", "FFD8FF")]
@@ -91,11 +100,10 @@ public class SignatureCaptureTests
     {
         using (Pad pad = Ui.NewPad())
         {
-            string file = Path.GetTempFileName();
             Ui.Stroke(Pen(pad), Zigzag);
-            Type types = typeof(Pad).GetNestedType("ImageTypes", BindingFlags.NonPublic);
 
-            Assert.Equal(0, Pen(pad).SaveImage(file, (SignatureControl.ImgFormat)(int)Enum.Parse(types, type), 80));
+            string file = SaveImage(pad, type);
+
             Assert.StartsWith(magic, BitConverter.ToString(File.ReadAllBytes(file), 0, 3).Replace("-", ""));
             Assert.True(Dark(file, Zigzag[1]));
         }
@@ -106,16 +114,14 @@ public class SignatureCaptureTests
     {
         using (Pad pad = Ui.NewPad())
         {
-            string vec = Path.GetTempFileName(), png = Path.GetTempFileName();
+            string vec = Path.Combine(Path.GetTempPath(), "sig-" + Guid.NewGuid().ToString("N"));
             Ui.Stroke(Pen(pad), Zigzag);
-            Pen(pad).SaveVector(vec);
+            Ui.Answering(() => Ui.Click(pad, "OnSaveVector"), vec);
             Ui.Click(pad, "OnClear");
 
-            Pen(pad).LoadVector(vec);
+            Ui.Answering(() => Ui.Click(pad, "OnLoadVector"), vec + ".vec");
 
-            Assert.True(Pen(pad).IsValid);
-            Pen(pad).SaveImage(png, SignatureControl.ImgFormat.Png, 0);
-            Assert.True(Dark(png, Zigzag[2]));
+            Assert.True(Dark(SaveImage(pad, "png"), Zigzag[2]));
         }
     }
 

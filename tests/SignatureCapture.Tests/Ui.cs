@@ -44,9 +44,10 @@ static class Ui
         Call(o, handler, o, EventArgs.Empty);
     }
 
-    // Runs act; every modal box that opens meanwhile is answered Yes (or OK, or closed), and
-    // what each one said is returned in order.
-    public static List<string> Answering(Action act)
+    // Runs act; every modal box that opens meanwhile is answered Yes (or OK, or closed), a file
+    // dialog gets file typed in and is answered Save or Open, and what each box said is returned
+    // in order.
+    public static List<string> Answering(Action act, string file = null)
     {
         List<string> said = new List<string>();
         HashSet<Form> seen = new HashSet<Form>();
@@ -62,6 +63,10 @@ static class Ui
                 if (seen.Add(f))
                     said.Add(text != null ? (string)text.GetValue(f) : f.GetType().Name + ": " + Labels(f));
                 Button b = Find(f, "Yes") ?? Find(f, "OK");
+                if (b == null && file != null && (b = Find(f, "Save") ?? Find(f, "Open")) != null)
+                    foreach (Control c in f.Controls)
+                        if (c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList)
+                            c.Text = file;
                 if (b != null)
                     b.PerformClick();
                 else if (text == null)
