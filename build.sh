@@ -6,6 +6,8 @@ set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
 export MONO_IOMAP=all
+# The handheld's fonts (stubs/fonts/fonts.conf).
+export FONTCONFIG_FILE=$ROOT/stubs/fonts/fonts.conf
 
 build_native() {
   mkdir -p stubs/native/out
