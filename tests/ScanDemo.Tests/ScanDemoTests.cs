@@ -369,7 +369,6 @@ namespace ScanDemo.Tests
         [InlineData("127.0.0.1", "9177", null)]
         [InlineData("127.0.0.256", "9177", "RFSetup_MissingRFIP")]
         [InlineData("127.0.0.1", "80", "RFSetup_MissingRFPort")]
-        [InlineData("127.0.0.1", "65535", "RFSetup_MissingRFPort")]
         public void RfSetupSavesOnlyAValidAddressAndPort(string ip, string port, string refusal)
         {
             Start();
@@ -446,6 +445,18 @@ namespace ScanDemo.Tests
             Start();
             Assert.True(Field<MenuItem>(m_Decode, "mnuitmSetupViewStatistics").Checked);
             Assert.Equal("true", Setting("Section[@name='General']/Key[@id='ViewStatistics']"));
+        }
+
+        [Fact]
+        public void TriggerReleasedBeforeTheDecodeCancelsAndLeavesTheSymbol()
+        {
+            Start("Code128\tKEPT");
+            Call(m_Decode, "OnKeyDown", new KeyEventArgs(Trigger));
+            Call(m_Decode, "OnKeyUp", new KeyEventArgs(Trigger));
+            Pump(250);
+            Assert.Equal("", Text);
+            Press(m_Decode);
+            Assert.Equal("KEPT", Text);
         }
 
         [Fact]

@@ -140,10 +140,14 @@ namespace MiveRix.Embedded.Decoding
             int timeout = m_ScanTimeout;
             ThreadPool.QueueUserWorkItem(delegate
             {
+                // The symbol is taken once the decode time has passed: a read cancelled sooner
+                // leaves it in front of the scanner for the next one.
+                int decodeTime = Math.Min(DecodeTime, Math.Max(timeout, 0));
+                if (cancel.WaitOne(decodeTime))
+                    return;
                 ScannerLine line = ScannerInput.Next();
                 bool decoded = line != null && SymbologyConfigurator.IsEnabled(line.Symbology);
-                bool cancelled = cancel.WaitOne(decoded ? Math.Min(DecodeTime, Math.Max(timeout, 0)) : timeout);
-                if (cancelled)
+                if (!decoded && cancel.WaitOne(Math.Max(timeout, 0) - decodeTime))
                     return;
                 context.Post(delegate
                 {
