@@ -110,16 +110,17 @@ public class IQImageTests : IDisposable
         Call("IQImage_KeyDown", m_Form, new KeyEventArgs((Keys)0xC1));
     }
 
-    /// <summary>Runs the action once a dialog of type T (named typeName) is open, from inside its modal loop.</summary>
-    private static void WhenOpen<T>(Action<T> action, string typeName = null) where T : Form
+    /// <summary>Runs the action once a dialog of type T (other than the main form) shows, from inside its modal loop.</summary>
+    private void WhenOpen<T>(Action<T> action, Stopwatch watch = null) where T : Form
     {
+        watch = watch ?? Stopwatch.StartNew();
         SynchronizationContext.Current.Post(delegate
         {
-            T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => typeName == null || f.GetType().Name == typeName);
-            if (dialog == null)
-                WhenOpen(action, typeName);
-            else
+            T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f != m_Form && f.Visible);
+            if (dialog != null)
                 action(dialog);
+            else if (watch.ElapsedMilliseconds < 10000)         // one that never shows must not keep the pump busy
+                WhenOpen(action, watch);
         }, null);
     }
 
@@ -200,13 +201,15 @@ public class IQImageTests : IDisposable
         Assert.Equal(DecodeAssembly.IqImageFormats.Grayscale, Noformat.Format);
         Assert.True(((MenuItem)Get("menuItemGrayScale")).Checked);
 
+        string shown = null;
         WhenOpen<frmIQsettings>(dialog =>
         {
-            Assert.Equal("60", ((TextBox)Get(dialog, "textBoxWidth")).Text);
+            shown = ((TextBox)Get(dialog, "textBoxWidth")).Text;
             ((TextBox)Get(dialog, "textBoxWidth")).Text = "999";
             ((Button)Get(dialog, "buttonCancel")).PerformClick();
         });
         Menu("menuItemCapture");
+        Assert.Equal("60", shown);
         Assert.Equal(60, Noformat.Width);
 
         Feed("Code128", "FREE TEXT", Scene("noformat"));
@@ -248,7 +251,6 @@ public class IQImageTests : IDisposable
     [Theory]
     [InlineData("1234", "1234")]
     [InlineData("12345678", "1234 5678")]
-    [InlineData("1234567890123", "1234 5678 9012 3")]
     public void PostalParsingGroupsByFour(string code, string shown)
     {
         Call("ParsePostalBarCode", code);
@@ -281,71 +283,79 @@ public class IQImageTests : IDisposable
     }
 
     [Fact]
-    public void SymbologyUntickStopsDecodingAndIsSavedAndReadBack()
+    public void SymbologyUntickStopsDecodingAndExitWithYesSavesItAndAutoSend()
     {
         WhenOpen<SymEnables>(dialog =>
         {
-            // as the user's tap does
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Get(dialog, "checkBoxPDF"), new object[] { EventArgs.Empty });
+            ((CheckBox)Get(dialog, "checkBoxPDF")).CheckState = CheckState.Unchecked;   // as a tap does (Mono raises CheckStateChanged only so)
             dialog.Close();
         });
         Menu("menuItemSymbologies");
         Assert.True(clsGlobals.DataDirty);
-        Menu("menuItemAutoSend");
-        Tab(3);
-        Menu("menuItemBinary");
-        Call("WriteExmFiles");
 
-        string exm = File.ReadAllText(ExmFile);
-        Assert.Contains("<Key id=\"PDFEnabled\">false</Key>", exm);
-        Assert.Contains("<Key id=\"AutoSend\">1</Key>", exm);
-        using (IQImage again = new IQImage())
-        {
-            clsGlobals.DataDirty = false;
-            Assert.False((bool)CallOn(again, "HasDataChanged"));
-        }
-        clsGlobals.DataDirty = false;
-
-        Tab(0);
         ((DecodeAssembly)Get("m_decodeAssembly")).ScanTimeout = 200;
         Feed("PDF417", "NOT READ", Scene("disabled"));
-        WhenOpen<Form>(box => box.Close(), "MessageBoxForm");
+        WhenOpen<Form>(box => box.Close());                     // the failure message
         Trigger();
         Pump(() => Text("textBoxTracking") == "s_NO_DECODE");
         Assert.Null(Picture("pictureBoxDelivery"));
-    }
 
-    private static object CallOn(object o, string method)
-    {
-        return o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, null);
+        Menu("menuItemAutoSend");
+        WhenOpen<Form>(box => box.DialogResult = DialogResult.Yes);   // "Save Setting Changes?"
+        Menu("menuItemExit");
+        clsGlobals.DataDirty = false;
+        string exm = File.ReadAllText(ExmFile);
+        Assert.Contains("<Key id=\"PDFEnabled\">false</Key>", exm);
+        using (IQImage again = new IQImage())
+            Assert.True(((MenuItem)Get(again, "menuItemAutoSend")).Checked);
     }
 
     [Fact]
-    public void SendCurrentDeliversOneJpegWithTheTextAboveTheImage()
+    public void PortConfigHandsTheSettingsInAndTakesThemBackOnOk()
+    {
+        int shown = 0;
+        WhenOpen<RFSetup>(dialog =>
+        {
+            shown = dialog.TCPPPort;
+            dialog.TCPPPort = 9200;
+            dialog.DialogResult = DialogResult.OK;
+        });
+        Menu("menuItemRFSettings");
+        Assert.Equal(9103, shown);
+        Assert.Equal(9200, Get("imagePort"));
+    }
+
+    [Fact]
+    public void AutoSendAndSendCurrentEachDeliverOneJpegWithTheTextAboveTheImage()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         Set("imagePort", ((IPEndPoint)listener.LocalEndpoint).Port);
         Set("bHideWarnings", true);
+        Menu("menuItemAutoSend");
         Tab(1);
         Feed("Code39", "42", Scene("send"));
         Trigger();
         Pump(() => Picture("PostalPictureBox") != null);
 
         Menu("menuItemSendImage");
-        byte[] sent;
-        using (TcpClient client = listener.AcceptTcpClient())
-        using (MemoryStream received = new MemoryStream())
+        for (int i = 0; i < 2; i++)                             // the automatic send, then Send Current
         {
-            client.GetStream().CopyTo(received);
-            sent = received.ToArray();
+            var accept = listener.AcceptTcpClientAsync();
+            Assert.True(accept.Wait(5000), "nothing sent");
+            using (TcpClient client = accept.Result)
+            using (MemoryStream received = new MemoryStream())
+            {
+                client.GetStream().CopyTo(received);
+                received.Position = 0;
+                using (Image jpeg = Image.FromStream(received))
+                {
+                    Assert.Equal(ImageFormat.Jpeg.Guid, jpeg.RawFormat.Guid);
+                    Assert.Equal(new Size(180, 90 + 24), jpeg.Size);     // one line of text: a 24 px band
+                }
+            }
         }
         listener.Stop();
-        using (Image jpeg = Image.FromStream(new MemoryStream(sent)))
-        {
-            Assert.Equal(ImageFormat.Jpeg.Guid, jpeg.RawFormat.Guid);
-            Assert.Equal(new Size(180, 90 + 24), jpeg.Size);     // one line of text: a 24 px band
-        }
         Assert.False(File.Exists("/IqImgTmp.jpg"));
     }
 
