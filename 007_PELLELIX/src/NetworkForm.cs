@@ -195,6 +195,8 @@ namespace PELLELIX
             {
                 WindowState = FormWindowState.Normal;
                 buttonPanel.Hide();
+                // The menu takes its height from the client area here, so the panel fills what is left.
+                NetworkProfilePanel.Dock = DockStyle.Fill;
             }  
             
             if (modify == true)
@@ -497,6 +499,8 @@ namespace PELLELIX
         private void authenticationComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             authenticationChanged();
+            // Mono sizes the scrolling area before it places the panels just shown, so it lays out again.
+            NetworkProfilePanel.PerformLayout();
         }
 
         /// <summary>
@@ -627,6 +631,8 @@ namespace PELLELIX
         private void eapMethodComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             eapMethodChanged();
+            // Mono sizes the scrolling area before it places the panels just shown, so it lays out again.
+            NetworkProfilePanel.PerformLayout();
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using PELLELIX;
@@ -126,6 +127,23 @@ public class RuleTests
             Bench.Get<TextBox>(form, "tunnelPacTextBox").Text = pac;
 
             Assert.Equal(message, Bench.MessageOf(() => Bench.Call(form, "validate")));
+        }
+    }
+
+    [Fact]
+    public void NetworkFormScrollsToTheLastFieldOfTheMethodInsideTheForm()
+    {
+        using (Bench b = new Bench(Bench.Cafe))
+        using (NetworkForm form = new NetworkForm(b.Main, new NetworkProfile(b.Main), false))
+        {
+            form.Show();
+            Bench.Get<ComboBox>(form, "authenticationComboBox").SelectedIndex = (int)AuthType.AUTH_WPA_EAP;
+            Bench.Get<ComboBox>(form, "eapMethodComboBox").SelectedIndex = (int)EapType.EAP_FAST_GTC;
+            Application.DoEvents();
+            Bench.Get<Panel>(form, "NetworkProfilePanel").AutoScrollPosition = new Point(0, 10000);
+            ComboBox last = Bench.Get<ComboBox>(form, "provisionComboBox");
+
+            Assert.InRange(form.PointToClient(last.PointToScreen(new Point(0, last.Height))).Y, 0, form.ClientSize.Height);
         }
     }
 }
