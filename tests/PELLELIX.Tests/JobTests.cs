@@ -114,6 +114,32 @@ public class JobTests
         }
     }
 
+    /// <summary>Saving the current network in another mode disconnects it, resets its fields and it connects again.</summary>
+    [Fact]
+    public void EditOfTheCurrentNetworkInAnotherModeDisconnectsResetsAndReconnects()
+    {
+        using (Bench b = new Bench(Bench.Home, "network={\n\tssid=\"home\"\n\tname=\"Home\"\n\tproto=WPA2\n\tkey_mgmt=WPA-PSK\n\tpsk=\"secret123\"\n}\n"))
+        {
+            b.Request("SCAN");
+            b.Request("SAVE_CONFIG");
+            Bench.Pump(() => b.Rows()[0].StartsWith("0*"));
+            Label status = Bench.Get<Label>(b.Main, "lblStatus");
+            status.Text = "";
+            b.Main.multiNetworkListBox.Items[0].Selected = true;
+            Bench.OnShown<NetworkForm>(form =>
+            {
+                Bench.Get<ComboBox>(form, "authenticationComboBox").SelectedIndex = (int)AuthType.AUTH_NONE;
+                Bench.Ok(form);
+            });
+            Assert.Null(Bench.MessageOf(() => Bench.Click(b.Main, "mnuEdit_Click")));
+            Bench.Pump(() => status.Text.Length > 0);
+
+            Assert.StartsWith("<3>CTRL-EVENT-CONNECTED", status.Text);
+            Assert.Equal(new[] { "\"home\"", "\"Home\"", "NONE", "FAIL", "FAIL" },
+                new[] { "ssid", "name", "key_mgmt", "proto", "psk" }.Select(f => b.Request("GET_NETWORK 0 " + f)));
+        }
+    }
+
     [Fact]
     public void CertStorePickerGivesTheChosenRootCertificate()
     {
