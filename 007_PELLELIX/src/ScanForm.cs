@@ -51,8 +51,8 @@ namespace PELLELIX
                 this.WindowState = FormWindowState.Normal;
                 this.buttonCmdPanel.Hide();
                 // With the button panel hidden, the list is stretched to fill the whole form.
-                scanListView.Height = this.Bounds.Height;
-                scanListView.Width = this.Bounds.Width;
+                scanListView.Height = this.ClientSize.Height;
+                scanListView.Width = this.ClientSize.Width;
             }
 
 			string reply = "";

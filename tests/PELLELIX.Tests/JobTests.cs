@@ -31,6 +31,8 @@ public class JobTests
         using (ScanForm scan = new ScanForm(b.Main))
         {
             ListView list = Bench.Get<ListView>(scan, "scanListView");
+            scan.Show();
+            Assert.True(scan.ClientRectangle.Contains(list.Bounds), "the list and its scroll bars lie inside the window");
             Assert.Equal(new[] { "home -52 6 2437 [WPA2-PSK-CCMP][ESS] 00:11:22:33:44:55", "cafe -70 36 5180 [ESS] 66:77:88:99:aa:bb" },
                 Bench.Rows(list));
 
