@@ -31,6 +31,8 @@ public class JobTests
         using (ScanForm scan = new ScanForm(b.Main))
         {
             ListView list = Bench.Get<ListView>(scan, "scanListView");
+            scan.Show();
+            Assert.True(scan.ClientRectangle.Contains(list.Bounds), "the list and its scroll bars lie inside the window");
             Assert.Equal(new[] { "home -52 6 2437 [WPA2-PSK-CCMP][ESS] 00:11:22:33:44:55", "cafe -70 36 5180 [ESS] 66:77:88:99:aa:bb" },
                 Bench.Rows(list));
 
@@ -111,6 +113,32 @@ public class JobTests
             Assert.Null(Bench.MessageOf(() => Bench.Click(b.Main, "mnuEdit_Click")));
 
             Assert.Equal(set, set.Select(f => f.Split('=')[0]).Select(f => f + "=" + b.Request("GET_NETWORK 0 " + f)));
+        }
+    }
+
+    /// <summary>Saving the current network in another mode disconnects it, resets its fields and it connects again.</summary>
+    [Fact]
+    public void EditOfTheCurrentNetworkInAnotherModeDisconnectsResetsAndReconnects()
+    {
+        using (Bench b = new Bench(Bench.Home, "network={\n\tssid=\"home\"\n\tname=\"Home\"\n\tproto=WPA2\n\tkey_mgmt=WPA-PSK\n\tpsk=\"secret123\"\n}\n"))
+        {
+            b.Request("SCAN");
+            b.Request("SAVE_CONFIG");
+            Bench.Pump(() => b.Rows()[0].StartsWith("0*"));
+            Label status = Bench.Get<Label>(b.Main, "lblStatus");
+            status.Text = "";
+            b.Main.multiNetworkListBox.Items[0].Selected = true;
+            Bench.OnShown<NetworkForm>(form =>
+            {
+                Bench.Get<ComboBox>(form, "authenticationComboBox").SelectedIndex = (int)AuthType.AUTH_NONE;
+                Bench.Ok(form);
+            });
+            Assert.Null(Bench.MessageOf(() => Bench.Click(b.Main, "mnuEdit_Click")));
+            Bench.Pump(() => status.Text.Length > 0);
+
+            Assert.StartsWith("<3>CTRL-EVENT-CONNECTED", status.Text);
+            Assert.Equal(new[] { "\"home\"", "\"Home\"", "NONE", "FAIL", "FAIL" },
+                new[] { "ssid", "name", "key_mgmt", "proto", "psk" }.Select(f => b.Request("GET_NETWORK 0 " + f)));
         }
     }
 
