@@ -359,6 +359,53 @@ public class IQImageTests : IDisposable
         Assert.False(File.Exists("/IqImgTmp.jpg"));
     }
 
+    // Runs the menu item; its save dialog gets the name typed in (no extension) and Save, any other box is closed.
+    private void SaveAs(string item, string name)
+    {
+        using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+        {
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f != m_Form && f.Visible);
+                ComboBox box = dialog?.Controls.OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (box != null)
+                    box.Text = name;
+                dialog?.Controls.OfType<Button>().FirstOrDefault(b => b.Text == (box != null ? "Save" : "OK"))?.PerformClick();
+            };
+            timer.Start();
+            Menu(item);
+        }
+    }
+
+    [Fact]
+    public void SaveBarCodeWritesTheTabsTextAsTxt()
+    {
+        Tab(1);
+        Feed("Code39", "123456789", Scene("savetext"));
+        Trigger();
+        Pump(() => Picture("PostalPictureBox") != null);
+        string file = Path.Combine(Dir, "saved");
+        File.Delete(file + ".txt");
+        SaveAs("menuItemSaveBarCode", file);
+        Assert.Equal("1234 5678 9", File.ReadAllText(file + ".txt"));
+    }
+
+    [Fact]
+    public void SaveImageWritesTheTabsPictureAsJpeg()
+    {
+        Feed("PDF417", "1Z999", Scene("saveimage"));
+        Trigger();
+        Pump(() => Picture("pictureBoxDelivery") != null);
+        string file = Path.Combine(Dir, "saved");
+        File.Delete(file + ".jpg");
+        SaveAs("menuItemSaveImage", file);
+        using (Image saved = Image.FromFile(file + ".jpg"))
+        {
+            Assert.Equal(ImageFormat.Jpeg.Guid, saved.RawFormat.Guid);
+            Assert.Equal(Picture("pictureBoxDelivery").Size, saved.Size);
+        }
+    }
+
     [Fact]
     public void AboutShowsTheProgramVersionAndCopyright()
     {
