@@ -29,6 +29,7 @@ public class ImageDemoTests : IDisposable
     private readonly ImageProcessing m_Form;
     private readonly Queue<DialogResult> m_Answers = new Queue<DialogResult>();
     private readonly List<string> m_Dialogs = new List<string>();
+    private readonly List<string> m_Texts = new List<string>();
     private readonly Dictionary<Form, DateTime> m_Opened = new Dictionary<Form, DateTime>();
     private readonly System.Windows.Forms.Timer m_Answerer = new System.Windows.Forms.Timer();
 
@@ -59,12 +60,16 @@ public class ImageDemoTests : IDisposable
                     // A dialog that the test did not expect is closed too (and counted), so no
                     // test waits on it.
                     m_Dialogs.Add(f.Text);
+                    FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    m_Texts.Add(text == null ? null : (string)text.GetValue(f));
                     DialogResult answer = m_Answers.Count > 0 ? m_Answers.Dequeue() : DialogResult.Cancel;
-                    Button open = Buttons(f).FirstOrDefault(b => b.Text.Replace("&", "") == "Open");
+                    Button open = Buttons(f).FirstOrDefault(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save");
                     if (answer == DialogResult.OK && open != null)
                         open.PerformClick();
                     else
                         f.DialogResult = answer;
+                    // The file dialog's form comes back for the next showing: it waits anew.
+                    m_Opened.Remove(f);
                 }
         };
         m_Answerer.Start();
@@ -132,6 +137,34 @@ public class ImageDemoTests : IDisposable
     private ImagingUserControl Imager
     {
         get { return (ImagingUserControl)typeof(ImageProcessing).GetField("oImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_Form); }
+    }
+
+    private object Field(string name)
+    {
+        return typeof(ImageProcessing).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_Form);
+    }
+
+    private void Key(Keys key)
+    {
+        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(m_Form, new object[] { new KeyEventArgs(key) });
+    }
+
+    /// <summary>Whether the imager view shows white at this point.</summary>
+    private bool WhiteAt(int x, int y)
+    {
+        using (Bitmap view = new Bitmap(Imager.Width, Imager.Height))
+        {
+            Imager.DrawToBitmap(view, new Rectangle(Point.Empty, view.Size));
+            return view.GetPixel(x, y).GetBrightness() > 0.9f;
+        }
+    }
+
+    /// <summary>The trigger (F12, as the SDK stand-in takes it from the message loop) pressed or released.</summary>
+    private void Trigger(int message)
+    {
+        Type filter = typeof(ImagingUserControl).Assembly.GetType("MiveRix.Embedded.Hardware.TriggerKey");
+        Message m = Message.Create(m_Form.Handle, message, (IntPtr)Keys.F12, IntPtr.Zero);
+        ((IMessageFilter)filter.GetField("s_Filter", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).PreFilterMessage(ref m);
     }
 
     private void Capture()
@@ -212,6 +245,77 @@ public class ImageDemoTests : IDisposable
     }
 
     [Fact]
+    public void TriggerCapturesWhileHeldAndFreesTheMenus()
+    {
+        Trigger(0x100);
+        Assert.False(m_Form.Menu.MenuItems[1].Enabled);
+        Pump(700);
+        Trigger(0x101);
+        Assert.True(m_Form.Menu.MenuItems[1].Enabled);
+        Assert.False(Imager.AutoCapture);
+        using (Image shown = Imager.GetImage())
+            AssertScene((Bitmap)shown);
+    }
+
+    [Fact]
+    public void ZoomAndScrollKeysMoveTheView()
+    {
+        Capture();
+        Click("Image", "Zoom");
+        Imager.Bounds = new Rectangle(0, 0, 40, 100);
+        Assert.True(WhiteAt(10, 40) && !WhiteAt(10, 25));
+        Key(Keys.D6);
+        Assert.True(WhiteAt(20, 40) && WhiteAt(10, 25));
+        Key(Keys.Right);
+        Assert.False(WhiteAt(20, 40));
+        Key(Keys.D4);
+        Assert.True(WhiteAt(10, 40) && !WhiteAt(10, 25));
+    }
+
+    [Theory]
+    [InlineData("Image", "Properties", "Size: 64 x 48\r\nDepth: 256 (8 bit)")]
+    [InlineData("Help", "Shortcut Keys", "SCAN : Captures an image")]
+    public void InformationBoxesShowTheirText(string menu, string item, string text)
+    {
+        Click(m_Form, new[] { menu, item }, DialogResult.OK);
+        Assert.Contains(text, m_Texts.Single());
+    }
+
+    [Fact]
+    public void SetupItemsSwitchTheImagerAndTheSettings()
+    {
+        Click("Setup", "Aimer");
+        Click("Setup", "Illumination");
+        Click("Setup", "Sound");
+        Assert.True(Imager.Aimer && Startup.gbl_Settings.Aimer);
+        Assert.True(Imager.Illumination && Startup.gbl_Settings.Illumination);
+        Assert.False(Startup.gbl_Settings.Sound);
+    }
+
+    [Fact]
+    public void SaveAsWritesThePictureAndAsksBeforeOverwriting()
+    {
+        string name = Path.Combine(Path.GetTempPath(), "imagedemo", "saved.png");
+        Directory.CreateDirectory(Path.GetDirectoryName(name));
+        File.Delete(name + ".PNG");
+        FileDialog dialog = (FileDialog)Field("dialogFileSave");
+        dialog.FileName = name;
+        dialog.FilterIndex = 3;
+        Capture();
+        Click(m_Form, new[] { "File", "Save As..." }, DialogResult.OK);
+        File.WriteAllText(name + ".PNG", "old");
+        Click(m_Form, new[] { "File", "Save As..." }, DialogResult.OK, DialogResult.No, DialogResult.Cancel);
+        Assert.Equal("old", File.ReadAllText(name + ".PNG"));
+        Click(m_Form, new[] { "File", "Save As..." }, DialogResult.OK, DialogResult.Yes);
+        Assert.Equal(new[] { "Save As", "Save As", "Save File Warning", "Save As", "Save As", "Save File Warning" }, m_Dialogs);
+        using (Bitmap saved = new Bitmap(new MemoryStream(File.ReadAllBytes(name + ".PNG"))))
+        {
+            Assert.Equal(ImageFormat.Png.Guid, saved.RawFormat.Guid);
+            AssertScene(saved);
+        }
+    }
+
+    [Fact]
     public void AutoSendSendsWhenCaptureStopsAndOnceMoreFromItsTimer()
     {
         Click("File", "AutoSend");
@@ -258,7 +362,7 @@ public class ImageDemoTests : IDisposable
         Directory.CreateDirectory(Path.GetDirectoryName(other));
         using (Bitmap picture = new Bitmap(20, 10))
             picture.Save(other, ImageFormat.Png);
-        ((FileDialog)typeof(ImageProcessing).GetField("dialogFileOpen", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_Form)).FileName = other;
+        ((FileDialog)Field("dialogFileOpen")).FileName = other;
         Capture();
         Click(m_Form, new[] { "File", "Open" }, answer);
         using (Image shown = Imager.GetImage())
