@@ -4,7 +4,7 @@
 // picture: its centre is the picture's centre (where the symbol is) moved by OffsetX/OffsetY, its
 // size is Width x Height; Resolution is the number of image pixels per picture pixel (at least 1);
 // Format makes the image binary (black or white) or grayscale. Outside the picture the image is
-// white. An SRAM capture cuts the picture of the symbol read last instead of reading another.
+// white. An SRAM capture cuts the picture of the symbol decoded last instead of reading another.
 // A disabled symbology, no line left or a line without a picture gives s_NO_DECODE.
 using System;
 using System.Drawing;
@@ -77,7 +77,7 @@ namespace MiveRix.Embedded.Decoding
             int capture = ++m_IqCapture;
             if (type == IqImageTypes.SRAM)
             {
-                ScannerLine line = ScannerInput.Last;
+                ScannerLine line = m_LastLine;
                 SynchronizationContext context = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
                 context.Post(delegate
                 {
@@ -115,8 +115,6 @@ namespace MiveRix.Embedded.Decoding
             string path = line.PicturePath;
             if (path == null)
                 return null;
-            if (!Path.IsPathRooted(path))
-                path = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Environment.GetEnvironmentVariable("SCANNER_INPUT"))), path);
             if (!File.Exists(path))
                 return null;
             using (Bitmap scene = new Bitmap(path))

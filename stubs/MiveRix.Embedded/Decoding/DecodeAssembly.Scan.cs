@@ -49,7 +49,6 @@ namespace MiveRix.Embedded.Decoding
         private bool m_Centering;
         private readonly CenteringWindow m_CenteringWindow = new CenteringWindow(0, 0, 0, 0);
         private readonly Dictionary<string, string> m_DecodeKeys = new Dictionary<string, string>();
-        private ScannerLine m_LastLine;     // the last decoded line, set by StartRead
 
         public DecodeModes DecodeMode
         {

@@ -59,6 +59,7 @@ namespace MiveRix.Embedded.Decoding
         private int m_ScanTimeout = 5000;
         private int m_Read;                     // number of the read in progress; 0 when idle
         private int m_LastRead;
+        private ScannerLine m_LastLine;         // the last decoded line: Save Last Image and the SRAM capture
         private ManualResetEvent m_Cancel;
 
         public DecodeAssembly()

@@ -1,7 +1,7 @@
 // Stand-in for the symbols in front of the handheld's scanner: the file named by SCANNER_INPUT
 // holds one symbol a line, "<symbology> TAB <data>", with a third field, the path of its
-// picture, for image captures. Each read takes the next line. In the data, \r, \n and \t stand
-// for a carriage return, a line feed and a tab.
+// picture (absolute, or relative to this file), for image captures. Each read takes the next
+// line. In the data, \r, \n and \t stand for a carriage return, a line feed and a tab.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,9 +42,6 @@ namespace MiveRix.Embedded.Decoding
         private static int s_Next;
         private static readonly object s_Lock = new object();
 
-        /// <summary>The line taken last: the symbol whose picture an SRAM image capture cuts.</summary>
-        internal static ScannerLine Last;
-
         // Code ID (the scanner's own one-letter symbology mark) and AIM ID (ISO/IEC 15424) by symbology key.
         private static readonly Dictionary<string, string[]> s_Ids = new Dictionary<string, string[]>
         {
@@ -75,11 +72,13 @@ namespace MiveRix.Embedded.Decoding
                     string[] fields = lines[s_Next++].Split('\t');
                     if (fields.Length < 2 || fields[0].Trim().Length == 0)
                         continue;
-                    return Last = new ScannerLine
+                    string picture = fields.Length > 2 ? fields[2].Trim() : "";
+                    return new ScannerLine
                     {
                         Symbology = fields[0].Trim(),
                         Data = fields[1].Replace("\\r", "\r").Replace("\\n", "\n").Replace("\\t", "\t"),
-                        PicturePath = fields.Length > 2 && fields[2].Trim().Length > 0 ? fields[2].Trim() : null
+                        // A picture path is relative to the input file.
+                        PicturePath = picture.Length > 0 ? Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), picture) : null
                     };
                 }
                 return null;
