@@ -398,9 +398,9 @@ namespace MiveRix.SmartDevice
         /// </summary>
         private void ParsePostalBarCode(string strBarCode)
         {
-            // The buffer holds 1.5 times the input length, which covers one space per four
-            // characters for most lengths.
-            char[] chStr = new char[(strBarCode.Length * 3) / 2];
+            // The buffer holds 1.5 times the input length plus the terminating '\0', which covers
+            // one space per four characters.
+            char[] chStr = new char[(strBarCode.Length * 3) / 2 + 1];
             int nLen = 0;
             for (int nLen2 = 0; nLen2 < strBarCode.Length; nLen2++)
             {
@@ -431,10 +431,10 @@ namespace MiveRix.SmartDevice
         private int GetNextNumber(char[] chStr, int nLen, ref int nPos, bool bAllowNegative)
         {
             int nIndex = 0;
-            char[] chBuf = new char[8];
+            char[] chBuf = new char[9];
             // chStr[nPos] is read before the nPos < nLen test, so it relies on the terminating
             // '\0' that the caller writes after the data.
-            for (nIndex = 0; (this.IsValidNumChar(chStr[nPos], bAllowNegative) && (nIndex < chBuf.Length)) && (nPos < nLen); nIndex++)
+            for (nIndex = 0; (this.IsValidNumChar(chStr[nPos], bAllowNegative) && (nIndex < chBuf.Length - 1)) && (nPos < nLen); nIndex++)
             {
                 chBuf[nIndex] = chStr[nPos++];
             }
@@ -464,9 +464,9 @@ namespace MiveRix.SmartDevice
         private bool ParseEmbeddedBarCode(string strBarCode)
         {
             bool bValid = false;
-            char[] chStr = new char[(strBarCode.Length * 3) / 2];
+            char[] chStr = new char[(strBarCode.Length * 3) / 2 + 1];
             int nLen = 0;
-            char[] chParams = new char[(strBarCode.Length * 3) / 2];
+            char[] chParams = new char[(strBarCode.Length * 3) / 2 + 1];
             int nParamLen = 0;
             bool bAsterisk = false;
             for (int nLen2 = 0; nLen2 < strBarCode.Length; nLen2++)
@@ -806,6 +806,7 @@ namespace MiveRix.SmartDevice
                 this.imagePort = frmSetup.TCPPPort;
                 this.bEnableSend = frmSetup.RFEnable;
             }
+            frmSetup.Dispose();
         }
 
         /// <summary>
@@ -1733,6 +1734,7 @@ namespace MiveRix.SmartDevice
             this.menuItemSymbologies.Click += new EventHandler(this.menuItemSymbologies_Click);
             this.menuItemRFSettings.Text = "Port Config";
             this.menuItemRFSettings.Click += new EventHandler(this.menuItemRFSettings_Click);
+            this.menuItemCapture.Enabled = false;
             this.menuItemCapture.Text = "Unformatted Tab";
             this.menuItemCapture.Click += new EventHandler(this.menuItemCapture_Click);
             this.menuItem2.Text = "-";

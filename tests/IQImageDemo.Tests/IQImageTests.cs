@@ -257,6 +257,25 @@ public class IQImageTests : IDisposable
         Assert.Equal(shown, Text("PostalBarCodeBox"));
     }
 
+    [Fact]
+    public void ParsingTakesOneCharacterCodesAndReadsEightDigitsOfAValue()
+    {
+        Call("ParsePostalBarCode", "7");
+        Assert.Equal("7", Text("PostalBarCodeBox"));
+
+        string said = null;
+        WhenOpen<Form>(box => { said = (string)Get(box, "msgbox_text"); box.Close(); });
+        Assert.False((bool)Call("ParseEmbeddedBarCode", "Q"));
+        Assert.Equal("No IQ Parameters", said);
+
+        Assert.True((bool)Call("ParseEmbeddedBarCode", "AB@W00000100,H50@CD"));
+        Assert.Equal(new[] { "ABCD", "W: 100", "H: 50" }, new[] { (string)Get("m_strEmbeddedBarCode"), Text("labelWidth"), Text("labelHeight") });
+
+        WhenOpen<Form>(box => { said = (string)Get(box, "msgbox_text"); box.Close(); });
+        Assert.False((bool)Call("ParseEmbeddedBarCode", "AB@W000000100,H60@CD"));     // the ninth digit is no parameter
+        Assert.Equal(new[] { "Unknown Parameters", "W: 10", "H: 60" }, new[] { said, Text("labelWidth"), Text("labelHeight") });
+    }
+
     [Theory]
     [InlineData("@W8,H-4@XY", "XY", 8, -4, 0, 2, DecodeAssembly.IqImageFormats.Grayscale)]
     [InlineData("P@R3,B1,X-120@Q", "PQ", 0, 0, -120, 3, DecodeAssembly.IqImageFormats.Binary)]
@@ -311,11 +330,13 @@ public class IQImageTests : IDisposable
     }
 
     [Fact]
-    public void PortConfigHandsTheSettingsInAndTakesThemBackOnOk()
+    public void PortConfigHandsTheSettingsInTakesThemBackOnOkAndDisposesTheDialog()
     {
         int shown = 0;
+        RFSetup setup = null;
         WhenOpen<RFSetup>(dialog =>
         {
+            setup = dialog;
             shown = dialog.TCPPPort;
             dialog.TCPPPort = 9200;
             dialog.DialogResult = DialogResult.OK;
@@ -323,6 +344,7 @@ public class IQImageTests : IDisposable
         Menu("menuItemRFSettings");
         Assert.Equal(9103, shown);
         Assert.Equal(9200, Get("imagePort"));
+        Assert.True(setup.IsDisposed);      // left to the finalizer, its Dispose ends the process on Mono
     }
 
     [Fact]
@@ -422,6 +444,7 @@ public class IQImageTests : IDisposable
     [Fact]
     public void TabChangeEnablesTheUnformattedTabOnlyOnNoformatAndImageTypeNotOnEmbed()
     {
+        Assert.False(((MenuItem)Get("menuItemCapture")).Enabled);     // at start, on Delivery
         Tab(3);
         Assert.True(((MenuItem)Get("menuItemCapture")).Enabled);
         Tab(2);

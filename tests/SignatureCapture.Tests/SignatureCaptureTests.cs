@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -202,6 +203,34 @@ public class SignatureCaptureTests
                 Assert.Equal(9100, dlg.TCPPPort);
                 Assert.True(dlg.RFEnable);
             }
+        }
+    }
+
+    [Fact]
+    public void PortConfigMenuTakesBackTheAcceptedSettingsAndDisposesTheDialog()
+    {
+        using (Pad pad = Ui.NewPad())
+        {
+            RFSetup setup = null;
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    if (setup != null)
+                        return;
+                    setup = Application.OpenForms.OfType<RFSetup>().FirstOrDefault(f => f.Visible);
+                    if (setup != null)
+                    {
+                        setup.TCPPPort = 9200;
+                        setup.DialogResult = DialogResult.OK;
+                    }
+                };
+                timer.Start();
+                Ui.Click(pad, "menuItemRFSettings_Click");
+            }
+
+            Assert.Equal(9200, Ui.Get(pad, "imagePort"));
+            Assert.True(setup.IsDisposed);      // left to the finalizer, its Dispose ends the process on Mono
         }
     }
 

@@ -696,6 +696,7 @@ namespace SignatureCapture
 				bEnableSend = dlgSetup.RFEnable;
 				menuItemSendCurrent.Enabled = bEnableSend;
 			}
+			dlgSetup.Dispose();
 		}
 
 		private void menuItemSendCurrent_Click(object sender, System.EventArgs e)
