@@ -324,7 +324,7 @@ public class LoggerTests : IDisposable
         Logger logger = Watch(gps, events);
         logger.Filename = "/dev/full";
         logger.Start();
-        SpinWait.SpinUntil(() => !logger.Enable, 5000);
+        SpinWait.SpinUntil(() => events.Count > 0, 5000);
         gps.Close();
         Assert.False(logger.Enable);
         Assert.Single(events);
