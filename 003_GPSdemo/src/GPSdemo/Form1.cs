@@ -705,6 +705,7 @@ namespace GPSdemo
 			catch(Exception ex)
 			{
                 TempString = "Location Update Event Error:" + ex.Message;
+                lblStatus.Text = TempString;
 			}
 		}
         private void oGPS_DeviceStateChanged(object sender, DeviceStateChangedEventArgs args)
@@ -1087,16 +1088,18 @@ namespace GPSdemo
                 if (timeIsDifferent)
                 {
                     // fill in the system time
+                    // SetSystemTime takes the time in UTC.
+                    DateTime gpsUtcTime = gpsLocalTime.ToUniversalTime();
                     SYSTEMTIME stime = new SYSTEMTIME();
-                    stime.wYear = (ushort)gpsLocalTime.Year;
-                    stime.wMonth = (ushort)gpsLocalTime.Month;
+                    stime.wYear = (ushort)gpsUtcTime.Year;
+                    stime.wMonth = (ushort)gpsUtcTime.Month;
                     // The SYSTEMTIME.wDayOfWeek structure member is ignored by SetSystemTime, and is only set by GetSystemTime.
-                    stime.wDayOfWeek = (ushort)gpsLocalTime.DayOfWeek;
-                    stime.wDay = (ushort)gpsLocalTime.Day;
-                    stime.wHour = (ushort)gpsLocalTime.Hour;
-                    stime.wMinute = (ushort)gpsLocalTime.Minute;
-                    stime.wSecond = (ushort)gpsLocalTime.Second;
-                    stime.wMilliseconds = (ushort)gpsLocalTime.Millisecond;
+                    stime.wDayOfWeek = (ushort)gpsUtcTime.DayOfWeek;
+                    stime.wDay = (ushort)gpsUtcTime.Day;
+                    stime.wHour = (ushort)gpsUtcTime.Hour;
+                    stime.wMinute = (ushort)gpsUtcTime.Minute;
+                    stime.wSecond = (ushort)gpsUtcTime.Second;
+                    stime.wMilliseconds = (ushort)gpsUtcTime.Millisecond;
 
                     // set the system time
                     SetSystemTime(ref stime);
