@@ -380,23 +380,21 @@ namespace PELLELIX
 									fast_provisioning = 0;
 								}
 
-								// This reuses param, so after these reads param no longer holds
-								// the eap reply; the FAST check below still passes because it
-								// compares against the pac_file text only when that query
-								// succeeds.
-								if (getNetworkInfo(strnid, "pac_file", ref param))
+								// The PAC files are read into phase2str, so param still holds the
+								// eap reply for the FAST check below.
+								if (getNetworkInfo(strnid, "pac_file", ref phase2str))
 								{
-									if (param.Length>=2) // to skip the "\"" "\""
+									if (phase2str.Length>=2) // to skip the "\"" "\""
 									{
-										pac_file = param.Substring(1, param.Length-2);
+										pac_file = phase2str.Substring(1, phase2str.Length-2);
 									}
 								}
 								
-								if (getNetworkInfo(strnid, "pac_file_machine", ref param))
+								if (getNetworkInfo(strnid, "pac_file_machine", ref phase2str))
 								{
-									if (param.Length>=2) // to skip the "\"" "\""
+									if (phase2str.Length>=2) // to skip the "\"" "\""
 									{
-										pac_file_machine = param.Substring(1, param.Length-2);
+										pac_file_machine = phase2str.Substring(1, phase2str.Length-2);
 									}
 								}
 							}

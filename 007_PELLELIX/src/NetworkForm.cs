@@ -956,6 +956,7 @@ namespace PELLELIX
                 if (main.comm.request("ADD_NETWORK", ref resultstr) == false)
                 {
                     Console.WriteLine("ADD_NETWORK Failure");
+                    MessageBox.Show("ADD_NETWORK Failure");
                     // Returns without saving. Closing still proceeds, because processed is already
                     // set.
                     return true;
@@ -1366,6 +1367,7 @@ namespace PELLELIX
                 {
                     caCertTextBox.Text = "cert://" + cs.CertName;
                 }
+                cs.Dispose();
             }
         }
 
@@ -1399,6 +1401,7 @@ namespace PELLELIX
                 {
                     privateKeyTextBox.Text = "cert://" + cs.CertName;
                 }
+                cs.Dispose();
             }            
         }
 

@@ -8,7 +8,7 @@ namespace PELLELIX
 		/// <summary>
 		/// The main entry point for the application.
 		/// </summary>
-		[MTAThread]
+		[STAThread]
 		static void Main()
 		{
 			// Runs the main form's message loop until it closes.

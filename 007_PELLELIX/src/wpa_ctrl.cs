@@ -109,6 +109,7 @@ namespace PELLELIX
 	    {
                 CloseMsgQueue(send_h);
                 CloseMsgQueue(recv_h);
+                send_h = recv_h = INVALID_HANDLE_VALUE;
                 return false;
             }
 
@@ -124,9 +125,13 @@ namespace PELLELIX
             name = "WpaSupplicantCli-" + Process.GetCurrentProcess().Id.ToString() + "-" + counter.ToString();
             counter++;
 
-            // The result of this create is not checked, so connected becomes true even when the
-            // reply queue did not open.
+            // When the reply queue does not open, the send queue is closed again and open fails.
             recv_h = CreateMsgQueue(name, ref msgOptions);
+            if (recv_h.Equals(INVALID_HANDLE_VALUE) || recv_h.Equals(NULL))
+            {
+                close();
+                return false;
+            }
 
             connected = true;
             return true;
@@ -204,7 +209,7 @@ namespace PELLELIX
             // Specially for control interface, we cannot block, or
             // the structures within the daemon could literally hang because of
             // mutex trying to lock forever.
-            uint reply_len = 1024;
+            uint reply_len = 4096;
             byte[] reply_buf = new byte[reply_len];
             uint reply_rcv_len;
             uint pdwflags=0;
@@ -261,9 +266,7 @@ namespace PELLELIX
 	    // unchanged.
 	    if (reply == "OK") 
 	    {
-	        // Set to true after both ATTACH and DETACH, so after a successful detach is_attached
-	        // still reports true.
-	        attached = true;
+	        attached = attach;
 		return true;
 	    }
 		    

@@ -63,6 +63,7 @@ public class RuleTests
     [InlineData("proto=WPA|key_mgmt=WPA-PSK|pairwise=TKIP|psk=0123456789abcdef0123456789abcdef0123456789abcdef0123456789abcdef", "AUTH_WPA_PSK 0 EAP_FAST_GTC 0 0123456789abcdef0123456789abcdef0123456789abcdef0123456789abcdef")]
     [InlineData("proto=WPA RSN|key_mgmt=WPA-EAP|pairwise=CCMP|eap=TTLS|phase2=\"autheap=MD5\"", "AUTH_WPA2_EAP 1 EAP_TTLS_MD5 0 -")]
     [InlineData("proto=WPA|key_mgmt=WPA-EAP|pairwise=TKIP|eap=FAST|phase1=\"fast_provisioning=3\"|phase2=\"autheap=MSCHAPV2\"", "AUTH_WPA_EAP 0 EAP_FAST_MSCHAPV2 0 -")]
+    [InlineData("proto=WPA|key_mgmt=WPA-EAP|pairwise=TKIP|eap=FAST|phase1=\"fast_provisioning=1\"|phase2=\"auth=MSCHAPV2\"", "AUTH_WPA_EAP 0 EAP_FAST_MSCHAPV2 0 -")]
     [InlineData("proto=WPA2|key_mgmt=CCKM|pairwise=CCMP|eap=PEAP|phase2=\"auth=GTC\"", "AUTH_CCKM 1 EAP_PEAPV1_GTC 0 -")]
     [InlineData("proto=WPA2|key_mgmt=WPA-EAP|eap=TLS", "AUTH_WPA2_EAP 0 EAP_TLS 0 -")]
     public void ParamsFromConfigReadsTheModeBack(string fields, string expected)
@@ -73,6 +74,46 @@ public class RuleTests
             prof.paramsFromConfig(0);
 
             Assert.Equal(expected, prof.auth + " " + (int)prof.encr + " " + prof.eap + " " + prof.wep_tx_keyidx + " " + (prof.psk ?? "-"));
+        }
+    }
+
+    [Fact]
+    public void MonitorIsAttachedUntilItDetaches()
+    {
+        using (Bench b = new Bench(Bench.Cafe))
+        {
+            wpa_ctrl monitor = Bench.Get<wpa_ctrl>(b.Main.comm, "monitor");
+            Assert.True(monitor.is_attached());
+            Assert.True(monitor.detach());
+
+            Assert.False(monitor.is_attached());
+        }
+    }
+
+    /// <summary>An open that finds no service keeps no handle, so a later close cannot close a queue
+    /// that another link has been given the same handle for.</summary>
+    [Fact]
+    public void CloseAfterAnOpenThatFoundNoServiceLeavesOtherLinksOpen()
+    {
+        using (Bench b = new Bench(Bench.Cafe))
+        {
+            wpa_ctrl probe = new wpa_ctrl(), lost = new wpa_ctrl(), other = new wpa_ctrl();
+            Assert.True(probe.open("wlan0"));
+            IntPtr handle = Bench.Get<IntPtr>(probe, "recv_h") + 4; // the stand-in numbers handles in turn
+            probe.close();
+            Assert.False(lost.open("wlan1"));
+            // A closed handle's number is given again once the others have been used.
+            for (int i = 0; i < 1024 && other.open("wlan0"); i++)
+            {
+                if (Bench.Get<IntPtr>(other, "send_h") == handle || Bench.Get<IntPtr>(other, "recv_h") == handle) break;
+                other.close();
+            }
+            lost.close();
+            string reply = "";
+
+            Assert.True(other.request("INTERFACES", ref reply));
+            Assert.Equal("wlan0", reply);
+            other.close();
         }
     }
 
