@@ -245,6 +245,16 @@ public class ImageDemoTests : IDisposable
     }
 
     [Fact]
+    public void SendDeliversOnlyTheGivenLengthOfTheBufferAndReportsSuccess()
+    {
+        int sent = 0;
+        List<byte[]> received = Listen(() => sent = new MiveRix.Embedded.Utility.SocketCommunication()
+            .SendImgViaSocket(new byte[] { 1, 2, 3, 4, 5, 6 }, 4, "127.0.0.1", int.Parse(Setting(RfExm, "ImageDemo", "TCPPort"))));
+        Assert.Equal(1, sent);
+        Assert.Equal(new[] { new byte[] { 1, 2, 3, 4 } }, received);
+    }
+
+    [Fact]
     public void TriggerCapturesWhileHeldAndFreesTheMenus()
     {
         Trigger(0x100);
@@ -395,7 +405,10 @@ public class ImageDemoTests : IDisposable
     [Theory]
     [InlineData("127.0.0.1", "9107", true)]
     [InlineData("256.0.0.1", "9107", false)]
-    [InlineData("127.0.0.1", "910", false)]
+    [InlineData("127.0.0.1", "910", true)]
+    [InlineData("127.0.0.1", "50000", true)]
+    [InlineData("127.0.0.1", "0000", false)]
+    [InlineData("127.0.0.1", "65536", false)]
     public void RfSetupSavesOnlyAnAddressAndPortThatPassTheChecks(string ip, string port, bool saved)
     {
         Click("Setup", "RF Setup...");

@@ -508,8 +508,10 @@ namespace MiveRix.SmartDevice
             // releases the imager first.
             Startup.frmImageProcessing.ReleaseResources();
             // Dispose of unmanaged resources
-            this.oAppSettings.Dispose();
-            this.oRfSettings.Dispose();
+            if (this.oAppSettings != null)
+               this.oAppSettings.Dispose();
+            if (this.oRfSettings != null)
+               this.oRfSettings.Dispose();
             // Startup.Common is normally this same instance; Dispose only suppresses finalization.
             Startup.Common.Dispose();
             Startup.Locale.Dispose();

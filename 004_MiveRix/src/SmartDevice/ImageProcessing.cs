@@ -1107,7 +1107,7 @@ namespace MiveRix.SmartDevice
             // append nothing after the label.
             switch (oHardware.Device.Imager.BitsPerPixel)
             {
-                case 2:
+                case 1:
                     sBoxMessage += "2 (1 bit)";
                     break;
                 case 4:

@@ -150,11 +150,8 @@ namespace MiveRix.SmartDevice
 
                         string strTCP = txtTCPPort.Text.Trim();
                         
-                        // IsMatch is not anchored, but the port box accepts only digits and
-                        // backspace when typed. A typed value therefore passes only if it is
-                        // exactly four digits, such as 8080 or 0080. Five digits like 12345 fail
-                        // because there is no word boundary inside them.
-                        pattern = @"\b[0-9]{4}\b";
+                        // A TCP port, 1 to 65535, written without leading zeros.
+                        pattern = @"^([1-9][0-9]{0,3}|[1-5][0-9]{4}|6[0-4][0-9]{3}|65[0-4][0-9]{2}|655[0-2][0-9]|6553[0-5])$";
                         regEntry = new Regex(pattern);
                         if (!(regEntry.IsMatch(strTCP)))
                         {

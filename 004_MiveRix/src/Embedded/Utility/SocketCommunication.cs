@@ -98,7 +98,10 @@ namespace MiveRix.Embedded.Utility
 	            int success = l_Socket.Send(l_ASCIIEncoding.GetBytes(sMessage));
 	            
 	            if (success != sMessage.Length)
+	            {
+	                l_Socket.Close();
 				    return 0;
+	            }
 	            
 	            if (l_Socket.Connected)
 					l_Socket.Close();
@@ -107,7 +110,7 @@ namespace MiveRix.Embedded.Utility
 			}
 			catch (Exception l_Ex)
 			{
-			    if (l_Socket.Connected)
+			    if (l_Socket != null)
 					l_Socket.Close();
 			    
 				throw l_Ex;
@@ -129,12 +132,15 @@ namespace MiveRix.Embedded.Utility
 				IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(sIPAddress), PortNumber);
 	            l_Socket.Connect(endPoint);
 	            
-	            // The whole array is sent, and the result is then checked against nLen. Success
-	            // needs nLen equal to imgBuff.Length.
-	            int success = l_Socket.Send(imgBuff);
+	            // Only the first nLen bytes of the array are sent, and the result is then checked
+	            // against nLen.
+	            int success = l_Socket.Send(imgBuff, nLen, SocketFlags.None);
 				
 	            if (success != nLen)
+	            {
+	                l_Socket.Close();
 				    return 0;
+	            }
 
 	            if (l_Socket.Connected)
 					l_Socket.Close();
@@ -143,7 +149,7 @@ namespace MiveRix.Embedded.Utility
 			}
 			catch(Exception l_Ex)
 			{
-			    if (l_Socket.Connected)
+			    if (l_Socket != null)
 					l_Socket.Close();
 
 				throw l_Ex;

@@ -596,8 +596,8 @@ namespace MiveRix.Embedded.Utility
                 //third try to find the window searching from the begin
                 windowHandle = IntPtr.Zero;
                 windowHandle = WinAPI.sysGetWindow(IntPtr.Zero, WinAPI.GetWindowType.Child);
-                // Starts from the value i reached in pass 2. If pass 2 used up the count, this
-                // pass does not run at all.
+                // Counts afresh, so this pass looks at up to 100 windows whatever pass 2 used.
+                i = 0;
                 while (i++ < 100)
                 {
                     WinAPI.sysGetClassName(windowHandle, titleChars, titleChars.Length);
@@ -674,15 +674,17 @@ namespace MiveRix.Embedded.Utility
                 //First test to make sure we are running on a device the supports this
                 int bytesReturned = 0;
                 bool isSupported = false;
-                // The port is opened only to check that COM4 exists on this device. The power is
-                // then switched through KernelIoControl, not through this handle.
-                IntPtr handle = WinAPI.sysCreateFileW("COM4:", WinAPI.AccessType.Generic, (WinAPI.ShareMode)0, IntPtr.Zero, WinAPI.CreateType.OpenExisting, WinAPI.FileAttributes.None, IntPtr.Zero);
+                // The port is opened only to check that COM4 exists on this device, shared so that
+                // a port already open elsewhere still counts, and closed again at once. The power
+                // is then switched through KernelIoControl, not through this handle.
+                IntPtr handle = WinAPI.sysCreateFileW("COM4:", WinAPI.AccessType.Generic, WinAPI.ShareMode.Read | WinAPI.ShareMode.Write, IntPtr.Zero, WinAPI.CreateType.OpenExisting, WinAPI.FileAttributes.None, IntPtr.Zero);
 
                 // -1 is INVALID_HANDLE_VALUE, meaning there is no COM4 to power.
                 if ((int)handle == -1)
                 {
                     throw new Exception("Device does not support this function.");
                 }
+                WinAPI.sysCloseHandle(handle);
               
                 //Enable or disable
                 IOCTLDefs.HalStrings code;

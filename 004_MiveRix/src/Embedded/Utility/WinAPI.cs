@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 namespace MiveRix.Embedded.Utility
 {
     /// <summary>
-    /// P/Invoke declarations for coredll.dll, the Windows CE system library. Every import sets last
-    /// error, so a failing call can be followed by sysGetLastError.
+    /// P/Invoke declarations for coredll.dll, the Windows CE system library. Every import but
+    /// sysGetLastError sets last error, so a failing call can be followed by sysGetLastError.
     /// </summary>
     public static class WinAPI
     {
@@ -57,7 +57,7 @@ namespace MiveRix.Embedded.Utility
         /// Reads the calling thread's last error. Call it straight after the failing call, before
         /// any other system call can overwrite it.
         /// </summary>
-        [DllImport("coredll.dll", EntryPoint = "GetLastError", SetLastError = true, CharSet = CharSet.Unicode)]
+        [DllImport("coredll.dll", EntryPoint = "GetLastError", CharSet = CharSet.Unicode)]
         public static extern int sysGetLastError();
 
         [DllImport("coredll.dll", EntryPoint = "GetWindow", SetLastError = true, CharSet = CharSet.Unicode)]
@@ -193,7 +193,7 @@ namespace MiveRix.Embedded.Utility
         /// depends on the effect that you want. For general information 
         /// about file access and security, see File Security and Access Rights.
         /// </summary>
-        public enum AccessType : long
+        public enum AccessType : uint
         {
             Generic = 0,
             /// <summary>

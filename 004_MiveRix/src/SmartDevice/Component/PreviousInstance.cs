@@ -64,8 +64,9 @@ namespace MiveRix.SmartDevice.Component
 				CreateMutex(IntPtr.Zero, true, l_ApplicationName);
 				
 				// CreateMutex also succeeds when the name already exists. Only the last error
-				// tells the two cases apart, so this check must come directly after the call.
-				if(GetLastError() == ERROR_ALREADY_EXISTS)
+				// tells the two cases apart; it is the one the runtime kept from the call, as the
+				// runtime may overwrite the thread's last error before a second native call.
+				if(Marshal.GetLastWin32Error() == ERROR_ALREADY_EXISTS)
 				{
 					m_WindowTitle = l_WindowTitle;
 					// EnumWindows calls back synchronously, so the delegate only has to live for
