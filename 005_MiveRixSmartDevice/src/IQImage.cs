@@ -894,7 +894,9 @@ namespace MiveRix.SmartDevice
                         int txtHght = (this.GetNumberOfLines(msg) + 1) * (int)((msgFont.Size + 0.5) * 1.5);
                         Bitmap image = new Bitmap(iqImage.Width, iqImage.Height + txtHght);
                         Graphics gDest = Graphics.FromImage(image);
-                        gDest.FillRegion(new SolidBrush(Color.White), new Region(new Rectangle(0, 0, image.Width, image.Height)));
+                        Region region = new Region(new Rectangle(0, 0, image.Width, image.Height));
+                        gDest.FillRegion(Brushes.White, region);
+                        region.Dispose();
                         // The captured image is drawn below the text band; the band stays white
                         // from the fill above.
                         gDest.DrawImage(iqImage, 0, txtHght);
@@ -902,12 +904,13 @@ namespace MiveRix.SmartDevice
                         // Centres the text horizontally; a message wider than the image gets a
                         // negative X and is clipped.
                         Point msgPoint = new Point((image.Width - Convert.ToInt32(msgSize.Width)) / 2, (int)(((double)msgFont.Size) / 2.0));
-                        gDest.DrawString(msg, msgFont, new SolidBrush(Color.Black), (float)msgPoint.X, (float)msgPoint.Y);
+                        gDest.DrawString(msg, msgFont, Brushes.Black, (float)msgPoint.X, (float)msgPoint.Y);
                         FileStream strm = new FileStream(imageFilename, FileMode.Create);
                         image.Save(strm, ImageFormat.Jpeg);
                         strm.Close();
                         gDest.Dispose();
                         image.Dispose();
+                        msgFont.Dispose();
                         FileInfo imgFileInfo = new FileInfo(imageFilename);
                         byte[] imgDataBuf = new byte[imgFileInfo.Length];
                         strm = new FileStream(imageFilename, FileMode.Open);

@@ -249,6 +249,7 @@ public class IQImageTests : IDisposable
     }
 
     [Theory]
+    [InlineData("", "")]
     [InlineData("1234", "1234")]
     [InlineData("12345678", "1234 5678")]
     public void PostalParsingGroupsByFour(string code, string shown)
