@@ -368,7 +368,10 @@ namespace ScanDemo.Tests
         [Theory]
         [InlineData("127.0.0.1", "9177", null)]
         [InlineData("127.0.0.256", "9177", "RFSetup_MissingRFIP")]
-        [InlineData("127.0.0.1", "80", "RFSetup_MissingRFPort")]
+        [InlineData("127.0.0.1", "80", null)]
+        [InlineData("127.0.0.1", "65535", null)]
+        [InlineData("127.0.0.1", "0000", "RFSetup_MissingRFPort")]
+        [InlineData("127.0.0.1", "65536", "RFSetup_MissingRFPort")]
         public void RfSetupSavesOnlyAValidAddressAndPort(string ip, string port, string refusal)
         {
             Start();
@@ -435,9 +438,53 @@ namespace ScanDemo.Tests
             Assert.Equal(Startup.Locale.GetResourceFileString("Common_ExitApplication"), m_Boxes[0]);
             Assert.Equal(stillOpen, m_Decode.Visible);
         }
+
+        [Fact]
+        public void ExitEndsTheProgramWhenTheSettingsCouldNotBeSeeded()
+        {
+            Start();
+            string shipped = Startup.Common.ExeDirectory + @"\" + Startup.Common.AppConfigExmName + ".default";
+            File.Move(shipped, shipped + ".away");
+            File.Delete(Startup.Common.AppConfigExm);
+            Common firstRun;
+            try
+            {
+                firstRun = new Common();
+            }
+            finally
+            {
+                File.Move(shipped + ".away", shipped);
+                File.Copy(shipped, Startup.Common.AppConfigExm, true);
+            }
+            m_Boxes.Clear();
+            firstRun.Exit();
+            Pump(100);
+            Assert.Empty(m_Boxes);
+            Assert.False(m_Decode.Visible);
+        }
         #endregion
 
         #region Rules
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void OneTriggerPressStartsOneRead(bool backFromAutomatic)
+        {
+            Start("Code128\tONCE");
+            if (backFromAutomatic)
+            {
+                Click(m_Decode, "mnuitmScanAutomatic");
+                Call(m_Decode, "OnKeyDown", new KeyEventArgs(Trigger));
+                Call(m_Decode, "OnKeyUp", new KeyEventArgs(Trigger));
+                Pump(50);
+            }
+            List<DecodeAssembly.ResultCodes> results = new List<DecodeAssembly.ResultCodes>();
+            Scanner.DecodeEvent += delegate (object sender, DecodeAssembly.DecodeEventArgs e) { results.Add(e.ResultCode); };
+            Press(m_Decode);
+            Assert.Equal(new[] { DecodeAssembly.ResultCodes.Success }, results.ToArray());
+            Assert.Equal("ONCE", Text);
+        }
+
         [Fact]
         public void SavedViewStatisticsIsLoadedCheckedAndLeftAsSaved()
         {

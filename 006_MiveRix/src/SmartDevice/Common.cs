@@ -484,8 +484,11 @@ namespace MiveRix.SmartDevice
     {
       try
       {
-        oAppSettings.Dispose();
-        oRfSettings.Dispose();
+        // A store stays null when its file could not be seeded at startup.
+        if (oAppSettings != null)
+          oAppSettings.Dispose();
+        if (oRfSettings != null)
+          oRfSettings.Dispose();
 
         Startup.Common.Dispose();
         Startup.Locale.Dispose();

@@ -575,7 +575,8 @@ namespace MiveRix.SmartDevice
                         mnuitmScanContinuous.Enabled = true;
 
                         // Re-attaches the trigger handler, which Decode_KeyDown detaches while the
-                        // trigger is held.
+                        // trigger is held; it is removed first so that it is never attached twice.
+                        this.KeyDown -= new KeyEventHandler(Decode_KeyDown);
                         this.KeyDown += new KeyEventHandler(Decode_KeyDown);
                     }
                     else
@@ -822,7 +823,9 @@ namespace MiveRix.SmartDevice
                     this.oDecodeAssembly.Device.SetLED(Device.LedColor.Green, Device.LedState.Off);
                     this.oDecodeAssembly.Device.SetLED(Device.LedColor.Red, Device.LedState.Off);
 
-                    // Restores the KeyDown handler that was detached when the trigger was pressed.
+                    // Restores the KeyDown handler that was detached when the trigger was pressed,
+                    // once only, even if switching to manual mode has attached it already.
+                    this.KeyDown -= new KeyEventHandler(Decode_KeyDown);
                     this.KeyDown += new KeyEventHandler(Decode_KeyDown);
                 }
             }
@@ -2393,9 +2396,11 @@ namespace MiveRix.SmartDevice
             {
                 // Stop timers
                 oTimer.Enabled = false;
-                // The timer is disposed before the scanner is released, so no tick can start a
+                oAimerTimer.Enabled = false;
+                // The timers are disposed before the scanner is released, so no tick can start a
                 // scan on a disposed assembly.
                 oTimer.Dispose();
+                oAimerTimer.Dispose();
 
                 // Release Scanner
                 if (null != oDecodeAssembly)

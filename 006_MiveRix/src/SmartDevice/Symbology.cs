@@ -286,9 +286,9 @@ namespace MiveRix.SmartDevice
                     if (components != null)
                     {
                         components.Dispose();
-
-                        ReleaseResources();
                     }
+
+                    ReleaseResources();
                 }
                 base.Dispose(disposing);
             }
@@ -350,10 +350,8 @@ namespace MiveRix.SmartDevice
 
 
                         string sTCPPort = txtTCPPort.Text.Trim();
-                        // Word boundaries rather than anchors, so the text passes if it holds any
-                        // standalone run of exactly four digits; "80" and "65535" fail, while
-                        // "8080" passes.
-                        sPattern = @"\b[0-9]{4}\b";
+                        // Any TCP port from 1 to 65535, written without leading zeros.
+                        sPattern = @"^([1-9][0-9]{0,3}|[1-5][0-9]{4}|6[0-4][0-9]{3}|65[0-4][0-9]{2}|655[0-2][0-9]|6553[0-5])$";
                         objRegEx = new System.Text.RegularExpressions.Regex(sPattern);
 
                         if (objRegEx.IsMatch(sTCPPort) == false)
@@ -483,7 +481,7 @@ namespace MiveRix.SmartDevice
         {
             try
             {
-                // Digits and backspace only; length is checked on Close.
+                // Digits and backspace only; the port value is checked on Close.
                 if ("0123456789".IndexOf(e.KeyChar) == -1 && e.KeyChar != 8)
                 {
                     e.Handled = true;

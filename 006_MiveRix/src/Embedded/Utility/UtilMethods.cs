@@ -473,6 +473,9 @@ namespace MiveRix.Embedded.Utility
                                                     0,
                                                     ref bytesReturned);
 
+                // The port is held exclusively, so it is closed before any result is reported.
+                WinAPI.sysCloseHandle(hnd);
+
                 if (!bProceed)
                 {
                     throw new Exception("Kernel does not support this function.");
