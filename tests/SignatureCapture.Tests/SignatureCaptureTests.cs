@@ -110,6 +110,39 @@ public class SignatureCaptureTests
         }
     }
 
+    // The typed name's extension is replaced by the filter's, which names a file that exists: No
+    // to overwriting reopens the dialog, and Cancel there ends the save.
+    [Fact]
+    public void SaveImageCancelledAfterDecliningTheOverwriteSavesNothing()
+    {
+        using (Pad pad = Ui.NewPad())
+        {
+            string file = Path.Combine(Path.GetTempPath(), "sig-" + Guid.NewGuid().ToString("N"));
+            File.WriteAllText(file + ".jpg", "");
+            Ui.Stroke(Pen(pad), Zigzag);
+            List<string> said = new List<string>();
+            using (Timer timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    {
+                        Button no = Ui.Find(f, "No"), save = Ui.Find(f, "Save");
+                        said.Add(no != null ? "No" : "Save dialog");
+                        foreach (ComboBox c in f.Controls.OfType<ComboBox>().Where(c => c.DropDownStyle != ComboBoxStyle.DropDownList))
+                            c.Text = said.Count == 1 ? file + ".bmp" : file + "-new";
+                        (no ?? (said.Count == 3 ? Ui.Find(f, "Cancel") : save)).PerformClick();
+                    }
+                };
+                timer.Start();
+                Ui.Click(pad, "OnSaveImage");
+            }
+
+            Assert.Equal(new[] { "Save dialog", "No", "Save dialog" }, said.ToArray());
+            Assert.Equal(0, new FileInfo(file + ".jpg").Length);
+        }
+    }
+
     [Fact]
     public void VectorSavedThenLoadedBringsTheSignatureBack()
     {
@@ -180,6 +213,8 @@ public class SignatureCaptureTests
     [InlineData("abc", "9100", true, "Invalid IP Address")]
     [InlineData("0.1.2.3", "9100", true, "Invalid IP Address")]
     [InlineData("127.0.0.1", "80", true, "Invalid Port Number")]
+    [InlineData("127.0.0.1", "9100 x", true, "Invalid Port Number")]
+    [InlineData("127.0.0.1", "9100.5", true, "Invalid Port Number")]
     [InlineData(" 127.0.0.1 ", "9100", true, null)]
     [InlineData("127.0.0.1", "9100", false, "RFSend Not Enabled, Enable It Now?")]
     public void PortConfigChecksAddressAndPortThenPingsAndAccepts(string ip, string port, bool rfEnable, string last)

@@ -85,7 +85,7 @@ static class Ui
             yield return f;
     }
 
-    static Button Find(Control c, string text)
+    public static Button Find(Control c, string text)
     {
         foreach (Control child in c.Controls)
         {

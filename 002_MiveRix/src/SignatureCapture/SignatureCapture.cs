@@ -258,6 +258,8 @@ namespace SignatureCapture
 						}
 					}
 				}
+				else
+					break;
 			} while(!bValid);
 
 			return bRet;
@@ -378,8 +380,9 @@ namespace SignatureCapture
 				ePlugIn.WriteSetting(string.Format("{0}/Key[@id='{1}']", SignatureCaptureDemoSection, "IPAddress"), hostAddress);
 				ePlugIn.WriteSetting(string.Format("{0}/Key[@id='{1}']", SignatureCaptureDemoSection, "TCPPort"), imagePort.ToString());
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
+				MessageBox.Show(ex.Message, "Signature Capture Demo", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 			if(ePlugIn != null)
 				ePlugIn.Dispose();
@@ -399,8 +402,9 @@ namespace SignatureCapture
 				ePlugIn.WriteSetting(string.Format("{0}/Key[@id='{1}']", configSection, "PromptAlways"), ((bShowPromptAlways)? "1": "0") );
 				ePlugIn.WriteSetting(string.Format("{0}/Key[@id='{1}']", configSection, "PenWidth"), nPenWidth.ToString() );
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
+				MessageBox.Show(ex.Message, "Signature Capture Demo", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 			if(ePlugIn != null)
 				ePlugIn.Dispose();

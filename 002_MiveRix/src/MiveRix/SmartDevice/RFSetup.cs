@@ -134,7 +134,7 @@ namespace MiveRix.SmartDevice
                 string sTCPPPort = this.txtTCPImagePort.Text.Trim();
                 // Needs exactly four digits, so 6001 passes and 80 or 65535 fail. A four-digit
                 // value always fits Convert.ToInt32 below.
-                sPattern = @"\b[0-9]{4}\b";
+                sPattern = @"^[0-9]{4}$";
                 oRegex = new Regex(sPattern);
 
                 if (oRegex.IsMatch(sTCPPPort) == false)

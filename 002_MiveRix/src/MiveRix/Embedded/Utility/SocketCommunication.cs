@@ -97,7 +97,7 @@ namespace MiveRix.Embedded.Utility
             }
             catch (Exception ex)
             {
-                if (socket.Connected) { socket.Close(); }
+                if (socket != null) { socket.Close(); }
                 throw ex;
             }
         }
@@ -127,7 +127,7 @@ namespace MiveRix.Embedded.Utility
             }
             catch (Exception ex)
             {
-                if (socket.Connected) { socket.Close(); }
+                if (socket != null) { socket.Close(); }
                 throw ex;
             }
 
