@@ -117,7 +117,7 @@ public class SignatureCaptureTests
     {
         using (Pad pad = Ui.NewPad())
         {
-            string file = Path.Combine(Path.GetTempPath(), "sig-" + Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "sig-" + Guid.NewGuid().ToString("N"))).FullName, "sig");
             File.WriteAllText(file + ".jpg", "");
             Ui.Stroke(Pen(pad), Zigzag);
             List<string> said = new List<string>();
