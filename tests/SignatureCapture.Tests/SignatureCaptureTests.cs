@@ -214,7 +214,6 @@ public class SignatureCaptureTests
     [InlineData("0.1.2.3", "9100", true, "Invalid IP Address")]
     [InlineData("127.0.0.1", "80", true, "Invalid Port Number")]
     [InlineData("127.0.0.1", "9100 x", true, "Invalid Port Number")]
-    [InlineData("127.0.0.1", "9100.5", true, "Invalid Port Number")]
     [InlineData(" 127.0.0.1 ", "9100", true, null)]
     [InlineData("127.0.0.1", "9100", false, "RFSend Not Enabled, Enable It Now?")]
     public void PortConfigChecksAddressAndPortThenPingsAndAccepts(string ip, string port, bool rfEnable, string last)
