@@ -27,9 +27,6 @@ namespace MiveRix.SmartDevice.Component
 		
 		[DllImport("coredll.dll", SetLastError=true, CharSet=CharSet.Unicode)]
 		private static extern bool SetForegroundWindow([In] IntPtr hWnd);
-		
-		[DllImport("coredll.dll", SetLastError=true, CharSet=CharSet.Unicode)]
-		private static extern int GetLastError();
 		#endregion
 
 		public PreviousInstance()
