@@ -797,13 +797,13 @@ namespace MiveRix.SmartDevice
         {
             RFSetup frmSetup = new RFSetup();
             frmSetup.IpAddress = this.hostAddress;
-            frmSetup.TCPPPort = this.imagePort;
+            frmSetup.TCPPort = this.imagePort;
             frmSetup.RFEnable = this.bEnableSend;
             frmSetup.HideWarnings = this.bHideWarnings;
             if (frmSetup.ShowDialog() == DialogResult.OK)
             {
                 this.hostAddress = frmSetup.IpAddress;
-                this.imagePort = frmSetup.TCPPPort;
+                this.imagePort = frmSetup.TCPPort;
                 this.bEnableSend = frmSetup.RFEnable;
             }
             frmSetup.Dispose();

@@ -688,7 +688,7 @@ namespace SignatureCapture
 			RFSetup dlgSetup = new RFSetup();
 
 			dlgSetup.IpAddress = hostAddress;
-			dlgSetup.TCPPPort = imagePort;
+			dlgSetup.TCPPort = imagePort;
 			dlgSetup.RFEnable = bEnableSend;
 			dlgSetup.HideWarnings = bHideWarnings;
 
@@ -696,7 +696,7 @@ namespace SignatureCapture
 			{
 				// HideWarnings is passed to the dialog but is not read back after OK.
 				hostAddress = dlgSetup.IpAddress;
-				imagePort = dlgSetup.TCPPPort;
+				imagePort = dlgSetup.TCPPort;
 				bEnableSend = dlgSetup.RFEnable;
 				menuItemSendCurrent.Enabled = bEnableSend;
 			}

@@ -338,8 +338,8 @@ public class IQImageTests : IDisposable
         WhenOpen<RFSetup>(dialog =>
         {
             setup = dialog;
-            shown = dialog.TCPPPort;
-            dialog.TCPPPort = 9200;
+            shown = dialog.TCPPort;
+            dialog.TCPPort = 9200;
             dialog.DialogResult = DialogResult.OK;
         });
         Menu("menuItemRFSettings");

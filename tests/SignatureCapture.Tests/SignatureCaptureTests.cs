@@ -234,7 +234,7 @@ public class SignatureCaptureTests
             if (accepted)
             {
                 Assert.Equal("127.0.0.1", dlg.IpAddress);
-                Assert.Equal(9100, dlg.TCPPPort);
+                Assert.Equal(9100, dlg.TCPPort);
                 Assert.True(dlg.RFEnable);
             }
         }
@@ -255,7 +255,7 @@ public class SignatureCaptureTests
                     setup = Application.OpenForms.OfType<RFSetup>().FirstOrDefault(f => f.Visible);
                     if (setup != null)
                     {
-                        setup.TCPPPort = 9200;
+                        setup.TCPPort = 9200;
                         setup.DialogResult = DialogResult.OK;
                     }
                 };

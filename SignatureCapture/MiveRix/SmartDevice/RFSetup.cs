@@ -17,7 +17,7 @@ namespace MiveRix.SmartDevice
         private bool bHideWarnings = false;
 
         /// <summary>
-        /// Fills both text boxes from the fields, so setting IpAddress or TCPPPort before showing
+        /// Fills both text boxes from the fields, so setting IpAddress or TCPPort before showing
         /// the dialog changes what the user sees.
         /// </summary>
         public RFSetup()
@@ -45,7 +45,7 @@ namespace MiveRix.SmartDevice
         /// Setting this also rewrites the port box, so a value below 1000 or above 9999 shows up
         /// but cannot be saved again without editing it.
         /// </summary>
-        public int TCPPPort
+        public int TCPPort
         {
             get
             {
@@ -131,13 +131,13 @@ namespace MiveRix.SmartDevice
                     return;
                 }
 
-                string sTCPPPort = this.txtTCPImagePort.Text.Trim();
+                string sTCPPort = this.txtTCPImagePort.Text.Trim();
                 // Needs exactly four digits, so 6001 passes and 80 or 65535 fail. A four-digit
                 // value always fits Convert.ToInt32 below.
                 sPattern = @"^[0-9]{4}$";
                 oRegex = new Regex(sPattern);
 
-                if (oRegex.IsMatch(sTCPPPort) == false)
+                if (oRegex.IsMatch(sTCPPort) == false)
                 {
                     MessageBox.Show("Invalid Port Number", "Signature Capture Demo",
                                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation,
