@@ -54,7 +54,7 @@ namespace MiveRix.SmartDevice
             // menuItemEsc
             // 
             this.menuItemEsc.Text = "<Esc> Cancel";
-            this.menuItemEsc.Click += new System.EventHandler(this.menuItem1_Click);
+            this.menuItemEsc.Click += new System.EventHandler(this.menuItemEsc_Click);
             // 
             // menuItem2
             // 

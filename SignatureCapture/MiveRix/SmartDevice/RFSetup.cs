@@ -197,7 +197,7 @@ namespace MiveRix.SmartDevice
             Close();
         }
 
-        private void menuItem1_Click(object sender, EventArgs e)
+        private void menuItemEsc_Click(object sender, EventArgs e)
         {
             DialogResult = DialogResult.Cancel;
             Close();
@@ -209,7 +209,7 @@ namespace MiveRix.SmartDevice
         private void RFSetup_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
-                menuItem1_Click(sender, new EventArgs());
+                menuItemEsc_Click(sender, new EventArgs());
         }
         #endregion
     }
