@@ -108,7 +108,7 @@ namespace SignatureCapture
 			bShowPromptAlways = SigCtrl.PromptShowAlways;
 			SignPromptAlwaysVisibleCheck.Checked = SigCtrl.PromptShowAlways;
 			nPenWidth = SigCtrl.PenWidth;
-			PenWidthUpDown.Value =(decimal) nPenWidth;
+			PenWidthUpDown.Value = nPenWidth;
 
 			// The default files must be in place before ReadExmFiles, or the first run would read
 			// nothing and fall back to the built-in defaults.
@@ -131,7 +131,7 @@ namespace SignatureCapture
 			HideSignatureLineCheckBox.Checked = !bSigLineVisible;
 			HideOverlayCheckBox.Checked = !bShowOverlayText;
 			SignPromptAlwaysVisibleCheck.Checked = bShowPromptAlways;
-			PenWidthUpDown.Value = (decimal)nPenWidth;
+			PenWidthUpDown.Value = nPenWidth;
 		}
 
 		// Method to display the overlay text
