@@ -431,7 +431,7 @@ namespace SignatureCapture
 					File.Copy(exmFilePath + "\\" + tmp + ".default", exmFileName, true);
 				}
 
-				exmRfFileName = ipsmDirectory + "\\" + (("DemoRfSettings") + ".exm");
+				exmRfFileName = ipsmDirectory + "\\" + "DemoRfSettings.exm";
 				if(!File.Exists(exmRfFileName))
 				{
 					File.Copy(exmFilePath + "\\" + "DemoRfSettings.exm" + ".default", exmRfFileName, true);
