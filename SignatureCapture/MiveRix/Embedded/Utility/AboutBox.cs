@@ -35,7 +35,7 @@ namespace MiveRix.Embedded.Utility
                 m_appName = oAssembly.GetName().Name;
                 m_assVersion = oAssembly.GetName().Version.ToString();
                 m_appCopyright = ((AssemblyCopyrightAttribute)Attribute.GetCustomAttribute(oAssembly,
-                                        typeof(AssemblyCopyrightAttribute))).Copyright.ToString();
+                                        typeof(AssemblyCopyrightAttribute))).Copyright;
                 // Chooses which panel OnLoad shows: portrait uses the 240-wide layout, landscape
                 // the 320-wide one.
                 m_bPortrait = bPortrait;
