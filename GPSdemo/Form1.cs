@@ -17,7 +17,7 @@ namespace GPSdemo
 		private System.ComponentModel.IContainer components;
 
 
-		private System.Windows.Forms.TabControl oi;
+		private System.Windows.Forms.TabControl tabControl1;
 		private System.Windows.Forms.TabPage tabHeading;
 		private System.Windows.Forms.TabPage tabSatellites;
 
@@ -115,7 +115,7 @@ namespace GPSdemo
 			this.mnuMenuExit = new System.Windows.Forms.MenuItem();
 			this.mnuMenuSep1 = new System.Windows.Forms.MenuItem();
 			this.mnuMenuAbout = new System.Windows.Forms.MenuItem();
-			this.oi = new System.Windows.Forms.TabControl();
+			this.tabControl1 = new System.Windows.Forms.TabControl();
 			this.tabHeading = new System.Windows.Forms.TabPage();
 			this.lblAltitude = new System.Windows.Forms.Label();
 			this.lblLongitude = new System.Windows.Forms.Label();
@@ -145,7 +145,7 @@ namespace GPSdemo
 			this.lblStatus = new System.Windows.Forms.Label();
 			this.lblClock = new System.Windows.Forms.Label();
 			this.timerNoSuspend = new System.Windows.Forms.Timer();
-			this.oi.SuspendLayout();
+			this.tabControl1.SuspendLayout();
 			this.tabHeading.SuspendLayout();
 			this.tabSatellites.SuspendLayout();
 			this.tabLogger.SuspendLayout();
@@ -183,19 +183,19 @@ namespace GPSdemo
 			this.mnuMenuAbout.Text = "About";
 			this.mnuMenuAbout.Click += new System.EventHandler(this.mnuMenuAbout_Click);
 			// 
-			// oi
+			// tabControl1
 			// 
-			this.oi.Controls.Add(this.tabHeading);
-			this.oi.Controls.Add(this.tabSatellites);
-			this.oi.Controls.Add(this.tabLogger);
-			this.oi.Controls.Add(this.tabRawData);
-			this.oi.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.oi.Location = new System.Drawing.Point(0, 18);
-			this.oi.Name = "oi";
-			this.oi.SelectedIndex = 0;
-			this.oi.Size = new System.Drawing.Size(240, 232);
-			this.oi.TabIndex = 0;
-			this.oi.SelectedIndexChanged += new System.EventHandler(this.oi_SelectedIndexChanged);
+			this.tabControl1.Controls.Add(this.tabHeading);
+			this.tabControl1.Controls.Add(this.tabSatellites);
+			this.tabControl1.Controls.Add(this.tabLogger);
+			this.tabControl1.Controls.Add(this.tabRawData);
+			this.tabControl1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tabControl1.Location = new System.Drawing.Point(0, 18);
+			this.tabControl1.Name = "tabControl1";
+			this.tabControl1.SelectedIndex = 0;
+			this.tabControl1.Size = new System.Drawing.Size(240, 232);
+			this.tabControl1.TabIndex = 0;
+			this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tabControl1_SelectedIndexChanged);
 			// 
 			// tabHeading
 			// 
@@ -506,7 +506,7 @@ namespace GPSdemo
 			this.AutoScroll = true;
 			this.BackColor = System.Drawing.Color.Black;
 			this.ClientSize = new System.Drawing.Size(240, 268);
-			this.Controls.Add(this.oi);
+			this.Controls.Add(this.tabControl1);
 			this.Controls.Add(this.lblStatus);
 			this.Controls.Add(this.lblClock);
 			this.KeyPreview = true;
@@ -519,7 +519,7 @@ namespace GPSdemo
 			this.Paint += new System.Windows.Forms.PaintEventHandler(this.Form1_Paint);
 			this.Closed += new System.EventHandler(this.Form1_Closed);
 			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.Form1_KeyDown);
-			this.oi.ResumeLayout(false);
+			this.tabControl1.ResumeLayout(false);
 			this.tabHeading.ResumeLayout(false);
 			this.tabSatellites.ResumeLayout(false);
 			this.tabLogger.ResumeLayout(false);
@@ -620,7 +620,7 @@ namespace GPSdemo
 		private void Form1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
 			// Always refresh the Screen view
-			oi.Invalidate();
+			tabControl1.Invalidate();
 		}
 
         private void Form1_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -758,10 +758,10 @@ namespace GPSdemo
 		#region Tab and Menu Control
 		
 
-		private void oi_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void tabControl1_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			// Change which Menu item is displayed based on which Tab Page is shown.
-			switch(oi.SelectedIndex)
+			switch(tabControl1.SelectedIndex)
 			{
 				case 0: // Heading
 					// Do not allow raw data to capture
@@ -924,7 +924,7 @@ namespace GPSdemo
 		{
 
 			// This dispatches on the label text. The strings must match exactly those set in
-			// oi_SelectedIndexChanged, StartLogger and StopLogger. An empty label does nothing.
+			// tabControl1_SelectedIndexChanged, StartLogger and StopLogger. An empty label does nothing.
 			switch(mnuAction.Text)
 			{
 				case "Start Logger":

@@ -146,7 +146,7 @@ public class GPSdemoTests : IDisposable
     {
         Form1 form = Start(Track);
         string log = Path.Combine(m_dir, "walk.log");
-        Get<TabControl>(form, "oi").SelectedIndex = 2;
+        Get<TabControl>(form, "tabControl1").SelectedIndex = 2;
         Get<TextBox>(form, "textBoxFilename").Text = log;
         Get<TextBox>(form, "textBoxTrackName").Text = "Morning walk";
         Get<TextBox>(form, "textBoxTrackDescription").Text = "Lake loop, by hand\r\nsecond line";
@@ -219,7 +219,7 @@ public class GPSdemoTests : IDisposable
         RawData.RawData raw = Get<RawData.RawData>(m_form, "rawData1");
         raw.PortName = Track;
         m_form.Show();
-        Get<TabControl>(m_form, "oi").SelectedIndex = 3;
+        Get<TabControl>(m_form, "tabControl1").SelectedIndex = 3;
         MenuItem action = Get<MenuItem>(m_form, "mnuAction");
         Assert.Equal("Pause Data", action.Text);
         List<string> lines = Get<List<string>>(raw, "m_lines");
