@@ -729,7 +729,7 @@ namespace GPSdemo
 
             // If the Device state changes to Off, then let the user know that we
             // are searching.
-            if (oDeviceState.DeviceState == GpsServiceState.f_GettingStats)
+            if (oDeviceState.DeviceState == GpsServiceState.Off)
                 TempString = "Trying to locate satellites.....";
 
             // Display the GPS State to the user

@@ -53,7 +53,7 @@ namespace SatelliteData
         private void Run(StreamReader reader)
         {
             NmeaParser parser = new NmeaParser();
-            GpsServiceState state = GpsServiceState.f_GettingStats;
+            GpsServiceState state = GpsServiceState.Off;
             DateTime due = DateTime.UtcNow;
             try
             {
@@ -84,7 +84,7 @@ namespace SatelliteData
                     if (!m_opened)
                         break;
 
-                    GpsServiceState fix = position.LatitudeValid && position.LongitudeValid ? GpsServiceState.On : GpsServiceState.f_GettingStats;
+                    GpsServiceState fix = position.LatitudeValid && position.LongitudeValid ? GpsServiceState.On : GpsServiceState.Off;
                     if (fix != state)
                     {
                         state = fix;

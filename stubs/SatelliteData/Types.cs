@@ -7,7 +7,7 @@ namespace SatelliteData
 {
     public enum GpsServiceState
     {
-        f_GettingStats,
+        Off,
         On
     }
 
