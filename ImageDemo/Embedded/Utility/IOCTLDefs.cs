@@ -228,20 +228,20 @@ namespace MiveRix.Embedded.Utility
         /// Gets device info as an int
         /// </summary>
         /// <param name="code">The device string to query for</param>
-        /// <param name="a">The returned type</param>
+        /// <param name="defaultValue">The value returned when the query fails</param>
         /// <returns>The requested number</returns>
-        internal static int GetDeviceInfo(HalStrings code, int a)
+        internal static int GetDeviceInfo(HalStrings code, int defaultValue)
         {
             int bytesReturned = 0;
-            // The buffer size is 4 bytes, the size of an int. The value passed in as a is both the
-            // output buffer and the fallback: if the call fails or writes nothing, it is returned
-            // unchanged. That is why callers pass 0.
-            int ltype = Marshal.SizeOf(a);
+            // The buffer size is 4 bytes, the size of an int. The value passed in as defaultValue
+            // is both the output buffer and the fallback: if the call fails or writes nothing, it
+            // is returned unchanged. That is why callers pass 0.
+            int bufferSize = Marshal.SizeOf(defaultValue);
             // The success flag is not checked, so failure can only be seen as the default value
             // coming back.
-            sysKernelIoControl(code, null, 0, ref a, ltype, ref bytesReturned);
+            sysKernelIoControl(code, null, 0, ref defaultValue, bufferSize, ref bytesReturned);
 
-            return a;
+            return defaultValue;
         }
 
         /// <summary>
@@ -252,12 +252,13 @@ namespace MiveRix.Embedded.Utility
         internal static string GetDeviceInfo(HalStrings code)
         {
             int bytesReturned = 0;
-            // The buffer holds 128 UTF-16 chars, declared as 128 * 2 = 256 bytes. Longer device
-            // strings cannot be returned whole.
+            // The buffer holds 128 UTF-16 chars (256 bytes), but the size passed is
+            // Marshal.SizeOf of a char (its marshalled size, 1) times 128, so 128 bytes.
+            // Longer device strings cannot be returned whole.
             char[] info = new char[128];
             char a = 'a';
-            int ltype = Marshal.SizeOf(a) * 128;
-            bool retCode = sysKernelIoControl(code, null, 0, info, ltype, ref bytesReturned);
+            int bufferSize = Marshal.SizeOf(a) * 128;
+            bool retCode = sysKernelIoControl(code, null, 0, info, bufferSize, ref bytesReturned);
             if (false == retCode)
             {
                // Callers rely on string.Empty meaning "not available", for example in the serial
