@@ -39,7 +39,7 @@ namespace MiveRix.Embedded.Utility
 		
 		
 		#region PingAddress
-		// Perforns the ping operation on the given IP Address
+		// Performs the ping operation on the given IP Address
 		public int PingAddress(string sIPAddress)
 		{
 			try
@@ -47,7 +47,7 @@ namespace MiveRix.Embedded.Utility
 				ASCIIEncoding l_ASCIIEncoding = new ASCIIEncoding();
 				const string sData = "Ping";
 				IPAddress lIPAddress;
-				IntPtr m_HandlePing;
+				IntPtr hPing;
 				uint uAddress;
 				int nReply;
 
@@ -55,13 +55,13 @@ namespace MiveRix.Embedded.Utility
 				byte[] ReceiveData = Encoding.ASCII.GetBytes(new string('\0', 64));
 
 				lIPAddress = IPAddress.Parse(sIPAddress);
-				uint.TryParse(BitConverter.ToUInt32(IPAddress.Parse(sIPAddress).GetAddressBytes(), 0).ToString(), out uAddress);
+				uAddress = BitConverter.ToUInt32(lIPAddress.GetAddressBytes(), 0);
 
-				m_HandlePing = IcmpCreateFile();
+				hPing = IcmpCreateFile();
 				// Waits up to 1000 ms. The 64-byte reply buffer must hold the reply header plus
 				// the 4 echoed bytes. nReply counts the replies received.
-				nReply = IcmpSendEcho(m_HandlePing, uAddress, SendData, (Int16)SendData.Length, IntPtr.Zero, ReceiveData, ReceiveData.Length, 1000);
-				IcmpCloseHandle(m_HandlePing);
+				nReply = IcmpSendEcho(hPing, uAddress, SendData, (Int16)SendData.Length, IntPtr.Zero, ReceiveData, ReceiveData.Length, 1000);
+				IcmpCloseHandle(hPing);
 				
 				// Returns 1 if any reply arrived, and 0 on timeout or failure.
 				if (0 == nReply)
@@ -86,7 +86,6 @@ namespace MiveRix.Embedded.Utility
 			try
 			{
 				l_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-				string sMessage = sSendData;
 
 				IPEndPoint l_IPEndPoint = new IPEndPoint(IPAddress.Parse(sIPAddress), PortNumber);
 	            l_Socket.Connect(l_IPEndPoint);
@@ -95,9 +94,9 @@ namespace MiveRix.Embedded.Utility
 				
 	            // ASCII uses one byte per character, so the byte count should equal the string
 	            // length. Characters outside ASCII are sent as '?'.
-	            int success = l_Socket.Send(l_ASCIIEncoding.GetBytes(sMessage));
+	            int nSent = l_Socket.Send(l_ASCIIEncoding.GetBytes(sSendData));
 	            
-	            if (success != sMessage.Length)
+	            if (nSent != sSendData.Length)
 	            {
 	                l_Socket.Close();
 				    return 0;
@@ -134,9 +133,9 @@ namespace MiveRix.Embedded.Utility
 	            
 	            // Only the first nLen bytes of the array are sent, and the result is then checked
 	            // against nLen.
-	            int success = l_Socket.Send(imgBuff, nLen, SocketFlags.None);
+	            int nSent = l_Socket.Send(imgBuff, nLen, SocketFlags.None);
 				
-	            if (success != nLen)
+	            if (nSent != nLen)
 	            {
 	                l_Socket.Close();
 				    return 0;
