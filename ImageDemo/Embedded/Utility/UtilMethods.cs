@@ -645,7 +645,7 @@ namespace MiveRix.Embedded.Utility
                 // Matches only a top-level window of this class whose title is exactly windowName.
                 // On a match the window is brought to the front, so a second launch can switch to
                 // the running instance.
-                IntPtr windowHandle = WinAPI.sysFindWindow(@"#NETCF_AGL_BASE_", windowName);
+                IntPtr windowHandle = WinAPI.sysFindWindow(WinAPI.NET_CLASSNAME, windowName);
 
                 if (windowHandle != IntPtr.Zero)
                 {
