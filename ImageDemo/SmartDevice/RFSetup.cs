@@ -214,7 +214,7 @@ namespace MiveRix.SmartDevice
             {
                 // Shows the input panel while a field has focus, and the LostFocus handlers hide
                 // it again. The return code is not used.
-                int iRet = SipShowIM(SIPF_ON);
+                SipShowIM(SIPF_ON);
             }
             catch (Exception ex)
             {
@@ -228,7 +228,7 @@ namespace MiveRix.SmartDevice
         {
             try
             {
-                int iRet = SipShowIM(SIPF_OFF);
+                SipShowIM(SIPF_OFF);
             }
             catch (Exception ex)
             {
@@ -261,7 +261,7 @@ namespace MiveRix.SmartDevice
         {
             try
             {
-                int iRet = SipShowIM(SIPF_ON);
+                SipShowIM(SIPF_ON);
             }
             catch (Exception ex)
             {
@@ -275,7 +275,7 @@ namespace MiveRix.SmartDevice
         {
             try
             {
-                int iRet = SipShowIM(SIPF_OFF);
+                SipShowIM(SIPF_OFF);
             }
             catch (Exception ex)
             {
@@ -369,7 +369,7 @@ namespace MiveRix.SmartDevice
             try
             {
                 //Hide SIP
-                int iRet = SipShowIM(SIPF_OFF);
+                SipShowIM(SIPF_OFF);
             }
             catch (Exception ex)
             {
