@@ -73,7 +73,7 @@ namespace MiveRix.SmartDevice
         /// This is the settings snapshot taken at load or restore. ReleaseResources compares it
         /// against the current settings.
         /// </summary>
-        clsStickyAppSettings m_StaringSettings = new clsStickyAppSettings();
+        clsStickyAppSettings m_StartingSettings = new clsStickyAppSettings();
 
         /// <summary>
         /// This is the directory both file dialogs open in. It is static, so it is shared across
@@ -1675,39 +1675,39 @@ namespace MiveRix.SmartDevice
                 // Each tracked setting is compared with the snapshot from RecordStartingValues.
                 // The user is asked only if at least one differs, and settings are written only
                 // when the user confirms.
-                if (Startup.gbl_Settings.Aimer != m_StaringSettings.Aimer)
+                if (Startup.gbl_Settings.Aimer != m_StartingSettings.Aimer)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.AutoSend != m_StaringSettings.AutoSend)
+                if (Startup.gbl_Settings.AutoSend != m_StartingSettings.AutoSend)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.AutoSendPreview != m_StaringSettings.AutoSendPreview)
+                if (Startup.gbl_Settings.AutoSendPreview != m_StartingSettings.AutoSendPreview)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.BorderWidth != m_StaringSettings.BorderWidth)
+                if (Startup.gbl_Settings.BorderWidth != m_StartingSettings.BorderWidth)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.Illumination != m_StaringSettings.Illumination)
+                if (Startup.gbl_Settings.Illumination != m_StartingSettings.Illumination)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.Profile != m_StaringSettings.Profile)
+                if (Startup.gbl_Settings.Profile != m_StartingSettings.Profile)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.ScrollBars != m_StaringSettings.ScrollBars)
+                if (Startup.gbl_Settings.ScrollBars != m_StartingSettings.ScrollBars)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.Sound != m_StaringSettings.Sound)
+                if (Startup.gbl_Settings.Sound != m_StartingSettings.Sound)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.Zoom != m_StaringSettings.Zoom)
+                if (Startup.gbl_Settings.Zoom != m_StartingSettings.Zoom)
                 {
                     bSaveSettings = true;
                 }
@@ -1788,17 +1788,17 @@ namespace MiveRix.SmartDevice
         private void RecordStartingValues()
         {
             // Record this here but don't enable the Save Settings prompt yet
-            m_StaringSettings.Aimer = Startup.gbl_Settings.Aimer;            
+            m_StartingSettings.Aimer = Startup.gbl_Settings.Aimer;            
             // This snapshot must be taken after the settings are read. Otherwise the values just
             // loaded would count as changes at exit.
-            m_StaringSettings.AutoSend = Startup.gbl_Settings.AutoSend;
-            m_StaringSettings.AutoSendPreview = Startup.gbl_Settings.AutoSendPreview;
-            m_StaringSettings.BorderWidth = Startup.gbl_Settings.BorderWidth;
-            m_StaringSettings.Illumination = Startup.gbl_Settings.Illumination;
-            m_StaringSettings.Profile = Startup.gbl_Settings.Profile;
-            m_StaringSettings.ScrollBars = Startup.gbl_Settings.ScrollBars;
-            m_StaringSettings.Sound = Startup.gbl_Settings.Sound;            
-            m_StaringSettings.Zoom = Startup.gbl_Settings.Zoom;
+            m_StartingSettings.AutoSend = Startup.gbl_Settings.AutoSend;
+            m_StartingSettings.AutoSendPreview = Startup.gbl_Settings.AutoSendPreview;
+            m_StartingSettings.BorderWidth = Startup.gbl_Settings.BorderWidth;
+            m_StartingSettings.Illumination = Startup.gbl_Settings.Illumination;
+            m_StartingSettings.Profile = Startup.gbl_Settings.Profile;
+            m_StartingSettings.ScrollBars = Startup.gbl_Settings.ScrollBars;
+            m_StartingSettings.Sound = Startup.gbl_Settings.Sound;            
+            m_StartingSettings.Zoom = Startup.gbl_Settings.Zoom;
         }
         #endregion
     }
