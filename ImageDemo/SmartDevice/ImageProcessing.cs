@@ -17,16 +17,14 @@ namespace MiveRix.SmartDevice
 {
     /// <summary>
     /// Form used to demonstrate how to perform simple image processing techniques.
+    /// This form shows captured or loaded images. It handles capture keys, zoom and scroll,
+    /// saving, and sending to a server. It tracks settings so the user is asked to save them on
+    /// exit if they changed.
     /// </summary>
     public class ImageProcessing : BaseForm
     {
         #region Class Objects/Members
         
-        /// <summary>
-        /// This form shows captured or loaded images. It handles capture keys, zoom and scroll,
-        /// saving, and sending to a server. It tracks settings so the user is asked to save them on
-        /// exit if they changed.
-        /// </summary>
         private IContainer components;
         private MenuItem mnuitmSetupAimer;
         private MenuItem mnuHelp;
@@ -499,8 +497,8 @@ namespace MiveRix.SmartDevice
                     // AutoSendPreview off and unchecks the Auto Send menu item.
                     if (sRet != string.Empty)
                     {
-                        DialogResult OK = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                        if (OK == DialogResult.Yes)
+                        DialogResult drReply = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                        if (drReply == DialogResult.Yes)
                         {
                             Startup.gbl_Settings.AutoSendPreview = false;
                             mnuitmFileAutoSend.Checked = false;                            
@@ -837,7 +835,7 @@ namespace MiveRix.SmartDevice
                 bool flgValidSelection = true;
                 DialogResult diaRet;                
                 bool res = true;
-                bool flgDirExist = false;
+                bool flgFileExists = false;
                 // The dialog is shown again only when the user declines to overwrite an existing
                 // file. A cancel ends the loop, because res stays true.
                 do
@@ -850,12 +848,12 @@ namespace MiveRix.SmartDevice
                         selectedDirPath = @"\";
 
                     res = true;
-                    flgDirExist = false;
+                    flgFileExists = false;
                     #region show dialog "Save As"
                     string fileSave = dialogFileSave.FileName.Trim();
                     string[] strParts;
                     int i;
-                    DialogResult OK;
+                    DialogResult drReply;
 
                     if (flgValidSelection == true)
                     {
@@ -896,14 +894,14 @@ namespace MiveRix.SmartDevice
 
                         // An existing file under any of the three extensions triggers the
                         // overwrite prompt, not just the one being saved.
-                        if (File.Exists(fileSave + ".BMP")) flgDirExist = true;
-                        if (File.Exists(fileSave + ".JPG")) flgDirExist = true;
-                        if (File.Exists(fileSave + ".PNG")) flgDirExist = true;
-                        if (flgDirExist == true)
+                        if (File.Exists(fileSave + ".BMP")) flgFileExists = true;
+                        if (File.Exists(fileSave + ".JPG")) flgFileExists = true;
+                        if (File.Exists(fileSave + ".PNG")) flgFileExists = true;
+                        if (flgFileExists == true)
                         {
-                            OK = MessageBox.Show("File Already Exists, Overwrite?", "Save File Warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
+                            drReply = MessageBox.Show("File Already Exists, Overwrite?", "Save File Warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
                             // Both No and Cancel loop back to the dialog. Only Yes proceeds.
-                            if (OK != DialogResult.Yes)
+                            if (drReply != DialogResult.Yes)
                                 res = false;
                         }
 
@@ -1339,8 +1337,8 @@ namespace MiveRix.SmartDevice
                     {
                         // The default button is No, so a stray key press keeps the feature on.
                         // Only Yes turns it off.
-                        DialogResult OK = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                        if (OK == DialogResult.Yes)
+                        DialogResult drReply = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                        if (drReply == DialogResult.Yes)
                         {
                             mnuitmFileAutoSend.Checked = false;
                             Startup.gbl_Settings.AutoSend = false;
@@ -1645,8 +1643,8 @@ namespace MiveRix.SmartDevice
                 }
                 if (sRet != string.Empty)
                 {
-                    DialogResult OK = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                    if (OK == DialogResult.Yes)
+                    DialogResult drReply = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                    if (drReply == DialogResult.Yes)
                     {
                         // Yes turns off AutoSend, both the menu item and the setting.
                         // AutoSendPreview is left unchanged.
