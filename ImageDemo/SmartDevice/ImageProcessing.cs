@@ -17,16 +17,14 @@ namespace MiveRix.SmartDevice
 {
     /// <summary>
     /// Form used to demonstrate how to perform simple image processing techniques.
+    /// This form shows captured or loaded images. It handles capture keys, zoom and scroll,
+    /// saving, and sending to a server. It tracks settings so the user is asked to save them on
+    /// exit if they changed.
     /// </summary>
     public class ImageProcessing : BaseForm
     {
         #region Class Objects/Members
         
-        /// <summary>
-        /// This form shows captured or loaded images. It handles capture keys, zoom and scroll,
-        /// saving, and sending to a server. It tracks settings so the user is asked to save them on
-        /// exit if they changed.
-        /// </summary>
         private IContainer components;
         private MenuItem mnuitmSetupAimer;
         private MenuItem mnuHelp;
@@ -73,7 +71,7 @@ namespace MiveRix.SmartDevice
         /// This is the settings snapshot taken at load or restore. ReleaseResources compares it
         /// against the current settings.
         /// </summary>
-        clsStickyAppSettings m_StaringSettings = new clsStickyAppSettings();
+        clsStickyAppSettings m_StartingSettings = new clsStickyAppSettings();
 
         /// <summary>
         /// This is the directory both file dialogs open in. It is static, so it is shared across
@@ -499,8 +497,8 @@ namespace MiveRix.SmartDevice
                     // AutoSendPreview off and unchecks the Auto Send menu item.
                     if (sRet != string.Empty)
                     {
-                        DialogResult OK = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                        if (OK == DialogResult.Yes)
+                        DialogResult drReply = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                        if (drReply == DialogResult.Yes)
                         {
                             Startup.gbl_Settings.AutoSendPreview = false;
                             mnuitmFileAutoSend.Checked = false;                            
@@ -837,7 +835,7 @@ namespace MiveRix.SmartDevice
                 bool flgValidSelection = true;
                 DialogResult diaRet;                
                 bool res = true;
-                bool flgDirExist = false;
+                bool flgFileExists = false;
                 // The dialog is shown again only when the user declines to overwrite an existing
                 // file. A cancel ends the loop, because res stays true.
                 do
@@ -850,12 +848,12 @@ namespace MiveRix.SmartDevice
                         selectedDirPath = @"\";
 
                     res = true;
-                    flgDirExist = false;
+                    flgFileExists = false;
                     #region show dialog "Save As"
                     string fileSave = dialogFileSave.FileName.Trim();
                     string[] strParts;
                     int i;
-                    DialogResult OK;
+                    DialogResult drReply;
 
                     if (flgValidSelection == true)
                     {
@@ -896,14 +894,14 @@ namespace MiveRix.SmartDevice
 
                         // An existing file under any of the three extensions triggers the
                         // overwrite prompt, not just the one being saved.
-                        if (File.Exists(fileSave + ".BMP")) flgDirExist = true;
-                        if (File.Exists(fileSave + ".JPG")) flgDirExist = true;
-                        if (File.Exists(fileSave + ".PNG")) flgDirExist = true;
-                        if (flgDirExist == true)
+                        if (File.Exists(fileSave + ".BMP")) flgFileExists = true;
+                        if (File.Exists(fileSave + ".JPG")) flgFileExists = true;
+                        if (File.Exists(fileSave + ".PNG")) flgFileExists = true;
+                        if (flgFileExists == true)
                         {
-                            OK = MessageBox.Show("File Already Exists, Overwrite?", "Save File Warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
+                            drReply = MessageBox.Show("File Already Exists, Overwrite?", "Save File Warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
                             // Both No and Cancel loop back to the dialog. Only Yes proceeds.
-                            if (OK != DialogResult.Yes)
+                            if (drReply != DialogResult.Yes)
                                 res = false;
                         }
 
@@ -1339,8 +1337,8 @@ namespace MiveRix.SmartDevice
                     {
                         // The default button is No, so a stray key press keeps the feature on.
                         // Only Yes turns it off.
-                        DialogResult OK = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                        if (OK == DialogResult.Yes)
+                        DialogResult drReply = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                        if (drReply == DialogResult.Yes)
                         {
                             mnuitmFileAutoSend.Checked = false;
                             Startup.gbl_Settings.AutoSend = false;
@@ -1645,8 +1643,8 @@ namespace MiveRix.SmartDevice
                 }
                 if (sRet != string.Empty)
                 {
-                    DialogResult OK = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                    if (OK == DialogResult.Yes)
+                    DialogResult drReply = MessageBox.Show(sRet, Startup.Common.ApplicationTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                    if (drReply == DialogResult.Yes)
                     {
                         // Yes turns off AutoSend, both the menu item and the setting.
                         // AutoSendPreview is left unchanged.
@@ -1675,39 +1673,39 @@ namespace MiveRix.SmartDevice
                 // Each tracked setting is compared with the snapshot from RecordStartingValues.
                 // The user is asked only if at least one differs, and settings are written only
                 // when the user confirms.
-                if (Startup.gbl_Settings.Aimer != m_StaringSettings.Aimer)
+                if (Startup.gbl_Settings.Aimer != m_StartingSettings.Aimer)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.AutoSend != m_StaringSettings.AutoSend)
+                if (Startup.gbl_Settings.AutoSend != m_StartingSettings.AutoSend)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.AutoSendPreview != m_StaringSettings.AutoSendPreview)
+                if (Startup.gbl_Settings.AutoSendPreview != m_StartingSettings.AutoSendPreview)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.BorderWidth != m_StaringSettings.BorderWidth)
+                if (Startup.gbl_Settings.BorderWidth != m_StartingSettings.BorderWidth)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.Illumination != m_StaringSettings.Illumination)
+                if (Startup.gbl_Settings.Illumination != m_StartingSettings.Illumination)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.Profile != m_StaringSettings.Profile)
+                if (Startup.gbl_Settings.Profile != m_StartingSettings.Profile)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.ScrollBars != m_StaringSettings.ScrollBars)
+                if (Startup.gbl_Settings.ScrollBars != m_StartingSettings.ScrollBars)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.Sound != m_StaringSettings.Sound)
+                if (Startup.gbl_Settings.Sound != m_StartingSettings.Sound)
                 {
                     bSaveSettings = true;
                 }
-                if (Startup.gbl_Settings.Zoom != m_StaringSettings.Zoom)
+                if (Startup.gbl_Settings.Zoom != m_StartingSettings.Zoom)
                 {
                     bSaveSettings = true;
                 }
@@ -1788,17 +1786,17 @@ namespace MiveRix.SmartDevice
         private void RecordStartingValues()
         {
             // Record this here but don't enable the Save Settings prompt yet
-            m_StaringSettings.Aimer = Startup.gbl_Settings.Aimer;            
+            m_StartingSettings.Aimer = Startup.gbl_Settings.Aimer;            
             // This snapshot must be taken after the settings are read. Otherwise the values just
             // loaded would count as changes at exit.
-            m_StaringSettings.AutoSend = Startup.gbl_Settings.AutoSend;
-            m_StaringSettings.AutoSendPreview = Startup.gbl_Settings.AutoSendPreview;
-            m_StaringSettings.BorderWidth = Startup.gbl_Settings.BorderWidth;
-            m_StaringSettings.Illumination = Startup.gbl_Settings.Illumination;
-            m_StaringSettings.Profile = Startup.gbl_Settings.Profile;
-            m_StaringSettings.ScrollBars = Startup.gbl_Settings.ScrollBars;
-            m_StaringSettings.Sound = Startup.gbl_Settings.Sound;            
-            m_StaringSettings.Zoom = Startup.gbl_Settings.Zoom;
+            m_StartingSettings.AutoSend = Startup.gbl_Settings.AutoSend;
+            m_StartingSettings.AutoSendPreview = Startup.gbl_Settings.AutoSendPreview;
+            m_StartingSettings.BorderWidth = Startup.gbl_Settings.BorderWidth;
+            m_StartingSettings.Illumination = Startup.gbl_Settings.Illumination;
+            m_StartingSettings.Profile = Startup.gbl_Settings.Profile;
+            m_StartingSettings.ScrollBars = Startup.gbl_Settings.ScrollBars;
+            m_StartingSettings.Sound = Startup.gbl_Settings.Sound;            
+            m_StartingSettings.Zoom = Startup.gbl_Settings.Zoom;
         }
         #endregion
     }
