@@ -78,30 +78,30 @@ namespace MiveRix.SmartDevice
         private string exmRfFileName = @"\Honeywell\DemoRFSettings.exm";
         private string exmFileName = @"\Honeywell\IqImageDemo.exe.config.exm";
         private SocketCommunication socket = new SocketCommunication();
-        private string startingHostAddress = "192.168.0.1";
-        private string hostAddress = "192.168.0.1";
-        private int startingImagePort = 0x1771;
-        private int imagePort = 0x1771;
+        private string startingHostAddress = defaultHostAddress;
+        private string hostAddress = defaultHostAddress;
+        private int startingImagePort = defaultImagePort;
+        private int imagePort = defaultImagePort;
         private const string ipsmDirectory = @"\Honeywell";
         private bool startingAutoSend;
         private bool bAutoSend;
         private const string iqImageDemoSection = "ConfigDoc/Section[@name='IQImageDemo']";
         private const string ImageDemoSection = "ConfigDoc/Section[@name='ImageDemo']";
         private const string configSection = "ConfigDoc/Section[@name='General']";
-        private bool startingEnableSend = true;
-        private bool bEnableSend = true;
-        private bool startingHideWarnings = false;
-        private bool bHideWarnings = false;
+        private bool startingEnableSend = defaultEnableSend;
+        private bool bEnableSend = defaultEnableSend;
+        private bool startingHideWarnings = defaultHideWarnings;
+        private bool bHideWarnings = defaultHideWarnings;
         private int startingRetryCount;
         private int nRetryCount;
         private const string defaultHostAddress = "192.168.0.1";
-        private const int defaultImagePort = 0x1771;
+        private const int defaultImagePort = 6001;
         private const bool defaultAutoSend = false;
         private const bool defaultEnableSend = true;
         private const bool defaultHideWarnings = false;
         private const int defaultRetryCount = 0;
-        private bool startingPlaySounds = true;
-        private bool bPlaySounds = true;
+        private bool startingPlaySounds = defaultPlaySounds;
+        private bool bPlaySounds = defaultPlaySounds;
         private const bool defaultPlaySounds = true;
         private string m_RF_IP_Address;
         private string m_RF_TCP_Port;
@@ -961,7 +961,7 @@ namespace MiveRix.SmartDevice
         private void ReadExmFiles()
         {
             bool configFound = true;
-            string section = "ConfigDoc/Section[@name='IQImageDemo']";
+            string section = iqImageDemoSection;
             ConfigurationManagerEXM exmConfig = null;
             // configFound is cleared on success, so the break below stops after the first section
             // that reads without an exception.
@@ -980,7 +980,7 @@ namespace MiveRix.SmartDevice
                 }
                 catch (Exception)
                 {
-                    section = "ConfigDoc/Section[@name='ImageDemo']";
+                    section = ImageDemoSection;
                 }
                 if (!configFound)
                 {
@@ -996,7 +996,7 @@ namespace MiveRix.SmartDevice
             try
             {
                 exmConfig = new ConfigurationManagerEXM(this.exmFileName);
-                NameValueCollection configData = exmConfig.ReadSection("ConfigDoc/Section[@name='General']");
+                NameValueCollection configData = exmConfig.ReadSection(configSection);
                 this.startingAutoSend = 0 != Convert.ToInt32(configData.Get("AutoSend"));
                 this.bAutoSend = this.startingAutoSend;
                 this.menuItemAutoSend.Checked = this.bAutoSend;
@@ -1161,9 +1161,9 @@ namespace MiveRix.SmartDevice
             try
             {
                 exmConfig = new ConfigurationManagerEXM(this.exmRfFileName);
-                section = string.Format("{0}/Key[@id='{1}']", "ConfigDoc/Section[@name='IQImageDemo']", "IPAddress");
+                section = string.Format("{0}/Key[@id='{1}']", iqImageDemoSection, "IPAddress");
                 exmConfig.WriteSetting(section, this.hostAddress);
-                section = string.Format("{0}/Key[@id='{1}']", "ConfigDoc/Section[@name='IQImageDemo']", "TCPPort");
+                section = string.Format("{0}/Key[@id='{1}']", iqImageDemoSection, "TCPPort");
                 exmConfig.WriteSetting(section, this.imagePort.ToString());
             }
             catch (Exception)
@@ -1269,14 +1269,14 @@ namespace MiveRix.SmartDevice
                 string pathCodeBase = Assembly.GetExecutingAssembly().Location;
                 string path = Path.GetDirectoryName(pathCodeBase);
                 string file = Assembly.GetExecutingAssembly().GetName().Name + ".exe.config.exm";
-                this.exmFileName = @"\Honeywell" + @"\" + file;
+                this.exmFileName = ipsmDirectory + @"\" + file;
                 if (!File.Exists(this.exmFileName))
                 {
                     // The copy uses the assembly name, so renaming the executable changes which
                     // config and default file are used.
                     File.Copy(path + @"\" + file + ".default", this.exmFileName, true);
                 }
-                this.exmRfFileName = @"\Honeywell" + @"\DemoRfSettings.exm";
+                this.exmRfFileName = ipsmDirectory + @"\DemoRfSettings.exm";
                 if (!File.Exists(this.exmRfFileName))
                 {
                     File.Copy(path + @"\DemoRfSettings.exm.default", this.exmRfFileName, true);
