@@ -402,15 +402,15 @@ namespace MiveRix.SmartDevice
             // one space per four characters.
             char[] chStr = new char[(strBarCode.Length * 3) / 2 + 1];
             int nLen = 0;
-            for (int nLen2 = 0; nLen2 < strBarCode.Length; nLen2++)
+            for (int nIndex = 0; nIndex < strBarCode.Length; nIndex++)
             {
                 // A space is added before each group of four except the first, so there is never a
                 // leading space.
-                if ((nLen2 > 0) && ((nLen2 & 3) == 0))
+                if ((nIndex > 0) && ((nIndex & 3) == 0))
                 {
                     chStr[nLen++] = ' ';
                 }
-                chStr[nLen++] = strBarCode[nLen2];
+                chStr[nLen++] = strBarCode[nIndex];
             }
             chStr[nLen] = '\0';
             // An empty barcode sets the box to null instead of a blank string.
@@ -468,22 +468,22 @@ namespace MiveRix.SmartDevice
             int nLen = 0;
             char[] chParams = new char[(strBarCode.Length * 3) / 2 + 1];
             int nParamLen = 0;
-            bool bAsterisk = false;
-            for (int nLen2 = 0; nLen2 < strBarCode.Length; nLen2++)
+            bool bInParams = false;
+            for (int nIndex = 0; nIndex < strBarCode.Length; nIndex++)
             {
                 // Each '@' switches between data and parameters, so "AB@W100,H50@CD" gives the
                 // data "ABCD" and the parameters "W100,H50".
-                if (strBarCode[nLen2] == '@')
+                if (strBarCode[nIndex] == '@')
                 {
-                    bAsterisk = !bAsterisk;
+                    bInParams = !bInParams;
                 }
-                else if (!bAsterisk)
+                else if (!bInParams)
                 {
-                    chStr[nLen++] = strBarCode[nLen2];
+                    chStr[nLen++] = strBarCode[nIndex];
                 }
                 else
                 {
-                    chParams[nParamLen++] = strBarCode[nLen2];
+                    chParams[nParamLen++] = strBarCode[nIndex];
                 }
             }
             chStr[nLen] = '\0';
@@ -960,10 +960,10 @@ namespace MiveRix.SmartDevice
         /// </summary>
         private void ReadExmFiles()
         {
-            bool configFound = true;
+            bool configMissing = true;
             string section = iqImageDemoSection;
             ConfigurationManagerEXM exmConfig = null;
-            // configFound is cleared on success, so the break below stops after the first section
+            // configMissing is cleared on success, so the break below stops after the first section
             // that reads without an exception.
             for (int i = 0; i < 2; i++)
             {
@@ -976,13 +976,13 @@ namespace MiveRix.SmartDevice
                     this.startingImagePort = Convert.ToInt32(configData.Get("TCPPort"));
                     this.imagePort = this.startingImagePort;
                     // A failure on the second pass leaves the field defaults in place.
-                    configFound = false;
+                    configMissing = false;
                 }
                 catch (Exception)
                 {
                     section = ImageDemoSection;
                 }
-                if (!configFound)
+                if (!configMissing)
                 {
                     break;
                 }
