@@ -606,8 +606,7 @@ namespace MiveRix.SmartDevice
                 {
                     this.m_decodeAssembly.Sound.Play(Sound.SoundTypes.Success);
                 }
-                TabPages selTab = (TabPages)this.IqTabControl.SelectedIndex;
-                switch (selTab)
+                switch ((TabPages)this.IqTabControl.SelectedIndex)
                 {
                     case TabPages.DeliveryPage:
                         this.ParseDeliveryBarCode(e.Message);
@@ -903,8 +902,8 @@ namespace MiveRix.SmartDevice
                         SizeF msgSize = gDest.MeasureString(msg, msgFont);
                         // Centres the text horizontally; a message wider than the image gets a
                         // negative X and is clipped.
-                        Point msgPoint = new Point((image.Width - Convert.ToInt32(msgSize.Width)) / 2, (int)(((double)msgFont.Size) / 2.0));
-                        gDest.DrawString(msg, msgFont, Brushes.Black, (float)msgPoint.X, (float)msgPoint.Y);
+                        Point msgPoint = new Point((image.Width - Convert.ToInt32(msgSize.Width)) / 2, (int)(msgFont.Size / 2.0));
+                        gDest.DrawString(msg, msgFont, Brushes.Black, msgPoint.X, msgPoint.Y);
                         FileStream strm = new FileStream(imageFilename, FileMode.Create);
                         image.Save(strm, ImageFormat.Jpeg);
                         strm.Close();
@@ -1112,9 +1111,8 @@ namespace MiveRix.SmartDevice
                 }
                 pdf417configurator.WriteConfig();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str = ex.Message;
             }
         }
 
@@ -1144,9 +1142,8 @@ namespace MiveRix.SmartDevice
                 this.m_StartingIntelImgDesc.Resolution = this.m_intelImgDesc.Resolution;
                 this.m_StartingIntelImgDesc.Width = this.m_intelImgDesc.Width;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str = ex.Message;
             }
         }
 
