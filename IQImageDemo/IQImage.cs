@@ -267,21 +267,21 @@ namespace MiveRix.SmartDevice
             try
             {
                 this.menuItemClear_Click(this, new EventArgs());
-                switch (this.IqTabControl.SelectedIndex)
+                switch ((TabPages)this.IqTabControl.SelectedIndex)
                 {
-                    case 0:
+                    case TabPages.DeliveryPage:
                         this.m_decodeAssembly.CaptureIqImage(IqImageTypes.IQ565, this.m_deliveryImgDesc);
                         break;
 
-                    case 1:
+                    case TabPages.PostalPage:
                         this.m_decodeAssembly.CaptureIqImage(IqImageTypes.IQ565, this.m_usPostalImgDesc);
                         break;
 
-                    case 2:
+                    case TabPages.EmbeddedPage:
                         this.m_decodeAssembly.ScanBarcode();
                         break;
 
-                    case 3:
+                    case TabPages.UnformattedPage:
                         this.m_decodeAssembly.CaptureIqImage(IqImageTypes.IQ565, this.m_intelImgDesc);
                         break;
                 }
@@ -301,21 +301,21 @@ namespace MiveRix.SmartDevice
         /// </summary>
         private void SetImageType(bool bBinary)
         {
-            switch (this.IqTabControl.SelectedIndex)
+            switch ((TabPages)this.IqTabControl.SelectedIndex)
             {
-                case 0:
+                case TabPages.DeliveryPage:
                     this.m_deliveryImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
 
-                case 1:
+                case TabPages.PostalPage:
                     this.m_usPostalImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
 
-                case 2:
+                case TabPages.EmbeddedPage:
                     this.m_embeddedImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
 
-                case 3:
+                case TabPages.UnformattedPage:
                     this.m_intelImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
             }
@@ -327,20 +327,20 @@ namespace MiveRix.SmartDevice
         /// </summary>
         private void ClearCurrentPage()
         {
-            switch (this.IqTabControl.SelectedIndex)
+            switch ((TabPages)this.IqTabControl.SelectedIndex)
             {
-                case 0:
+                case TabPages.DeliveryPage:
                     this.pictureBoxDelivery.Image = null;
                     this.textBoxTracking.Text = "";
                     this.textBoxDeliveryAddress.Text = "";
                     break;
 
-                case 1:
+                case TabPages.PostalPage:
                     this.PostalBarCodeBox.Text = "";
                     this.PostalPictureBox.Image = null;
                     break;
 
-                case 2:
+                case TabPages.EmbeddedPage:
                     this.textBoxEmbeddedBarCode.Text = "";
                     this.pictureBoxEmbedded.Image = null;
                     this.labelAspectRatio.Text = "A:";
@@ -351,7 +351,7 @@ namespace MiveRix.SmartDevice
                     this.labelOffsetY.Text = "Y:";
                     break;
 
-                case 3:
+                case TabPages.UnformattedPage:
                     this.IqBarCodeBox.Text = "";
                     this.IqPictureBox.Image = null;
                     break;
@@ -644,7 +644,7 @@ namespace MiveRix.SmartDevice
                 this.menuItemSendImage.Enabled = true;
                 this.bCapturing = false;
             }
-            else if (((this.uStopTime >= GetTickCount()) && (this.IqTabControl.SelectedIndex == 2)) && (e.ResultCode == ResultCodes.s_NO_DECODE))
+            else if (((this.uStopTime >= GetTickCount()) && ((TabPages)this.IqTabControl.SelectedIndex == TabPages.EmbeddedPage)) && (e.ResultCode == ResultCodes.s_NO_DECODE))
             {
                 this.CaptureIqImage();
             }
@@ -655,9 +655,9 @@ namespace MiveRix.SmartDevice
                 {
                     string strCode = e.ResultCode.ToString();
                     MessageBox.Show(strCode);
-                    switch (this.IqTabControl.SelectedIndex)
+                    switch ((TabPages)this.IqTabControl.SelectedIndex)
                     {
-                        case 0:
+                        case TabPages.DeliveryPage:
                             this.pictureBoxDelivery.Image = null;
                             // When there is no CCD support, the box is left blank instead of
                             // showing the code.
@@ -665,16 +665,16 @@ namespace MiveRix.SmartDevice
                             this.textBoxDeliveryAddress.Text = "";
                             break;
 
-                        case 1:
+                        case TabPages.PostalPage:
                             this.PostalBarCodeBox.Text = strCode;
                             this.PostalPictureBox.Image = null;
                             break;
 
-                        case 2:
+                        case TabPages.EmbeddedPage:
                             this.textBoxEmbeddedBarCode.Text = strCode;
                             break;
 
-                        case 3:
+                        case TabPages.UnformattedPage:
                             this.m_strBarCode = (e.ResultCode == ResultCodes.s_NO_CCD_SUPPORT) ? null : strCode;
                             this.IqBarCodeBox.Text = this.m_strBarCode;
                             this.IqPictureBox.Image = null;
@@ -818,25 +818,25 @@ namespace MiveRix.SmartDevice
             {
                 Image iqImage = null;
                 string strMsg = null;
-                switch (this.IqTabControl.SelectedIndex)
+                switch ((TabPages)this.IqTabControl.SelectedIndex)
                 {
-                    case 0:
+                    case TabPages.DeliveryPage:
                         // The Delivery tab sends only the address text, not the tracking number.
                         strMsg = this.textBoxDeliveryAddress.Text;
                         iqImage = this.pictureBoxDelivery.Image;
                         break;
 
-                    case 1:
+                    case TabPages.PostalPage:
                         strMsg = this.PostalBarCodeBox.Text;
                         iqImage = this.PostalPictureBox.Image;
                         break;
 
-                    case 2:
+                    case TabPages.EmbeddedPage:
                         strMsg = this.textBoxEmbeddedBarCode.Text;
                         iqImage = this.pictureBoxEmbedded.Image;
                         break;
 
-                    case 3:
+                    case TabPages.UnformattedPage:
                         strMsg = this.IqBarCodeBox.Text;
                         iqImage = this.IqPictureBox.Image;
                         break;
@@ -1581,9 +1581,9 @@ namespace MiveRix.SmartDevice
         {
             if (!this.bCapturing)
             {
-                switch (this.IqTabControl.SelectedIndex)
+                switch ((TabPages)this.IqTabControl.SelectedIndex)
                 {
-                    case 0:
+                    case TabPages.DeliveryPage:
                         this.menuItemSaveBarCode.Enabled = this.textBoxTracking.Text.Length != 0;
                         this.menuItemSaveImage.Enabled = this.pictureBoxDelivery.Image != null;
                         this.menuItemSendImage.Enabled = this.menuItemSaveImage.Enabled;
@@ -1592,7 +1592,7 @@ namespace MiveRix.SmartDevice
                         this.SetImageTypeCheck(this.m_deliveryImgDesc.Format == IqImageFormats.Binary);
                         return;
 
-                    case 1:
+                    case TabPages.PostalPage:
                         this.menuItemSaveBarCode.Enabled = this.PostalBarCodeBox.Text.Length != 0;
                         this.menuItemSaveImage.Enabled = this.PostalPictureBox.Image != null;
                         this.menuItemSendImage.Enabled = this.menuItemSaveImage.Enabled;
@@ -1601,7 +1601,7 @@ namespace MiveRix.SmartDevice
                         this.SetImageTypeCheck(this.m_usPostalImgDesc.Format == IqImageFormats.Binary);
                         return;
 
-                    case 2:
+                    case TabPages.EmbeddedPage:
                         this.menuItemSaveBarCode.Enabled = this.textBoxEmbeddedBarCode.Text.Length != 0;
                         this.menuItemSaveImage.Enabled = this.pictureBoxEmbedded.Image != null;
                         this.menuItemSendImage.Enabled = this.menuItemSaveImage.Enabled;
@@ -1611,7 +1611,7 @@ namespace MiveRix.SmartDevice
                         this.menuItemImageType.Enabled = false;
                         return;
 
-                    case 3:
+                    case TabPages.UnformattedPage:
                         // The Noformat text is restored from m_strBarCode, which keeps the last
                         // result even after the box is cleared.
                         this.IqBarCodeBox.Text = this.m_strBarCode;
