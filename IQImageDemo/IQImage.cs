@@ -34,12 +34,12 @@ namespace MiveRix.SmartDevice
         /// Fixed capture region for the Delivery tab; only its Format changes at run time, from the
         /// menu or the saved settings.
         /// </summary>
-        private IqImageDescriptors m_deliveryImgDesc = new IqImageDescriptors(1, 2, 0x2c, 0x7c, 0x3a, 2, IqImageFormats.Binary);
+        private IqImageDescriptors m_deliveryImgDesc = new IqImageDescriptors(1, 2, 44, 124, 58, 2, IqImageFormats.Binary);
         /// <summary>
         /// Fixed capture region for the Postal tab; negative offsets place the image region
         /// relative to the barcode rather than inside it.
         /// </summary>
-        private IqImageDescriptors m_usPostalImgDesc = new IqImageDescriptors(0x17, -8, -58, 180, 90, 1, IqImageFormats.Binary);
+        private IqImageDescriptors m_usPostalImgDesc = new IqImageDescriptors(23, -8, -58, 180, 90, 1, IqImageFormats.Binary);
         /// <summary>
         /// Filled in from the '@'-delimited parameters of each embedded barcode before the second
         /// capture stage.
@@ -78,30 +78,30 @@ namespace MiveRix.SmartDevice
         private string exmRfFileName = @"\Honeywell\DemoRFSettings.exm";
         private string exmFileName = @"\Honeywell\IqImageDemo.exe.config.exm";
         private SocketCommunication socket = new SocketCommunication();
-        private string startingHostAddress = "192.168.0.1";
-        private string hostAddress = "192.168.0.1";
-        private int startingImagePort = 0x1771;
-        private int imagePort = 0x1771;
+        private string startingHostAddress = defaultHostAddress;
+        private string hostAddress = defaultHostAddress;
+        private int startingImagePort = defaultImagePort;
+        private int imagePort = defaultImagePort;
         private const string ipsmDirectory = @"\Honeywell";
         private bool startingAutoSend;
         private bool bAutoSend;
         private const string iqImageDemoSection = "ConfigDoc/Section[@name='IQImageDemo']";
         private const string ImageDemoSection = "ConfigDoc/Section[@name='ImageDemo']";
         private const string configSection = "ConfigDoc/Section[@name='General']";
-        private bool startingEnableSend = true;
-        private bool bEnableSend = true;
-        private bool startingHideWarnings = false;
-        private bool bHideWarnings = false;
+        private bool startingEnableSend = defaultEnableSend;
+        private bool bEnableSend = defaultEnableSend;
+        private bool startingHideWarnings = defaultHideWarnings;
+        private bool bHideWarnings = defaultHideWarnings;
         private int startingRetryCount;
         private int nRetryCount;
         private const string defaultHostAddress = "192.168.0.1";
-        private const int defaultImagePort = 0x1771;
+        private const int defaultImagePort = 6001;
         private const bool defaultAutoSend = false;
         private const bool defaultEnableSend = true;
         private const bool defaultHideWarnings = false;
         private const int defaultRetryCount = 0;
-        private bool startingPlaySounds = true;
-        private bool bPlaySounds = true;
+        private bool startingPlaySounds = defaultPlaySounds;
+        private bool bPlaySounds = defaultPlaySounds;
         private const bool defaultPlaySounds = true;
         private string m_RF_IP_Address;
         private string m_RF_TCP_Port;
@@ -175,8 +175,8 @@ namespace MiveRix.SmartDevice
             {
                 this.m_decodeAssembly.IqImageEvent += new DecodeAssembly.IqImageEventHandler(this.IqImageEvent);
                 this.m_decodeAssembly.DecodeEvent += new DecodeAssembly.DecodeEventHandler(this.IqBarCodeEvent);
-                // 0x7530 is 30000 ms, so a scan and its retries run for at most 30 seconds.
-                this.m_decodeAssembly.ScanTimeout = 0x7530;
+                // A scan and its retries run for at most 30 seconds.
+                this.m_decodeAssembly.ScanTimeout = 30000;
             }
             catch (DecodeException)
             {
@@ -267,21 +267,21 @@ namespace MiveRix.SmartDevice
             try
             {
                 this.menuItemClear_Click(this, new EventArgs());
-                switch (this.IqTabControl.SelectedIndex)
+                switch ((TabPages)this.IqTabControl.SelectedIndex)
                 {
-                    case 0:
+                    case TabPages.DeliveryPage:
                         this.m_decodeAssembly.CaptureIqImage(IqImageTypes.IQ565, this.m_deliveryImgDesc);
                         break;
 
-                    case 1:
+                    case TabPages.PostalPage:
                         this.m_decodeAssembly.CaptureIqImage(IqImageTypes.IQ565, this.m_usPostalImgDesc);
                         break;
 
-                    case 2:
+                    case TabPages.EmbeddedPage:
                         this.m_decodeAssembly.ScanBarcode();
                         break;
 
-                    case 3:
+                    case TabPages.UnformattedPage:
                         this.m_decodeAssembly.CaptureIqImage(IqImageTypes.IQ565, this.m_intelImgDesc);
                         break;
                 }
@@ -301,21 +301,21 @@ namespace MiveRix.SmartDevice
         /// </summary>
         private void SetImageType(bool bBinary)
         {
-            switch (this.IqTabControl.SelectedIndex)
+            switch ((TabPages)this.IqTabControl.SelectedIndex)
             {
-                case 0:
+                case TabPages.DeliveryPage:
                     this.m_deliveryImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
 
-                case 1:
+                case TabPages.PostalPage:
                     this.m_usPostalImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
 
-                case 2:
+                case TabPages.EmbeddedPage:
                     this.m_embeddedImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
 
-                case 3:
+                case TabPages.UnformattedPage:
                     this.m_intelImgDesc.Format = bBinary ? IqImageFormats.Binary : IqImageFormats.Grayscale;
                     break;
             }
@@ -327,20 +327,20 @@ namespace MiveRix.SmartDevice
         /// </summary>
         private void ClearCurrentPage()
         {
-            switch (this.IqTabControl.SelectedIndex)
+            switch ((TabPages)this.IqTabControl.SelectedIndex)
             {
-                case 0:
+                case TabPages.DeliveryPage:
                     this.pictureBoxDelivery.Image = null;
                     this.textBoxTracking.Text = "";
                     this.textBoxDeliveryAddress.Text = "";
                     break;
 
-                case 1:
+                case TabPages.PostalPage:
                     this.PostalBarCodeBox.Text = "";
                     this.PostalPictureBox.Image = null;
                     break;
 
-                case 2:
+                case TabPages.EmbeddedPage:
                     this.textBoxEmbeddedBarCode.Text = "";
                     this.pictureBoxEmbedded.Image = null;
                     this.labelAspectRatio.Text = "A:";
@@ -351,7 +351,7 @@ namespace MiveRix.SmartDevice
                     this.labelOffsetY.Text = "Y:";
                     break;
 
-                case 3:
+                case TabPages.UnformattedPage:
                     this.IqBarCodeBox.Text = "";
                     this.IqPictureBox.Image = null;
                     break;
@@ -402,15 +402,15 @@ namespace MiveRix.SmartDevice
             // one space per four characters.
             char[] chStr = new char[(strBarCode.Length * 3) / 2 + 1];
             int nLen = 0;
-            for (int nLen2 = 0; nLen2 < strBarCode.Length; nLen2++)
+            for (int nIndex = 0; nIndex < strBarCode.Length; nIndex++)
             {
                 // A space is added before each group of four except the first, so there is never a
                 // leading space.
-                if ((nLen2 > 0) && ((nLen2 & 3) == 0))
+                if ((nIndex > 0) && ((nIndex & 3) == 0))
                 {
                     chStr[nLen++] = ' ';
                 }
-                chStr[nLen++] = strBarCode[nLen2];
+                chStr[nLen++] = strBarCode[nIndex];
             }
             chStr[nLen] = '\0';
             // An empty barcode sets the box to null instead of a blank string.
@@ -468,22 +468,22 @@ namespace MiveRix.SmartDevice
             int nLen = 0;
             char[] chParams = new char[(strBarCode.Length * 3) / 2 + 1];
             int nParamLen = 0;
-            bool bAsterisk = false;
-            for (int nLen2 = 0; nLen2 < strBarCode.Length; nLen2++)
+            bool bInParams = false;
+            for (int nIndex = 0; nIndex < strBarCode.Length; nIndex++)
             {
                 // Each '@' switches between data and parameters, so "AB@W100,H50@CD" gives the
                 // data "ABCD" and the parameters "W100,H50".
-                if (strBarCode[nLen2] == '@')
+                if (strBarCode[nIndex] == '@')
                 {
-                    bAsterisk = !bAsterisk;
+                    bInParams = !bInParams;
                 }
-                else if (!bAsterisk)
+                else if (!bInParams)
                 {
-                    chStr[nLen++] = strBarCode[nLen2];
+                    chStr[nLen++] = strBarCode[nIndex];
                 }
                 else
                 {
-                    chParams[nParamLen++] = strBarCode[nLen2];
+                    chParams[nParamLen++] = strBarCode[nIndex];
                 }
             }
             chStr[nLen] = '\0';
@@ -606,8 +606,7 @@ namespace MiveRix.SmartDevice
                 {
                     this.m_decodeAssembly.Sound.Play(Sound.SoundTypes.Success);
                 }
-                TabPages selTab = (TabPages)this.IqTabControl.SelectedIndex;
-                switch (selTab)
+                switch ((TabPages)this.IqTabControl.SelectedIndex)
                 {
                     case TabPages.DeliveryPage:
                         this.ParseDeliveryBarCode(e.Message);
@@ -645,7 +644,7 @@ namespace MiveRix.SmartDevice
                 this.menuItemSendImage.Enabled = true;
                 this.bCapturing = false;
             }
-            else if (((this.uStopTime >= GetTickCount()) && (this.IqTabControl.SelectedIndex == 2)) && (e.ResultCode == ResultCodes.s_NO_DECODE))
+            else if (((this.uStopTime >= GetTickCount()) && ((TabPages)this.IqTabControl.SelectedIndex == TabPages.EmbeddedPage)) && (e.ResultCode == ResultCodes.s_NO_DECODE))
             {
                 this.CaptureIqImage();
             }
@@ -656,9 +655,9 @@ namespace MiveRix.SmartDevice
                 {
                     string strCode = e.ResultCode.ToString();
                     MessageBox.Show(strCode);
-                    switch (this.IqTabControl.SelectedIndex)
+                    switch ((TabPages)this.IqTabControl.SelectedIndex)
                     {
-                        case 0:
+                        case TabPages.DeliveryPage:
                             this.pictureBoxDelivery.Image = null;
                             // When there is no CCD support, the box is left blank instead of
                             // showing the code.
@@ -666,16 +665,16 @@ namespace MiveRix.SmartDevice
                             this.textBoxDeliveryAddress.Text = "";
                             break;
 
-                        case 1:
+                        case TabPages.PostalPage:
                             this.PostalBarCodeBox.Text = strCode;
                             this.PostalPictureBox.Image = null;
                             break;
 
-                        case 2:
+                        case TabPages.EmbeddedPage:
                             this.textBoxEmbeddedBarCode.Text = strCode;
                             break;
 
-                        case 3:
+                        case TabPages.UnformattedPage:
                             this.m_strBarCode = (e.ResultCode == ResultCodes.s_NO_CCD_SUPPORT) ? null : strCode;
                             this.IqBarCodeBox.Text = this.m_strBarCode;
                             this.IqPictureBox.Image = null;
@@ -819,25 +818,25 @@ namespace MiveRix.SmartDevice
             {
                 Image iqImage = null;
                 string strMsg = null;
-                switch (this.IqTabControl.SelectedIndex)
+                switch ((TabPages)this.IqTabControl.SelectedIndex)
                 {
-                    case 0:
+                    case TabPages.DeliveryPage:
                         // The Delivery tab sends only the address text, not the tracking number.
                         strMsg = this.textBoxDeliveryAddress.Text;
                         iqImage = this.pictureBoxDelivery.Image;
                         break;
 
-                    case 1:
+                    case TabPages.PostalPage:
                         strMsg = this.PostalBarCodeBox.Text;
                         iqImage = this.PostalPictureBox.Image;
                         break;
 
-                    case 2:
+                    case TabPages.EmbeddedPage:
                         strMsg = this.textBoxEmbeddedBarCode.Text;
                         iqImage = this.pictureBoxEmbedded.Image;
                         break;
 
-                    case 3:
+                    case TabPages.UnformattedPage:
                         strMsg = this.IqBarCodeBox.Text;
                         iqImage = this.IqPictureBox.Image;
                         break;
@@ -903,8 +902,8 @@ namespace MiveRix.SmartDevice
                         SizeF msgSize = gDest.MeasureString(msg, msgFont);
                         // Centres the text horizontally; a message wider than the image gets a
                         // negative X and is clipped.
-                        Point msgPoint = new Point((image.Width - Convert.ToInt32(msgSize.Width)) / 2, (int)(((double)msgFont.Size) / 2.0));
-                        gDest.DrawString(msg, msgFont, Brushes.Black, (float)msgPoint.X, (float)msgPoint.Y);
+                        Point msgPoint = new Point((image.Width - Convert.ToInt32(msgSize.Width)) / 2, (int)(msgFont.Size / 2.0));
+                        gDest.DrawString(msg, msgFont, Brushes.Black, msgPoint.X, msgPoint.Y);
                         FileStream strm = new FileStream(imageFilename, FileMode.Create);
                         image.Save(strm, ImageFormat.Jpeg);
                         strm.Close();
@@ -960,10 +959,10 @@ namespace MiveRix.SmartDevice
         /// </summary>
         private void ReadExmFiles()
         {
-            bool configFound = true;
-            string section = "ConfigDoc/Section[@name='IQImageDemo']";
+            bool configMissing = true;
+            string section = iqImageDemoSection;
             ConfigurationManagerEXM exmConfig = null;
-            // configFound is cleared on success, so the break below stops after the first section
+            // configMissing is cleared on success, so the break below stops after the first section
             // that reads without an exception.
             for (int i = 0; i < 2; i++)
             {
@@ -976,13 +975,13 @@ namespace MiveRix.SmartDevice
                     this.startingImagePort = Convert.ToInt32(configData.Get("TCPPort"));
                     this.imagePort = this.startingImagePort;
                     // A failure on the second pass leaves the field defaults in place.
-                    configFound = false;
+                    configMissing = false;
                 }
                 catch (Exception)
                 {
-                    section = "ConfigDoc/Section[@name='ImageDemo']";
+                    section = ImageDemoSection;
                 }
-                if (!configFound)
+                if (!configMissing)
                 {
                     break;
                 }
@@ -996,7 +995,7 @@ namespace MiveRix.SmartDevice
             try
             {
                 exmConfig = new ConfigurationManagerEXM(this.exmFileName);
-                NameValueCollection configData = exmConfig.ReadSection("ConfigDoc/Section[@name='General']");
+                NameValueCollection configData = exmConfig.ReadSection(configSection);
                 this.startingAutoSend = 0 != Convert.ToInt32(configData.Get("AutoSend"));
                 this.bAutoSend = this.startingAutoSend;
                 this.menuItemAutoSend.Checked = this.bAutoSend;
@@ -1112,9 +1111,8 @@ namespace MiveRix.SmartDevice
                 }
                 pdf417configurator.WriteConfig();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str = ex.Message;
             }
         }
 
@@ -1144,9 +1142,8 @@ namespace MiveRix.SmartDevice
                 this.m_StartingIntelImgDesc.Resolution = this.m_intelImgDesc.Resolution;
                 this.m_StartingIntelImgDesc.Width = this.m_intelImgDesc.Width;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string str = ex.Message;
             }
         }
 
@@ -1161,9 +1158,9 @@ namespace MiveRix.SmartDevice
             try
             {
                 exmConfig = new ConfigurationManagerEXM(this.exmRfFileName);
-                section = string.Format("{0}/Key[@id='{1}']", "ConfigDoc/Section[@name='IQImageDemo']", "IPAddress");
+                section = string.Format("{0}/Key[@id='{1}']", iqImageDemoSection, "IPAddress");
                 exmConfig.WriteSetting(section, this.hostAddress);
-                section = string.Format("{0}/Key[@id='{1}']", "ConfigDoc/Section[@name='IQImageDemo']", "TCPPort");
+                section = string.Format("{0}/Key[@id='{1}']", iqImageDemoSection, "TCPPort");
                 exmConfig.WriteSetting(section, this.imagePort.ToString());
             }
             catch (Exception)
@@ -1269,14 +1266,14 @@ namespace MiveRix.SmartDevice
                 string pathCodeBase = Assembly.GetExecutingAssembly().Location;
                 string path = Path.GetDirectoryName(pathCodeBase);
                 string file = Assembly.GetExecutingAssembly().GetName().Name + ".exe.config.exm";
-                this.exmFileName = @"\Honeywell" + @"\" + file;
+                this.exmFileName = ipsmDirectory + @"\" + file;
                 if (!File.Exists(this.exmFileName))
                 {
                     // The copy uses the assembly name, so renaming the executable changes which
                     // config and default file are used.
                     File.Copy(path + @"\" + file + ".default", this.exmFileName, true);
                 }
-                this.exmRfFileName = @"\Honeywell" + @"\DemoRfSettings.exm";
+                this.exmRfFileName = ipsmDirectory + @"\DemoRfSettings.exm";
                 if (!File.Exists(this.exmRfFileName))
                 {
                     File.Copy(path + @"\DemoRfSettings.exm.default", this.exmRfFileName, true);
@@ -1584,9 +1581,9 @@ namespace MiveRix.SmartDevice
         {
             if (!this.bCapturing)
             {
-                switch (this.IqTabControl.SelectedIndex)
+                switch ((TabPages)this.IqTabControl.SelectedIndex)
                 {
-                    case 0:
+                    case TabPages.DeliveryPage:
                         this.menuItemSaveBarCode.Enabled = this.textBoxTracking.Text.Length != 0;
                         this.menuItemSaveImage.Enabled = this.pictureBoxDelivery.Image != null;
                         this.menuItemSendImage.Enabled = this.menuItemSaveImage.Enabled;
@@ -1595,7 +1592,7 @@ namespace MiveRix.SmartDevice
                         this.SetImageTypeCheck(this.m_deliveryImgDesc.Format == IqImageFormats.Binary);
                         return;
 
-                    case 1:
+                    case TabPages.PostalPage:
                         this.menuItemSaveBarCode.Enabled = this.PostalBarCodeBox.Text.Length != 0;
                         this.menuItemSaveImage.Enabled = this.PostalPictureBox.Image != null;
                         this.menuItemSendImage.Enabled = this.menuItemSaveImage.Enabled;
@@ -1604,7 +1601,7 @@ namespace MiveRix.SmartDevice
                         this.SetImageTypeCheck(this.m_usPostalImgDesc.Format == IqImageFormats.Binary);
                         return;
 
-                    case 2:
+                    case TabPages.EmbeddedPage:
                         this.menuItemSaveBarCode.Enabled = this.textBoxEmbeddedBarCode.Text.Length != 0;
                         this.menuItemSaveImage.Enabled = this.pictureBoxEmbedded.Image != null;
                         this.menuItemSendImage.Enabled = this.menuItemSaveImage.Enabled;
@@ -1614,7 +1611,7 @@ namespace MiveRix.SmartDevice
                         this.menuItemImageType.Enabled = false;
                         return;
 
-                    case 3:
+                    case TabPages.UnformattedPage:
                         // The Noformat text is restored from m_strBarCode, which keeps the last
                         // result even after the box is cleared.
                         this.IqBarCodeBox.Text = this.m_strBarCode;
@@ -1763,58 +1760,58 @@ namespace MiveRix.SmartDevice
             this.unTabPage.Controls.Add(this.labelUnformatted);
             this.unTabPage.Controls.Add(this.IqBarCodeBox);
             this.unTabPage.Controls.Add(this.IqPicturePanel);
-            this.unTabPage.Location = new Point(4, 0x19);
+            this.unTabPage.Location = new Point(4, 25);
             this.unTabPage.Name = "unTabPage";
-            this.unTabPage.Size = new Size(230, 0xea);
+            this.unTabPage.Size = new Size(230, 234);
             this.unTabPage.Text = "Noformat";
             this.labelBarCode.Font = new Font("Tahoma", 10f, FontStyle.Bold);
-            this.labelBarCode.Location = new Point(1, 0x8d);
+            this.labelBarCode.Location = new Point(1, 141);
             this.labelBarCode.Name = "labelBarCode";
-            this.labelBarCode.Size = new Size(0xe5, 0x12);
+            this.labelBarCode.Size = new Size(229, 18);
             this.labelBarCode.Text = "IQ BarCode";
             this.labelUnformatted.Font = new Font("Tahoma", 10f, FontStyle.Bold);
             this.labelUnformatted.Location = new Point(2, 1);
             this.labelUnformatted.Name = "labelUnformatted";
-            this.labelUnformatted.Size = new Size(0xe5, 0x12);
+            this.labelUnformatted.Size = new Size(229, 18);
             this.labelUnformatted.Text = "IQ Image";
-            this.IqBarCodeBox.Location = new Point(2, 0x9f);
+            this.IqBarCodeBox.Location = new Point(2, 159);
             this.IqBarCodeBox.Multiline = true;
             this.IqBarCodeBox.Name = "IqBarCodeBox";
             this.IqBarCodeBox.ScrollBars = ScrollBars.Vertical;
-            this.IqBarCodeBox.Size = new Size(230, 0x48);
+            this.IqBarCodeBox.Size = new Size(230, 72);
             this.IqBarCodeBox.TabIndex = 1;
             this.IqBarCodeBox.KeyDown += new KeyEventHandler(this.IQImage_KeyDown);
             this.IqBarCodeBox.KeyUp += new KeyEventHandler(this.IQImage_KeyUp);
             this.IqPicturePanel.BackColor = Color.Black;
             this.IqPicturePanel.Controls.Add(this.IqPictureBox);
-            this.IqPicturePanel.Location = new Point(1, 0x13);
+            this.IqPicturePanel.Location = new Point(1, 19);
             this.IqPicturePanel.Name = "IqPicturePanel";
             this.IqPicturePanel.Size = new Size(230, 120);
             this.IqPictureBox.BackColor = SystemColors.Window;
             this.IqPictureBox.Location = new Point(1, 1);
             this.IqPictureBox.Name = "IqPictureBox";
-            this.IqPictureBox.Size = new Size(0xe4, 0x76);
+            this.IqPictureBox.Size = new Size(228, 118);
             this.IqPictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
             this.IqPictureBox.Click += new EventHandler(this.OnImageClick);
             this.PostalPage.Controls.Add(this.labelPostalTracking);
             this.PostalPage.Controls.Add(this.labelPostalImage);
             this.PostalPage.Controls.Add(this.PostalBarCodeBox);
             this.PostalPage.Controls.Add(this.PostalPanel);
-            this.PostalPage.Location = new Point(4, 0x19);
+            this.PostalPage.Location = new Point(4, 25);
             this.PostalPage.Name = "PostalPage";
-            this.PostalPage.Size = new Size(230, 0xea);
+            this.PostalPage.Size = new Size(230, 234);
             this.PostalPage.Text = "Postal";
             this.labelPostalTracking.Font = new Font("Tahoma", 10f, FontStyle.Bold);
             this.labelPostalTracking.Location = new Point(0, 180);
             this.labelPostalTracking.Name = "labelPostalTracking";
-            this.labelPostalTracking.Size = new Size(230, 0x12);
+            this.labelPostalTracking.Size = new Size(230, 18);
             this.labelPostalTracking.Text = "Tracking Number";
             this.labelPostalImage.Font = new Font("Tahoma", 10f, FontStyle.Bold);
             this.labelPostalImage.Location = new Point(1, 3);
             this.labelPostalImage.Name = "labelPostalImage";
-            this.labelPostalImage.Size = new Size(0xe2, 0x12);
+            this.labelPostalImage.Size = new Size(226, 18);
             this.labelPostalImage.Text = "Image (Name && Address)";
-            this.PostalBarCodeBox.Location = new Point(0, 0xc6);
+            this.PostalBarCodeBox.Location = new Point(0, 198);
             this.PostalBarCodeBox.Multiline = true;
             this.PostalBarCodeBox.Name = "PostalBarCodeBox";
             this.PostalBarCodeBox.Size = new Size(230, 20);
@@ -1824,13 +1821,13 @@ namespace MiveRix.SmartDevice
             this.PostalBarCodeBox.KeyUp += new KeyEventHandler(this.IQImage_KeyUp);
             this.PostalPanel.BackColor = Color.Black;
             this.PostalPanel.Controls.Add(this.PostalPictureBox);
-            this.PostalPanel.Location = new Point(0, 0x15);
+            this.PostalPanel.Location = new Point(0, 21);
             this.PostalPanel.Name = "PostalPanel";
-            this.PostalPanel.Size = new Size(230, 0x9a);
+            this.PostalPanel.Size = new Size(230, 154);
             this.PostalPictureBox.BackColor = SystemColors.Window;
             this.PostalPictureBox.Location = new Point(1, 1);
             this.PostalPictureBox.Name = "PostalPictureBox";
-            this.PostalPictureBox.Size = new Size(0xe4, 152);
+            this.PostalPictureBox.Size = new Size(228, 152);
             this.PostalPictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
             this.PostalPictureBox.Click += new EventHandler(this.OnImageClick);
             this.deliveryTabPage.Controls.Add(this.panelDelivery);
@@ -1839,15 +1836,15 @@ namespace MiveRix.SmartDevice
             this.deliveryTabPage.Controls.Add(this.labelImage);
             this.deliveryTabPage.Controls.Add(this.labelAddress);
             this.deliveryTabPage.Controls.Add(this.labelTrackingNumber);
-            this.deliveryTabPage.Location = new Point(4, 0x19);
+            this.deliveryTabPage.Location = new Point(4, 25);
             this.deliveryTabPage.Name = "deliveryTabPage";
-            this.deliveryTabPage.Size = new Size(230, 0xea);
+            this.deliveryTabPage.Size = new Size(230, 234);
             this.deliveryTabPage.Text = "Delivery";
             this.panelDelivery.BackColor = Color.Black;
             this.panelDelivery.Controls.Add(this.pictureBoxDelivery);
-            this.panelDelivery.Location = new Point(4, 0x88);
+            this.panelDelivery.Location = new Point(4, 136);
             this.panelDelivery.Name = "panelDelivery";
-            this.panelDelivery.Size = new Size(0xdf, 0x60);
+            this.panelDelivery.Size = new Size(223, 96);
             this.pictureBoxDelivery.BackColor = SystemColors.Window;
             this.pictureBoxDelivery.Location = new Point(1, 1);
             this.pictureBoxDelivery.Name = "pictureBoxDelivery";
@@ -1857,39 +1854,39 @@ namespace MiveRix.SmartDevice
             this.textBoxDeliveryAddress.Location = new Point(4, 60);
             this.textBoxDeliveryAddress.Multiline = true;
             this.textBoxDeliveryAddress.Name = "textBoxDeliveryAddress";
-            this.textBoxDeliveryAddress.Size = new Size(0xdf, 0x38);
+            this.textBoxDeliveryAddress.Size = new Size(223, 56);
             this.textBoxDeliveryAddress.TabIndex = 3;
             this.textBoxDeliveryAddress.KeyDown += new KeyEventHandler(this.IQImage_KeyDown);
             this.textBoxDeliveryAddress.KeyUp += new KeyEventHandler(this.IQImage_KeyUp);
-            this.textBoxTracking.Location = new Point(4, 0x12);
+            this.textBoxTracking.Location = new Point(4, 18);
             this.textBoxTracking.Name = "textBoxTracking";
-            this.textBoxTracking.Size = new Size(0xdf, 0x17);
+            this.textBoxTracking.Size = new Size(223, 23);
             this.textBoxTracking.TabIndex = 0;
             this.textBoxTracking.KeyDown += new KeyEventHandler(this.IQImage_KeyDown);
             this.textBoxTracking.KeyUp += new KeyEventHandler(this.IQImage_KeyUp);
             this.labelImage.Font = new Font("Tahoma", 10f, FontStyle.Bold);
-            this.labelImage.Location = new Point(4, 0x75);
+            this.labelImage.Location = new Point(4, 117);
             this.labelImage.Name = "labelImage";
-            this.labelImage.Size = new Size(0xdf, 0x12);
+            this.labelImage.Size = new Size(223, 18);
             this.labelImage.Text = "Image:";
             this.labelAddress.Font = new Font("Tahoma", 10f, FontStyle.Bold);
-            this.labelAddress.Location = new Point(4, 0x2a);
+            this.labelAddress.Location = new Point(4, 42);
             this.labelAddress.Name = "labelAddress";
-            this.labelAddress.Size = new Size(0xdf, 0x12);
+            this.labelAddress.Size = new Size(223, 18);
             this.labelAddress.Text = "Address:";
             this.labelTrackingNumber.Font = new Font("Tahoma", 10f, FontStyle.Bold);
             this.labelTrackingNumber.Location = new Point(4, 0);
             this.labelTrackingNumber.Name = "labelTrackingNumber";
-            this.labelTrackingNumber.Size = new Size(0xdf, 0x12);
+            this.labelTrackingNumber.Size = new Size(223, 18);
             this.labelTrackingNumber.Text = "Tracking Number:";
             this.IqTabControl.Controls.Add(this.deliveryTabPage);
             this.IqTabControl.Controls.Add(this.PostalPage);
             this.IqTabControl.Controls.Add(this.EmbeddedPage);
             this.IqTabControl.Controls.Add(this.unTabPage);
-            this.IqTabControl.Location = new Point(0, 0x1a);
+            this.IqTabControl.Location = new Point(0, 26);
             this.IqTabControl.Name = "IqTabControl";
             this.IqTabControl.SelectedIndex = 0;
-            this.IqTabControl.Size = new Size(0xee, 0x107);
+            this.IqTabControl.Size = new Size(238, 263);
             this.IqTabControl.TabIndex = 0;
             this.IqTabControl.KeyUp += new KeyEventHandler(this.IQImage_KeyUp);
             this.IqTabControl.SelectedIndexChanged += new EventHandler(this.IqTabControl_SelectedIndexChanged);
@@ -1899,19 +1896,19 @@ namespace MiveRix.SmartDevice
             this.EmbeddedPage.Controls.Add(this.labelEmbeddedBarcode);
             this.EmbeddedPage.Controls.Add(this.textBoxEmbeddedBarCode);
             this.EmbeddedPage.Controls.Add(this.labelIqImage);
-            this.EmbeddedPage.Location = new Point(4, 0x19);
+            this.EmbeddedPage.Location = new Point(4, 25);
             this.EmbeddedPage.Name = "EmbeddedPage";
-            this.EmbeddedPage.Size = new Size(230, 0xea);
+            this.EmbeddedPage.Size = new Size(230, 234);
             this.EmbeddedPage.Text = "Embed";
             this.panelEmbeddedImage.BackColor = SystemColors.WindowFrame;
             this.panelEmbeddedImage.Controls.Add(this.pictureBoxEmbedded);
             this.panelEmbeddedImage.Location = new Point(1, 20);
             this.panelEmbeddedImage.Name = "panelEmbeddedImage";
-            this.panelEmbeddedImage.Size = new Size(0xe2, 0x5c);
+            this.panelEmbeddedImage.Size = new Size(226, 92);
             this.pictureBoxEmbedded.BackColor = Color.White;
             this.pictureBoxEmbedded.Location = new Point(1, 1);
             this.pictureBoxEmbedded.Name = "pictureBoxEmbedded";
-            this.pictureBoxEmbedded.Size = new Size(0xe0, 90);
+            this.pictureBoxEmbedded.Size = new Size(224, 90);
             this.pictureBoxEmbedded.SizeMode = PictureBoxSizeMode.StretchImage;
             this.panelSettings.BackColor = Color.LemonChiffon;
             this.panelSettings.Controls.Add(this.labelSettings);
@@ -1921,54 +1918,54 @@ namespace MiveRix.SmartDevice
             this.panelSettings.Controls.Add(this.labelOffsetX);
             this.panelSettings.Controls.Add(this.labelBitsPerPixel);
             this.panelSettings.Controls.Add(this.labelAspectRatio);
-            this.panelSettings.Location = new Point(1, 0xb1);
+            this.panelSettings.Location = new Point(1, 177);
             this.panelSettings.Name = "panelSettings";
-            this.panelSettings.Size = new Size(0xe4, 0x36);
+            this.panelSettings.Size = new Size(228, 54);
             this.labelSettings.Location = new Point(1, 1);
             this.labelSettings.Name = "labelSettings";
-            this.labelSettings.Size = new Size(0x38, 0x34);
+            this.labelSettings.Size = new Size(56, 52);
             this.labelSettings.Text = "Read IQ Image Values";
             this.labelSettings.TextAlign = ContentAlignment.TopCenter;
             this.labelHeight.BackColor = SystemColors.Window;
-            this.labelHeight.Location = new Point(0xae, 0x1c);
+            this.labelHeight.Location = new Point(174, 28);
             this.labelHeight.Name = "labelHeight";
             this.labelHeight.Size = new Size(50, 20);
             this.labelHeight.Text = "H: ";
             this.labelWidth.BackColor = SystemColors.Window;
-            this.labelWidth.Location = new Point(0xae, 5);
+            this.labelWidth.Location = new Point(174, 5);
             this.labelWidth.Name = "labelWidth";
             this.labelWidth.Size = new Size(50, 20);
             this.labelWidth.Text = "W: ";
             this.labelOffsetY.BackColor = SystemColors.Window;
-            this.labelOffsetY.Location = new Point(0x77, 0x1c);
+            this.labelOffsetY.Location = new Point(119, 28);
             this.labelOffsetY.Name = "labelOffsetY";
             this.labelOffsetY.Size = new Size(50, 20);
             this.labelOffsetY.Text = "Y: ";
             this.labelOffsetX.BackColor = SystemColors.Window;
-            this.labelOffsetX.Location = new Point(0x77, 5);
+            this.labelOffsetX.Location = new Point(119, 5);
             this.labelOffsetX.Name = "labelOffsetX";
             this.labelOffsetX.Size = new Size(50, 20);
             this.labelOffsetX.Text = "X: ";
             this.labelBitsPerPixel.BackColor = SystemColors.Window;
-            this.labelBitsPerPixel.Location = new Point(0x41, 0x1d);
+            this.labelBitsPerPixel.Location = new Point(65, 29);
             this.labelBitsPerPixel.Name = "labelBitsPerPixel";
             this.labelBitsPerPixel.Size = new Size(50, 20);
             this.labelBitsPerPixel.Text = "B: ";
             this.labelAspectRatio.BackColor = SystemColors.Window;
-            this.labelAspectRatio.Location = new Point(0x41, 5);
+            this.labelAspectRatio.Location = new Point(65, 5);
             this.labelAspectRatio.Name = "labelAspectRatio";
             this.labelAspectRatio.Size = new Size(50, 20);
             this.labelAspectRatio.Text = "A: ";
             this.labelEmbeddedBarcode.Font = new Font("Tahoma", 10f, FontStyle.Bold);
-            this.labelEmbeddedBarcode.Location = new Point(0, 0x73);
+            this.labelEmbeddedBarcode.Location = new Point(0, 115);
             this.labelEmbeddedBarcode.Name = "labelEmbeddedBarcode";
-            this.labelEmbeddedBarcode.Size = new Size(230, 0x12);
+            this.labelEmbeddedBarcode.Size = new Size(230, 18);
             this.labelEmbeddedBarcode.Text = "BarCode Data (without settings)";
-            this.textBoxEmbeddedBarCode.Location = new Point(1, 0x85);
+            this.textBoxEmbeddedBarCode.Location = new Point(1, 133);
             this.textBoxEmbeddedBarCode.Multiline = true;
             this.textBoxEmbeddedBarCode.Name = "textBoxEmbeddedBarCode";
             this.textBoxEmbeddedBarCode.ScrollBars = ScrollBars.Vertical;
-            this.textBoxEmbeddedBarCode.Size = new Size(0xe4, 0x27);
+            this.textBoxEmbeddedBarCode.Size = new Size(228, 39);
             this.textBoxEmbeddedBarCode.TabIndex = 6;
             this.textBoxEmbeddedBarCode.TextAlign = HorizontalAlignment.Center;
             this.textBoxEmbeddedBarCode.KeyDown += new KeyEventHandler(this.IQImage_KeyDown);
@@ -1976,13 +1973,13 @@ namespace MiveRix.SmartDevice
             this.labelIqImage.Font = new Font("Tahoma", 10f, FontStyle.Bold);
             this.labelIqImage.Location = new Point(1, 2);
             this.labelIqImage.Name = "labelIqImage";
-            this.labelIqImage.Size = new Size(0xe2, 0x12);
+            this.labelIqImage.Size = new Size(226, 18);
             this.labelIqImage.Text = "IQ Image";
             base.AutoScaleDimensions = new SizeF(96f, 96f);
             base.AutoScaleMode = AutoScaleMode.Dpi;
             base.AutoScroll = true;
             this.BackColor = Color.LightGoldenrodYellow;
-            base.ClientSize = new Size(0xf2, 0x127);
+            base.ClientSize = new Size(242, 295);
             base.Controls.Add(this.IqTabControl);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
