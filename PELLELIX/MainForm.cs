@@ -46,7 +46,7 @@ namespace PELLELIX
 		/// ENCR_OPEN = 0 restarts numbering, so ENCR_OPEN equals ENCR_TKIP and ENCR_SHARED equals
 		/// ENCR_CCMP; a stored value alone cannot tell WEP open/shared from TKIP/CCMP.
 		/// </summary>
-		ENCR_TKIP, ENCR_CCMP, ENCR_TKIP_CCMP, ENCR_OPEN = 0, ENCR_SHARED, ENCR_NONE = 0
+		ENCR_TKIP, ENCR_CCMP, ENCR_TKIP_CCMP, ENCR_OPEN = 0, ENCR_SHARED
 	};
 
 	public class NetworkProfile

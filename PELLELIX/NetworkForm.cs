@@ -1056,7 +1056,7 @@ namespace PELLELIX
 
                 // 802.1X always uses OPEN; static WEP uses SHARED only when the second entry is
                 // chosen.
-                if (auth == AuthType.AUTH_IEEE8021X || encr == EncrType.ENCR_NONE)
+                if (auth == AuthType.AUTH_IEEE8021X || encr == EncrType.ENCR_OPEN)
                 {
                     setNetworkParam(id, "auth_alg", "OPEN", false);
                 }
@@ -1088,9 +1088,9 @@ namespace PELLELIX
             else if (auth == AuthType.AUTH_CCKM)
             {
                 key_mgmt = "CCKM";
-                // For CCKM the protocol follows the cipher choice: WPA for ENCR_NONE, otherwise
+                // For CCKM the protocol follows the cipher choice: WPA for TKIP, otherwise
                 // WPA2.
-                proto = (encr == EncrType.ENCR_NONE) ? "WPA" : "WPA2";
+                proto = (encr == EncrType.ENCR_TKIP) ? "WPA" : "WPA2";
             }
 
             if (auth == AuthType.AUTH_WPA_PSK || auth == AuthType.AUTH_WPA_EAP ||
