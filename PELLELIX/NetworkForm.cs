@@ -121,8 +121,8 @@ namespace PELLELIX
         /// </summary>
         private String[] encrStringWEP = { "OPEN", "SHARED" };
         /// <summary>
-        /// The order must match EapType. Index 2 is tested literally as FAST-TLS in
-        /// eapMethodChanged, and the LEAP and TLS entries are sent verbatim as the eap value.
+        /// The order must match EapType. The LEAP and TLS entries are sent verbatim as the eap
+        /// value.
         /// </summary>
         private String[] eapString = { 
                  "FAST-MSCHAPV2", "FAST-GTC", "FAST-TLS",
@@ -574,7 +574,7 @@ namespace PELLELIX
                
                 // The TLS-based methods (FAST-TLS, PEAPv1-TLS and TLS) authenticate with a client
                 // certificate and key instead of a password.
-                if (current == 2 || current == (int)EapType.EAP_PEAPV1_TLS ||
+                if (current == (int)EapType.EAP_FAST_TLS || current == (int)EapType.EAP_PEAPV1_TLS ||
                         current == (int)EapType.EAP_TLS)
                 {
                     passwordPanel.Hide();
