@@ -271,7 +271,7 @@ namespace PELLELIX
 
             tunnelPacTextBox.Text = prof.pac_file;
             machinePacTextBox.Text = prof.pac_file_machine;
-            provisionComboBox.SelectedIndex = (int)(prof.fast_provisioning);
+            provisionComboBox.SelectedIndex = prof.fast_provisioning;
 
             // The last non-empty WEP key decides the length radio button. In hex, more than 10
             // digits means 128-bit (26 digits); in ASCII, more than 5 characters means 128-bit (13
