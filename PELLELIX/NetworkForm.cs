@@ -121,8 +121,8 @@ namespace PELLELIX
         /// </summary>
         private String[] encrStringWEP = { "OPEN", "SHARED" };
         /// <summary>
-        /// The order must match EapType. Index 2 is tested literally as FAST-TLS in
-        /// eapMethodChanged, and the LEAP and TLS entries are sent verbatim as the eap value.
+        /// The order must match EapType. The LEAP and TLS entries are sent verbatim as the eap
+        /// value.
         /// </summary>
         private String[] eapString = { 
                  "FAST-MSCHAPV2", "FAST-GTC", "FAST-TLS",
@@ -271,7 +271,7 @@ namespace PELLELIX
 
             tunnelPacTextBox.Text = prof.pac_file;
             machinePacTextBox.Text = prof.pac_file_machine;
-            provisionComboBox.SelectedIndex = (int)(prof.fast_provisioning);
+            provisionComboBox.SelectedIndex = prof.fast_provisioning;
 
             // The last non-empty WEP key decides the length radio button. In hex, more than 10
             // digits means 128-bit (26 digits); in ASCII, more than 5 characters means 128-bit (13
@@ -574,7 +574,7 @@ namespace PELLELIX
                
                 // The TLS-based methods (FAST-TLS, PEAPv1-TLS and TLS) authenticate with a client
                 // certificate and key instead of a password.
-                if (current == 2 || current == (int)EapType.EAP_PEAPV1_TLS ||
+                if (current == (int)EapType.EAP_FAST_TLS || current == (int)EapType.EAP_PEAPV1_TLS ||
                         current == (int)EapType.EAP_TLS)
                 {
                     passwordPanel.Hide();
@@ -1056,7 +1056,7 @@ namespace PELLELIX
 
                 // 802.1X always uses OPEN; static WEP uses SHARED only when the second entry is
                 // chosen.
-                if (auth == AuthType.AUTH_IEEE8021X || encr == EncrType.ENCR_NONE)
+                if (auth == AuthType.AUTH_IEEE8021X || encr == EncrType.ENCR_OPEN)
                 {
                     setNetworkParam(id, "auth_alg", "OPEN", false);
                 }
@@ -1088,9 +1088,9 @@ namespace PELLELIX
             else if (auth == AuthType.AUTH_CCKM)
             {
                 key_mgmt = "CCKM";
-                // For CCKM the protocol follows the cipher choice: WPA for ENCR_NONE, otherwise
+                // For CCKM the protocol follows the cipher choice: WPA for TKIP, otherwise
                 // WPA2.
-                proto = (encr == EncrType.ENCR_NONE) ? "WPA" : "WPA2";
+                proto = (encr == EncrType.ENCR_TKIP) ? "WPA" : "WPA2";
             }
 
             if (auth == AuthType.AUTH_WPA_PSK || auth == AuthType.AUTH_WPA_EAP ||
