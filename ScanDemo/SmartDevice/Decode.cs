@@ -630,7 +630,7 @@ namespace MiveRix.SmartDevice
                 oAimerTimer = new Timer();
                 oAimerTimer.Tick += new EventHandler(oAimer_Tick);
 
-                // Settings are read only on WinCE and on the Unix host that stands in for it.
+                // Settings are read only on WinCE and on Unix, where the program runs under Mono.
                 // Elsewhere the fields keep their defaults of zero and null.
                 if (Environment.OSVersion.Platform == PlatformID.WinCE || Environment.OSVersion.Platform == PlatformID.Unix)// PlatformID.WinCE new in 2.0
                 {

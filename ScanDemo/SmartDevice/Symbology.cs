@@ -24,8 +24,8 @@ namespace MiveRix.SmartDevice
                 // Required for Windows Form Designer support
                 //
                 InitializeComponent();
-                // The configuration file path is set only on Windows CE and the Unix host that
-                // stands in for it; elsewhere it stays empty as the designer left it.
+                // The configuration file path is set only on Windows CE and on Unix (Mono);
+                // elsewhere it stays empty as the designer left it.
                 if (Environment.OSVersion.Platform == PlatformID.WinCE || Environment.OSVersion.Platform == PlatformID.Unix)
                 {
                     //
