@@ -420,7 +420,7 @@ namespace MiveRix.Embedded.Utility
                 // The class name is the one .NET CF gives its top-level form windows, so this
                 // matches another running instance by its title. That instance is brought to the
                 // front.
-                IntPtr hWindow = WinAPI.sysFindWindow("#NETCF_AGL_BASE_",
+                IntPtr hWindow = WinAPI.sysFindWindow(WinAPI.NET_CLASSNAME,
                                                        windowName);
                 if (!hWindow.Equals(new IntPtr(0)))
                 {
@@ -443,8 +443,8 @@ namespace MiveRix.Embedded.Utility
                 int bytesReturned = 0;
                 bool bProceed = false;
 
-                // Open HAL:
-                IntPtr hnd = WinAPI.sysCreateFileW((string)"COM4:",
+                // Open the serial port:
+                IntPtr hnd = WinAPI.sysCreateFileW("COM4:",
                         WinAPI.AccessType.Generic,
                         WinAPI.ShareMode.None,
                         IntPtr.Zero,
