@@ -53,7 +53,7 @@ namespace MiveRix.Embedded.Utility
 
         #endregion
 
-        #region Keyboard Implementations
+        #region Device Methods
 
         /// <summary>
         /// Prefers the extended serial number and falls back to the legacy one only when the
@@ -491,15 +491,15 @@ namespace MiveRix.Embedded.Utility
         {
             try
             {
-                int cbRetout = 0;
-                int cbIn = 0;
+                int bytesReturned = 0;
+                int outBuffer = 0;
 
                 IOCTLDefs.sysKernelIoControl(IOCTLDefs.HalStrings.Reboot,
                                          null,
                                          0,
-                                         ref cbIn,
+                                         ref outBuffer,
                                          0,
-                                         ref cbRetout);
+                                         ref bytesReturned);
             }
             catch (Exception)
             {
@@ -515,16 +515,16 @@ namespace MiveRix.Embedded.Utility
         {
             try
             {
-                int carryBytes = 0;
-                int retBytes = 0;
+                int bytesReturned = 0;
+                int outBuffer = 0;
                 bool retVal;
 
                 retVal = IOCTLDefs.sysKernelIoControl(IOCTLDefs.HalStrings.ColdBoot,
                                                              null,
                                                              0,
-                                                             ref retBytes,
+                                                             ref outBuffer,
                                                              0,
-                                                             ref carryBytes);
+                                                             ref bytesReturned);
                 if (!retVal)
                 {
                     SetCleanRebootFlag(); // We make sure that the reboot stays COLD after any Warmreset
