@@ -152,11 +152,11 @@ namespace MiveRix.SmartDevice
             break;
         }
 
-        string applicationDirectory = Assembly.GetExecutingAssembly().Location;
+        string assemblyPath = Assembly.GetExecutingAssembly().Location;
 
         // Location is the full path of the running assembly; the directory part is where the
         // shipped .default files sit.
-        m_ExeDirectory = Path.GetDirectoryName(applicationDirectory);
+        m_ExeDirectory = Path.GetDirectoryName(assemblyPath);
 
         // Example: an assembly named ScanDemo gives ScanDemo.exe.config.exm.
         m_AppConfigExmName = Assembly.GetExecutingAssembly().GetName().Name + ".exe.config.exm";
