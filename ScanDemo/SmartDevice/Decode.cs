@@ -933,7 +933,7 @@ namespace MiveRix.SmartDevice
                 using (StreamWriter log = (!File.Exists("\\ScanDemo.Config.txt")) ? File.CreateText("\\ScanDemo.Config.txt") : File.AppendText("\\ScanDemo.Config.txt"))
                 {
                     DecodeVersionInfo oDecodeVersion = new DecodeVersionInfo();
-                    string LogDate, UtilType, UtilValue, sCheckChar, sGroupG, sGroupH, sLogTemplat;
+                    string LogDate, SettingId, SettingValue, sCheckChar, sGroupG, sGroupH, sTemplate;
                     DecodeAssembly.CenteringWindow oDecodeCentering = new DecodeAssembly.CenteringWindow(0, 0, 0, 0);
                     bool bDesired;
 
@@ -1010,19 +1010,19 @@ namespace MiveRix.SmartDevice
                                 // with its id as the heading.
                                 while (xmlRdr.ReadToFollowing("Section"))
                                 {
-                                    UtilType = xmlRdr.GetAttribute("id");
-                                    log.WriteLine(LogDate + UtilType);
+                                    SettingId = xmlRdr.GetAttribute("id");
+                                    log.WriteLine(LogDate + SettingId);
                                     while (xmlRdr.Read())
                                     {
-                                        UtilType = xmlRdr.GetAttribute("id");
-                                        UtilValue = xmlRdr.ReadString();
+                                        SettingId = xmlRdr.GetAttribute("id");
+                                        SettingValue = xmlRdr.ReadString();
                                         // An element with no text ends the key list of the current
                                         // subsection. The loop then goes on to the next Section.
-                                        if (UtilValue.Length == 0)
+                                        if (SettingValue.Length == 0)
                                         {
                                             break;
                                         }
-                                        log.WriteLine(LogDate + "    " + UtilType + " : " + UtilValue);
+                                        log.WriteLine(LogDate + "    " + SettingId + " : " + SettingValue);
                                     }
                                 }
                             }
@@ -1037,15 +1037,15 @@ namespace MiveRix.SmartDevice
                         log.WriteLine("<--- SYM_OCR Settings --->");
 
                         OCRMode = SymbologyConfigurator.OCRFonts.Disable;
-                        sLogTemplat = string.Empty;
+                        sTemplate = string.Empty;
                         sCheckChar = string.Empty;
                         sGroupH = string.Empty;
                         sGroupG = string.Empty;
 
-                        this.oDecodeAssembly.GetOcr(ref OCRMode, ref sLogTemplat, ref sGroupG, ref sGroupH, ref sCheckChar);
+                        this.oDecodeAssembly.GetOcr(ref OCRMode, ref sTemplate, ref sGroupG, ref sGroupH, ref sCheckChar);
 
                         log.WriteLine(LogDate + "      Mode: " + OCRMode.ToString());
-                        log.WriteLine(LogDate + "  Template: " + sLogTemplat);
+                        log.WriteLine(LogDate + "  Template: " + sTemplate);
                         log.WriteLine(LogDate + "    GroupG: " + sGroupG);
                         log.WriteLine(LogDate + "    GroupH: " + sGroupH);
                         log.WriteLine(LogDate + "Check Char: " + sCheckChar);
