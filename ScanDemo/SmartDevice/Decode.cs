@@ -1500,7 +1500,7 @@ namespace MiveRix.SmartDevice
                     "ConfigDoc/Section[@name='Property']/Section[@name='Decode']/Section[@name='OCR']/Key[@id='OcrFont']",
                     this.m_CurrentOcrMode);
 
-                SymbologyConfigurator.OCRFonts dummy = SymbologyConfigurator.OCRFonts.Disable;
+                SymbologyConfigurator.OCRFonts ocrFont = SymbologyConfigurator.OCRFonts.Disable;
                 string sTemplate = string.Empty;
                 string sGroupH = string.Empty;
                 string sCheckChar = string.Empty;
@@ -1508,10 +1508,10 @@ namespace MiveRix.SmartDevice
 
                 // The current template, groups and check character are read first so that SetOcr
                 // changes only the font and keeps the other OCR settings.
-                this.oDecodeAssembly.GetOcr(ref dummy, ref sTemplate, ref sGroupG, ref sGroupH, ref sCheckChar);
-                dummy = format;
+                this.oDecodeAssembly.GetOcr(ref ocrFont, ref sTemplate, ref sGroupG, ref sGroupH, ref sCheckChar);
+                ocrFont = format;
 
-                oDecodeAssembly.SetOcr(dummy, sTemplate, sGroupG, sGroupH, sCheckChar);
+                oDecodeAssembly.SetOcr(ocrFont, sTemplate, sGroupG, sGroupH, sCheckChar);
 
             }
             catch (Exception ex)
