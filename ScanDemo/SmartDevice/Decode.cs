@@ -1699,24 +1699,24 @@ namespace MiveRix.SmartDevice
                             sb.Append(" :: ");
 
                             // fetch localized symbology name+ID
-                            string cIndex = e.CodeId;
-                            string hash = string.Empty;
+                            string codeId = e.CodeId;
+                            string keySuffix = string.Empty;
                             UnicodeEncoding ue = new UnicodeEncoding();
                             // UnicodeEncoding gives two little-endian bytes per char, and the
                             // decimal byte values are joined to form the resource key. For
                             // example, a CodeId of "d" gives bytes 100 and 0, so the key is
                             // "SymbologyCode_1000".
-                            byte[] ba = ue.GetBytes(cIndex);
+                            byte[] ba = ue.GetBytes(codeId);
 
                             foreach (byte b in ba)
                             {
-                                hash += b.ToString();
+                                keySuffix += b.ToString();
                             }
-                            sb.Append(Startup.Locale.GetResourceFileString("SymbologyCode_" + hash));
+                            sb.Append(Startup.Locale.GetResourceFileString("SymbologyCode_" + keySuffix));
                             // The raw CodeId and AimId are shown next to the localized name, so
                             // the symbology can still be identified when no resource string exists
                             // for that key.
-                            sb.Append(" (" + cIndex + "/" + e.AimId + ")");
+                            sb.Append(" (" + codeId + "/" + e.AimId + ")");
                             sb.Append("\r\n");
                             sb.Append(Startup.Locale.GetResourceFileString("DecodeData_Length"));
                             sb.Append(" :: ");
