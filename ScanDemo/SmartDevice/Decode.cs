@@ -940,8 +940,7 @@ namespace MiveRix.SmartDevice
                     SymbologyConfigurator.OCRFonts OCRMode;
 
                     // Get timestamp to print for each entry
-                    System.DateTime now = System.DateTime.Now;
-                    LogDate = now.ToString("MM-dd-yyyy hh:mm:ss tt -> ");
+                    LogDate = System.DateTime.Now.ToString("MM-dd-yyyy hh:mm:ss tt -> ");
 
                     // Write out log header
                     log.WriteLine("================================================================================");
@@ -969,14 +968,14 @@ namespace MiveRix.SmartDevice
                     log.WriteLine(LogDate + "Boot Loader Version: " + UtilMethods.GetBootLoaderVersion());
                     log.WriteLine(LogDate + "Caps Lock Key State: " + SystemNotification.GetCapslockKeyState().ToString());
                     log.WriteLine(LogDate + "       CPLD Version: " + UtilMethods.GetCPLDVersion());
-                    log.WriteLine(LogDate + "  Hardware Revision: " + UtilMethods.GetHardwareRev().ToString());
+                    log.WriteLine(LogDate + "  Hardware Revision: " + UtilMethods.GetHardwareRev());
                     log.WriteLine(LogDate + "        Kernel Date: " + UtilMethods.GetKernelDate());
                     log.WriteLine(LogDate + "        Kernel Time: " + UtilMethods.GetKernelTime());
                     log.WriteLine(LogDate + "     Kernel Version: " + UtilMethods.GetKernelVersion());
                     log.WriteLine(LogDate + "      Keyboard Type: " + UtilMethods.GetKeyboardType().ToString());
                     log.WriteLine(LogDate + "   Keyboard Version: " + UtilMethods.GetKeyboardVersion());
                     log.WriteLine(LogDate + "   Manufacture Date: " + UtilMethods.GetManufacturingDate());
-                    log.WriteLine(LogDate + "       Model Number: " + UtilMethods.GetModelNumber().ToString());
+                    log.WriteLine(LogDate + "       Model Number: " + UtilMethods.GetModelNumber());
                     log.WriteLine(LogDate + " Num Lock Key State: " + SystemNotification.GetNumlockKeyState().ToString());
                     log.WriteLine(LogDate + "        Part Number: " + UtilMethods.GetPartNumber());
                     log.WriteLine(LogDate + "       Scanner Type: " + UtilMethods.GetScannerType().ToString());
