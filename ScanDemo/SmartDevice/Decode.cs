@@ -630,7 +630,7 @@ namespace MiveRix.SmartDevice
                 oAimerTimer = new Timer();
                 oAimerTimer.Tick += new EventHandler(oAimer_Tick);
 
-                // Settings are read only on WinCE and on the Unix host that stands in for it.
+                // Settings are read only on WinCE and on Unix, where the program runs under Mono.
                 // Elsewhere the fields keep their defaults of zero and null.
                 if (Environment.OSVersion.Platform == PlatformID.WinCE || Environment.OSVersion.Platform == PlatformID.Unix)// PlatformID.WinCE new in 2.0
                 {
@@ -933,15 +933,14 @@ namespace MiveRix.SmartDevice
                 using (StreamWriter log = (!File.Exists("\\ScanDemo.Config.txt")) ? File.CreateText("\\ScanDemo.Config.txt") : File.AppendText("\\ScanDemo.Config.txt"))
                 {
                     DecodeVersionInfo oDecodeVersion = new DecodeVersionInfo();
-                    string LogDate, UtilType, UtilValue, sCheckChar, sGroupG, sGroupH, sLogTemplat;
+                    string LogDate, SettingId, SettingValue, sCheckChar, sGroupG, sGroupH, sTemplate;
                     DecodeAssembly.CenteringWindow oDecodeCentering = new DecodeAssembly.CenteringWindow(0, 0, 0, 0);
                     bool bDesired;
 
                     SymbologyConfigurator.OCRFonts OCRMode;
 
                     // Get timestamp to print for each entry
-                    System.DateTime now = System.DateTime.Now;
-                    LogDate = now.ToString("MM-dd-yyyy hh:mm:ss tt -> ");
+                    LogDate = System.DateTime.Now.ToString("MM-dd-yyyy hh:mm:ss tt -> ");
 
                     // Write out log header
                     log.WriteLine("================================================================================");
@@ -969,14 +968,14 @@ namespace MiveRix.SmartDevice
                     log.WriteLine(LogDate + "Boot Loader Version: " + UtilMethods.GetBootLoaderVersion());
                     log.WriteLine(LogDate + "Caps Lock Key State: " + SystemNotification.GetCapslockKeyState().ToString());
                     log.WriteLine(LogDate + "       CPLD Version: " + UtilMethods.GetCPLDVersion());
-                    log.WriteLine(LogDate + "  Hardware Revision: " + UtilMethods.GetHardwareRev().ToString());
+                    log.WriteLine(LogDate + "  Hardware Revision: " + UtilMethods.GetHardwareRev());
                     log.WriteLine(LogDate + "        Kernel Date: " + UtilMethods.GetKernelDate());
                     log.WriteLine(LogDate + "        Kernel Time: " + UtilMethods.GetKernelTime());
                     log.WriteLine(LogDate + "     Kernel Version: " + UtilMethods.GetKernelVersion());
                     log.WriteLine(LogDate + "      Keyboard Type: " + UtilMethods.GetKeyboardType().ToString());
                     log.WriteLine(LogDate + "   Keyboard Version: " + UtilMethods.GetKeyboardVersion());
                     log.WriteLine(LogDate + "   Manufacture Date: " + UtilMethods.GetManufacturingDate());
-                    log.WriteLine(LogDate + "       Model Number: " + UtilMethods.GetModelNumber().ToString());
+                    log.WriteLine(LogDate + "       Model Number: " + UtilMethods.GetModelNumber());
                     log.WriteLine(LogDate + " Num Lock Key State: " + SystemNotification.GetNumlockKeyState().ToString());
                     log.WriteLine(LogDate + "        Part Number: " + UtilMethods.GetPartNumber());
                     log.WriteLine(LogDate + "       Scanner Type: " + UtilMethods.GetScannerType().ToString());
@@ -1010,19 +1009,19 @@ namespace MiveRix.SmartDevice
                                 // with its id as the heading.
                                 while (xmlRdr.ReadToFollowing("Section"))
                                 {
-                                    UtilType = xmlRdr.GetAttribute("id");
-                                    log.WriteLine(LogDate + UtilType);
+                                    SettingId = xmlRdr.GetAttribute("id");
+                                    log.WriteLine(LogDate + SettingId);
                                     while (xmlRdr.Read())
                                     {
-                                        UtilType = xmlRdr.GetAttribute("id");
-                                        UtilValue = xmlRdr.ReadString();
+                                        SettingId = xmlRdr.GetAttribute("id");
+                                        SettingValue = xmlRdr.ReadString();
                                         // An element with no text ends the key list of the current
                                         // subsection. The loop then goes on to the next Section.
-                                        if (UtilValue.Length == 0)
+                                        if (SettingValue.Length == 0)
                                         {
                                             break;
                                         }
-                                        log.WriteLine(LogDate + "    " + UtilType + " : " + UtilValue);
+                                        log.WriteLine(LogDate + "    " + SettingId + " : " + SettingValue);
                                     }
                                 }
                             }
@@ -1037,15 +1036,15 @@ namespace MiveRix.SmartDevice
                         log.WriteLine("<--- SYM_OCR Settings --->");
 
                         OCRMode = SymbologyConfigurator.OCRFonts.Disable;
-                        sLogTemplat = string.Empty;
+                        sTemplate = string.Empty;
                         sCheckChar = string.Empty;
                         sGroupH = string.Empty;
                         sGroupG = string.Empty;
 
-                        this.oDecodeAssembly.GetOcr(ref OCRMode, ref sLogTemplat, ref sGroupG, ref sGroupH, ref sCheckChar);
+                        this.oDecodeAssembly.GetOcr(ref OCRMode, ref sTemplate, ref sGroupG, ref sGroupH, ref sCheckChar);
 
                         log.WriteLine(LogDate + "      Mode: " + OCRMode.ToString());
-                        log.WriteLine(LogDate + "  Template: " + sLogTemplat);
+                        log.WriteLine(LogDate + "  Template: " + sTemplate);
                         log.WriteLine(LogDate + "    GroupG: " + sGroupG);
                         log.WriteLine(LogDate + "    GroupH: " + sGroupH);
                         log.WriteLine(LogDate + "Check Char: " + sCheckChar);
@@ -1500,7 +1499,7 @@ namespace MiveRix.SmartDevice
                     "ConfigDoc/Section[@name='Property']/Section[@name='Decode']/Section[@name='OCR']/Key[@id='OcrFont']",
                     this.m_CurrentOcrMode);
 
-                SymbologyConfigurator.OCRFonts dummy = SymbologyConfigurator.OCRFonts.Disable;
+                SymbologyConfigurator.OCRFonts ocrFont = SymbologyConfigurator.OCRFonts.Disable;
                 string sTemplate = string.Empty;
                 string sGroupH = string.Empty;
                 string sCheckChar = string.Empty;
@@ -1508,10 +1507,10 @@ namespace MiveRix.SmartDevice
 
                 // The current template, groups and check character are read first so that SetOcr
                 // changes only the font and keeps the other OCR settings.
-                this.oDecodeAssembly.GetOcr(ref dummy, ref sTemplate, ref sGroupG, ref sGroupH, ref sCheckChar);
-                dummy = format;
+                this.oDecodeAssembly.GetOcr(ref ocrFont, ref sTemplate, ref sGroupG, ref sGroupH, ref sCheckChar);
+                ocrFont = format;
 
-                oDecodeAssembly.SetOcr(dummy, sTemplate, sGroupG, sGroupH, sCheckChar);
+                oDecodeAssembly.SetOcr(ocrFont, sTemplate, sGroupG, sGroupH, sCheckChar);
 
             }
             catch (Exception ex)
@@ -1699,24 +1698,24 @@ namespace MiveRix.SmartDevice
                             sb.Append(" :: ");
 
                             // fetch localized symbology name+ID
-                            string cIndex = e.CodeId;
-                            string hash = string.Empty;
+                            string codeId = e.CodeId;
+                            string keySuffix = string.Empty;
                             UnicodeEncoding ue = new UnicodeEncoding();
                             // UnicodeEncoding gives two little-endian bytes per char, and the
                             // decimal byte values are joined to form the resource key. For
                             // example, a CodeId of "d" gives bytes 100 and 0, so the key is
                             // "SymbologyCode_1000".
-                            byte[] ba = ue.GetBytes(cIndex);
+                            byte[] ba = ue.GetBytes(codeId);
 
                             foreach (byte b in ba)
                             {
-                                hash += b.ToString();
+                                keySuffix += b.ToString();
                             }
-                            sb.Append(Startup.Locale.GetResourceFileString("SymbologyCode_" + hash));
+                            sb.Append(Startup.Locale.GetResourceFileString("SymbologyCode_" + keySuffix));
                             // The raw CodeId and AimId are shown next to the localized name, so
                             // the symbology can still be identified when no resource string exists
                             // for that key.
-                            sb.Append(" (" + cIndex + "/" + e.AimId + ")");
+                            sb.Append(" (" + codeId + "/" + e.AimId + ")");
                             sb.Append("\r\n");
                             sb.Append(Startup.Locale.GetResourceFileString("DecodeData_Length"));
                             sb.Append(" :: ");

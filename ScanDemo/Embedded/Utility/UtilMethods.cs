@@ -53,7 +53,7 @@ namespace MiveRix.Embedded.Utility
 
         #endregion
 
-        #region Keyboard Implementations
+        #region Device Methods
 
         /// <summary>
         /// Prefers the extended serial number and falls back to the legacy one only when the
@@ -420,7 +420,7 @@ namespace MiveRix.Embedded.Utility
                 // The class name is the one .NET CF gives its top-level form windows, so this
                 // matches another running instance by its title. That instance is brought to the
                 // front.
-                IntPtr hWindow = WinAPI.sysFindWindow("#NETCF_AGL_BASE_",
+                IntPtr hWindow = WinAPI.sysFindWindow(WinAPI.NET_CLASSNAME,
                                                        windowName);
                 if (!hWindow.Equals(new IntPtr(0)))
                 {
@@ -443,8 +443,8 @@ namespace MiveRix.Embedded.Utility
                 int bytesReturned = 0;
                 bool bProceed = false;
 
-                // Open HAL:
-                IntPtr hnd = WinAPI.sysCreateFileW((string)"COM4:",
+                // Open the serial port:
+                IntPtr hnd = WinAPI.sysCreateFileW("COM4:",
                         WinAPI.AccessType.Generic,
                         WinAPI.ShareMode.None,
                         IntPtr.Zero,
@@ -491,15 +491,15 @@ namespace MiveRix.Embedded.Utility
         {
             try
             {
-                int cbRetout = 0;
-                int cbIn = 0;
+                int bytesReturned = 0;
+                int outBuffer = 0;
 
                 IOCTLDefs.sysKernelIoControl(IOCTLDefs.HalStrings.Reboot,
                                          null,
                                          0,
-                                         ref cbIn,
+                                         ref outBuffer,
                                          0,
-                                         ref cbRetout);
+                                         ref bytesReturned);
             }
             catch (Exception)
             {
@@ -515,16 +515,16 @@ namespace MiveRix.Embedded.Utility
         {
             try
             {
-                int carryBytes = 0;
-                int retBytes = 0;
+                int bytesReturned = 0;
+                int outBuffer = 0;
                 bool retVal;
 
                 retVal = IOCTLDefs.sysKernelIoControl(IOCTLDefs.HalStrings.ColdBoot,
                                                              null,
                                                              0,
-                                                             ref retBytes,
+                                                             ref outBuffer,
                                                              0,
-                                                             ref carryBytes);
+                                                             ref bytesReturned);
                 if (!retVal)
                 {
                     SetCleanRebootFlag(); // We make sure that the reboot stays COLD after any Warmreset
